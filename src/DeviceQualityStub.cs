@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// This adds nothing to the base class and keeps its Default setting.
+/// </summary>
+public class DeviceQualityStub : DeviceQuality
+{   
+    public DeviceQualityStub()
+    {
+    }
+}

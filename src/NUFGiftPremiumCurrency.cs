@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class NUFGiftPremiumCurrency : MonoBehaviour
+{
+	// Public Functions
+	public void GiftPremiumCurrency()
+	{
+		const int amount = 300;
+		PersistentObjectComponent<AudioManager>.Instance.PlaySFX("GlobalAudio:SFX/UI/General/Currency Gain");
+		// Always grants the same fixed 300; nothing here stops a repeated call from granting it
+		// again.
+		Profile.PlayerProfile.Currency.Increase(amount, false);
+	}
+}

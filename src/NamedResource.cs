@@ -1,0 +1,11 @@
+using System;
+
+/// <summary>
+/// One name-to-resource entry.
+/// </summary>
+[Serializable]
+public class NamedResource
+{
+	public string Name;
+	public ResourcesObject Resource;
+}
