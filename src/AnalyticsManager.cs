@@ -480,12 +480,11 @@ public class AnalyticsManager : PersistentObjectComponent<AnalyticsManager> {
 		ae.AddInt("criticalChanceLvl", monster.CriticalChanceLvl);
 		ae.AddInt("interactionBuffLvl", monster.InteractionBuffLvl);
 		ae.AddInt("gatchaLvl", monster.GatchaChanceLvl);
-		// Levels are indexed by Element's integer value. The colour names in the keys pair Water
-		// with blue, Earth with green, Fire with red and Thunder with yellow.
-		ae.AddInt("buffBlueLvl", monster.ElementMultiplierLvls[(int)Element.Water]);
-		ae.AddInt("buffGreenLvl", monster.ElementMultiplierLvls[(int)Element.Earth]);
-		ae.AddInt("buffRedLvl", monster.ElementMultiplierLvls[(int)Element.Fire]);
-		ae.AddInt("buffYellowLvl", monster.ElementMultiplierLvls[(int)Element.Thunder]);
+		// Levels are indexed by Element's integer value.
+		ae.AddInt("buffBlueLvl", monster.ElementMultiplierLvls[(int)Element.Blue]);
+		ae.AddInt("buffGreenLvl", monster.ElementMultiplierLvls[(int)Element.Green]);
+		ae.AddInt("buffRedLvl", monster.ElementMultiplierLvls[(int)Element.Red]);
+		ae.AddInt("buffYellowLvl", monster.ElementMultiplierLvls[(int)Element.Yellow]);
 		AddCommonStatsToEvent(ae);
 		ae.Send();
 	}

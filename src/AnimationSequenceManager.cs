@@ -581,7 +581,7 @@ public class AnimationSequence
 
         public override void Start()
         {
-            mPlayingEvent = MelriLor.PersistentObjectComponent<Game.AudioManager>.Instance.PlaySFX(SFX);
+            mPlayingEvent = PersistentObjectComponent<AudioManager>.Instance.PlaySFX(SFX);
         }
 
         public override bool IsFinished
@@ -636,12 +636,12 @@ public class AnimationSequenceManager : MonoBehaviour
         SignalListener = new Dictionary<string, bool>();
 
         // Registers itself with the game context; OnDestroy takes it off again.
-        Game.GameContext.Instance.AnimationSequenceManager = this;
+        GameContext.Instance.AnimationSequenceManager = this;
     }
 
     void OnDestroy()
     {
-        Game.GameContext context = Game.GameContext.Instance;
+        GameContext context = GameContext.Instance;
         if(context != null)
         {
             context.AnimationSequenceManager = null;

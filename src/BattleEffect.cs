@@ -175,4 +175,12 @@ public class EffectContext
     public TargetableComponent Target { get; set; }
     public GameObject CardObject { get; set; }
     public CardPopulator CardData { get; set; }
+
+    /// <summary>
+    /// The buff context of a card's effect: same lists and targets, origin Card.
+    /// </summary>
+    public BuffContext ToBuffContext()
+    {
+        return new BuffContext { GlobalEffects = GlobalEffects, User = User, Target = Target, Origin = Buff.BuffOrigin.Card };
+    }
 }

@@ -27,7 +27,7 @@ public class BattleReportManager : PersistentObjectComponent<BattleReportManager
         ClearGameMessages();
         foreach (GameMessage message in newGameMessages)
         {
-            if (message.Type == GameMessageType.GameMessage_BattleReport && message.Validate())
+            if (message.Type == Inbox.GameMessageType.BattleReport && message.Validate())
             {
                 UIBattleReportEntry.Data report = new UIBattleReportEntry.Data();
                 report.FromGameMessage(message);

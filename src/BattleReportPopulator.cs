@@ -149,7 +149,7 @@ public class BattleReportPopulator : MonoBehaviour
 
     public void CollectAll()
     {
-        if (NetworkState.CurrentState == NetworkState.State.OFFLINE)
+        if (NetworkState.CurrentState == NetworkState.Status.Offline)
         {
             PopupHandler.ShowErrorMessage(ErrorType.OnlineRequired);
             return;

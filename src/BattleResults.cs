@@ -85,7 +85,7 @@ public class BattleResults : MonoBehaviour
 		}
 		else if (BattleOnlyDebugMode)
 		{
-			expReward = ExperienceUtility.CalculateBattleExp(true);
+			expReward = ExperienceUtility.CalculateBattleExp(true, 0);
 		}
 		else
 		{

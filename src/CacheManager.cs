@@ -1,7 +1,6 @@
 using System.Collections;
 using UnityEngine;
 
-using MCTP;
 using MelriLor.PCubed;
 using MelriLor.PCubed.Services;
 using Data;

@@ -21,7 +21,7 @@ public class CardColorBarPlayer : MonoBehaviour
 	/// </summary>
 	private void Refresh()
 	{
-		Game.ProfileCardCollection cards = (IsAttackCards) ? Profile.PlayerProfile.AttackCards : Profile.PlayerProfile.DefenseCards;
+		ProfileCardCollection cards = (IsAttackCards) ? Profile.PlayerProfile.AttackCards : Profile.PlayerProfile.DefenseCards;
 		
 		
 		ManualRefresh(cards.Deck.Cards);

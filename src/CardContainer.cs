@@ -139,7 +139,7 @@ public abstract class CardContainer : MonoBehaviour
             // collection is flagged new only once.
             var newList = cardList.Collection.NewCards.CardList;
 
-            foreach (var cardId in cardList)
+            foreach (int cardId in cardList)
             {
                 // IsNew is true if the cardId exists in the NewCardList
                 bool isCardIdNew = newList.Remove(cardId);
@@ -151,7 +151,7 @@ public abstract class CardContainer : MonoBehaviour
         // Deck cards are never marked as new
         else
         {
-            foreach (var cardId in cardList)
+            foreach (int cardId in cardList)
             {
                 container.Add(new CardInfo(cardId, isAttackCard, isInDeck, false, this));
             }

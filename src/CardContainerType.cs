@@ -11,9 +11,21 @@ public static class CardContainerTypeExtensions
     public static bool IsInventory(this CardContainerType value) { return (value & CardContainerType.Inventory) > 0; }
 }
 
-
-
-
+/// <summary>
+/// Where a card is kept. The four places are distinct bits; the unions test a side or a kind.
+/// </summary>
+[System.Flags]
+public enum CardContainerType
+{
+    AttackDeck = 1,
+    AttackInventory = 2,
+    DefenseDeck = 4,
+    DefenseInventory = 8,
+    AttackCards = AttackDeck | AttackInventory,
+    DefenseCards = DefenseDeck | DefenseInventory,
+    Deck = AttackDeck | DefenseDeck,
+    Inventory = AttackInventory | DefenseInventory
+}
 
 /// <summary>
 /// One card entry in a container. Id and type are fixed at creation; deck and new state can be

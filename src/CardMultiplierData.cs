@@ -78,7 +78,7 @@ public class CardMultiplierData : MonoBehaviour {
     /// matter. Returns null if no card sits in that slot, and the predicate receives that null.
     /// </summary>
     private GameObject GetCard(Deck deckIndex, int handIndex) {
-        GameDeck deck = deckIndex == Deck.Attack ? GameContext.Instance.AttackDeck : GameContext.Instance.DefenseDeck;
+        GameDeck deck = deckIndex == Deck.Attack ? (GameDeck)GameContext.Instance.AttackDeck : GameContext.Instance.DefenseDeck;
         foreach (var card in deck.Hand) {
             var cardData = card.GetComponent<CardMultiplierData>();
             if (cardData.Index == GetIndex(deckIndex, handIndex)) {

@@ -40,7 +40,7 @@ public static class CardUtilities
         IProfileCardChild child = cardObj.GetComponentInChildren(typeof(IProfileCardChild)) as IProfileCardChild;
         if (cardInfo == null)
         {
-            cardInfo = new CardInfo(cardID, isAttackCard, false, isNew);
+            cardInfo = new CardInfo(cardID, isAttackCard, false, isNew, null);
         }
         if (child != null)
         {

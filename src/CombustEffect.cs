@@ -53,6 +53,22 @@ public class CombustEffect : HandSkillEffect
     public int Countdown { get; private set; }
     public GameObject CombustedCard { get; private set; }
 
+    /// <summary>
+    /// The turn's tick, run by the deck the card is in.
+    /// </summary>
+    public void DecrementAbilityCharge()
+    {
+        Tick(Context.CardObject.GetComponent<CardAnimEvents>().Deck);
+    }
+
+    /// <summary>
+    /// Records the card that combusted, whose outro plays before it is removed.
+    /// </summary>
+    public void SetCombustedCard(GameObject card)
+    {
+        CombustedCard = card;
+    }
+
 
 
     protected override void OnActivated()

@@ -72,6 +72,14 @@ public abstract class DeckAnimations : MonoBehaviour
 
 	}
 
+	/// <summary>
+	/// A catchup card has nothing to animate, so the deck moves on to the next one.
+	/// </summary>
+	public void ActivateCatchup(GameObject card)
+	{
+		Utilities.InvokeEndOfFrame(Deck, "OnCatchupActivated");
+	}
+
 	public virtual void Cleanup()
 	{
 		if (Deck.CurrentCard != null)  {

@@ -39,7 +39,7 @@ public class DeferredInstantiation : MonoBehaviour
         }
     }
 
-    public void Instantiate(ResourcesObject obj, Action<GameObject> onCreatedEvent)
+    public void Instantiate(ResourcesObject obj, Action<GameObject> onCreatedEvent = null)
     {
         InstantiationParameters param = new InstantiationParameters();
         param.Resource = obj;

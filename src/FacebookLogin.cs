@@ -7,8 +7,6 @@ using UnityEngine.Events;
 using MelriLor.PCubed;
 using MelriLor.Social;
 using MelriLor.PCubed.Services;
-using MelriLor.PCubed.Profile;
-using MelriLor.PCubed.Profile.Presentation;
 
 /**
 *   @brief Class for handling facebook login, and permissions for friend related games tasks

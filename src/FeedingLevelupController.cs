@@ -93,7 +93,7 @@ public class FeedingLevelupController : MonoBehaviour
         // The shield goes up again for the outro and comes down in ResetScene.
         InputShield.EnableInputShield();
         GetComponent<Animator>().SetBool("levelup", false);
-        PersistentObjectComponent<TemporaryRewards>.Instance.MonsterLeveledUp();
+        PersistentObjectComponent<TemporaryRewards>.Instance.MonsterLeveledUp(null);
     }
 
     // Triggered from animation event in timeline for level up

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Fabric;
 using UnityEngine.UI;
 using Data;
 using System;

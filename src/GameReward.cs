@@ -96,7 +96,7 @@ public class GameReward : IComparable
 
     private void InitialiseCard(RewardType typeIn, int cardID)
     {
-        MelriLor.Core.Debug.Assert(typeIn == RewardType.AttackCard || typeIn == RewardType.DefenseCard);
+        UnityEngine.Debug.Assert(typeIn == RewardType.AttackCard || typeIn == RewardType.DefenseCard);
 
         Type = typeIn;
         Amount = 1;

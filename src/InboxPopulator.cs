@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using P31.Utils;
 using UnityEngine;
 using Data;
 using Inbox;

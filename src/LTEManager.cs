@@ -5,8 +5,6 @@ using System.Reflection;
 using UnityEngine;
 using Data;
 using Inbox;
-using MCTP;
-using MelriLor;
 using MelriLor.Core;
 using MelriLor.PCubed;
 using MelriLor.PCubed.Services;

@@ -192,7 +192,7 @@ public class MCTStoreManager : PersistentObjectComponent<MCTStoreManager>
 		m_makingPurchase = true;
 		m_purchaseFailed = false;
 
-		if (NetworkState.CurrentState == NetworkState.State.Offline)
+		if (NetworkState.CurrentState == NetworkState.Status.Offline)
 		{
 			ShowStoreError(ErrorType.NetworkStateOffline);
 		}

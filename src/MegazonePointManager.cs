@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.Events;
-using UPrefs.Value;
 
 public class MegazonePointManager : MonoBehaviour
 {

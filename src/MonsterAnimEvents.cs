@@ -1,5 +1,4 @@
 using UnityEngine;
-using Fabric;
 
 public class MonsterAnimEvents : AnimEvents
 {

@@ -47,11 +47,11 @@ public class MonsterLevelUpPopulator : MonoBehaviour
 			HealthStat.StatLine.SetActive(true);
 			SetAnimatedValue(HealthStat.PreValue, HealthStat.PostValue, StatIconLibrary.StatOffset.Direct, lvlData.PreviousHealth, Profile.PlayerProfile.Monster.Health);
 
-			// Built once and reused; sized to NUM_STATS so a StatIndex indexes it directly. Stats
+			// Built once and reused; sized to Count so a StatIndex indexes it directly. Stats
 			// with no line assigned here stay null.
 			if(m_milestoneStats == null)
 			{
-				m_milestoneStats = new LevelUpStatLine[(int)Profile.ProfileMonster.MonsterStats.NUM_STATS];
+				m_milestoneStats = new LevelUpStatLine[(int)Profile.ProfileMonster.MonsterStats.Count];
 
 				m_milestoneStats[(int)Profile.ProfileMonster.MonsterStats.MegazoneAtkDmg] = MegazoneAtkDmgStat;
 				m_milestoneStats[(int)Profile.ProfileMonster.MonsterStats.MegazoneChargeRate] = MegazoneChanceStat;

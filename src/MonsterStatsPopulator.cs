@@ -82,7 +82,7 @@ public class MonsterStatsPopulator : MonoBehaviour
 
 	/// <summary>
 	/// Prefers the profile's active monster; keeps the current one if there is none, and uses
-	/// DRILLTRON2000 only if nothing is selected at all.
+	/// Boathead only if nothing is selected at all.
 	/// </summary>
 	public void SetToCurrentMonster()
 	{
@@ -92,7 +92,7 @@ public class MonsterStatsPopulator : MonoBehaviour
 		}
 		else if (CurrentMonster == null)
 		{
-			CurrentMonster = Profile.PlayerProfile.MonsterArray[(int)Mining.MonsterID.DRILLTRON2000];
+			CurrentMonster = Profile.PlayerProfile.MonsterArray[(int)Data.MonsterID.Boathead];
 		}
 
 		RefreshImmediate();
@@ -207,7 +207,7 @@ public class MonsterStatsPopulator : MonoBehaviour
 		bool lockedMode = !CurrentMonster.IsOwned;
 
 		// Feed and deck buttons appear only after the new-user flow reaches their tutorial steps.
-		bool showFeedButton = !lockedMode && Profile.PlayerProfile.NUF.CurrentStep >= Profile.NUFprofile.NUFstep.feedcard_intro;
+		bool showFeedButton = !lockedMode && Profile.PlayerProfile.NUF.CurrentStep >= Profile.ProfileNUF.NUFStep.GoToFeeding1;
 
 		BioPanel.SetActive(bioMode);
 		StatsPanel.SetActive(statsMode);
@@ -219,7 +219,7 @@ public class MonsterStatsPopulator : MonoBehaviour
 		// When no monster is owned the free buy button replaces the priced unlock button.
 		bool buyMonsterAvail = (Profile.PlayerProfile.NumOwnedMonsters == 0);
 
-		bool showDeckButton = !lockedMode && Profile.PlayerProfile.NUF.CurrentStep >= Profile.NUFprofile.NUFstep.deckcards_training_01;
+		bool showDeckButton = !lockedMode && Profile.PlayerProfile.NUF.CurrentStep >= Profile.ProfileNUF.NUFStep.GoToManageMonsterCards;
 
 		FeedButton.SetActive(showFeedButton);
 		DeckButton.SetActive(showDeckButton);

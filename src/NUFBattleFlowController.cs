@@ -1,6 +1,5 @@
 using UnityEngine;
 using Data;
-using Collections.Extensions;
 
 public class NUFBattleFlowController : NUFFlowController
 {

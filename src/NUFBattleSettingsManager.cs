@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using Profile;
-using Profile.Extensions;
 
 /// <summary>
 /// Holds the tuning for the current tutorial battle; null means the battle is not a tutorial one.

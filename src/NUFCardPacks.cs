@@ -1,5 +1,3 @@
-using MelriLor;
-using Collections.Extensions;
 
 using UnityEngine;
 using System.Collections.Generic;

@@ -154,13 +154,13 @@ public class NUFCardSortRule
       return true;
     }
 
-    // SkillSubtype.None counts as having no play skill.
-    if (PlaySkill == PlaySkillRule.HasNoPlaySkill && playSkill.Type == SkillSubtype.None)
+    // PlaySkillType.NONE counts as having no play skill.
+    if (PlaySkill == PlaySkillRule.HasNoPlaySkill && playSkill.Type == PlaySkillType.NONE)
     {
       return true;
     }
 
-    if (PlaySkill == PlaySkillRule.HasPlaySkill && playSkill.Type != SkillSubtype.None)
+    if (PlaySkill == PlaySkillRule.HasPlaySkill && playSkill.Type != PlaySkillType.NONE)
     {
       return true;
     }
@@ -175,13 +175,13 @@ public class NUFCardSortRule
       return true;
     }
 
-    // SkillSubtype.None counts as having no hand skill.
-    if (HandSkill == HandSkillRule.HasNoHandSkill && handSkill.Type == SkillSubtype.None)
+    // HandSkillType.NONE counts as having no hand skill.
+    if (HandSkill == HandSkillRule.HasNoHandSkill && handSkill.Type == HandSkillType.NONE)
     {
       return true;
     }
     
-    if (HandSkill == HandSkillRule.HasHandSkill && handSkill.Type != SkillSubtype.None)
+    if (HandSkill == HandSkillRule.HasHandSkill && handSkill.Type != HandSkillType.NONE)
     {
       return true;
     }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Collections.Extensions;
 
 using System.Collections.Generic;
 

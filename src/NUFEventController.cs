@@ -180,8 +180,8 @@ public class NUFEventController : NUFController
 	public void OnChooseCards(List<GameObject> hand)
 	{
 		var profile = Profile.PlayerProfile.NUF;
-		// Relies on the step enum's order: any step after IntroBattleComplete counts.
-		if ((int)profile.CurrentStep > (int)Profile.ProfileNUF.NUFStep.IntroBattleComplete
+		// Relies on the step enum's order: any step after FirstBattleResults counts.
+		if ((int)profile.CurrentStep > (int)Profile.ProfileNUF.NUFStep.FirstBattleResults
 		    && !profile.NUFEvents[Profile.ProfileNUF.NUFEvent.TeachHandSkill])
 		{
 			foreach (var cardObj in hand)

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using MelriLor;
-using Collections.Extensions;
 
 public static class NUFFacebookRewards
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using P31RestKit;
 
 /// <summary>
 /// Places a hint finger on a locator, with an optional move under a shared container.

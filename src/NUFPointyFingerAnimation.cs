@@ -1,5 +1,4 @@
 using UnityEngine;
-using P31RestKit;
 
 /// <summary>
 /// Moves the finger from its start position to the destination's anchor over Duration seconds, then

@@ -1,5 +1,4 @@
 using UnityEngine;
-using P31RestKit;
 
 /// <summary>
 /// Placed on a locator whose finger should travel to Destination. Without it the finger stays under

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using P31RestKit;
 
 /// <summary>
 /// Tutorial text popup. Show and Hide drive the UIRoot animator, and Populate picks the visible

@@ -1,5 +1,4 @@
 using UnityEngine;
-using P31RestKit;
 
 /// <summary>
 /// Tells the NUFFlowController on the animator's object that a popup animation began. Does nothing

@@ -1,4 +1,3 @@
-using Collections.Extensions;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -289,6 +288,27 @@ public partial class NUFAction
 			popup.Text = Text;
 			popup.Options = PopupOptions;
 			popup.Show();
+		}
+	}
+
+	/// <summary>
+	/// Records which objects under the screen have an enabled T, for Cleanup to restore, and
+	/// disables every T but the call to action, the trigger and enabled buttons and what the
+	/// finder exempts.
+	/// </summary>
+	private void CheckState<T>(Transform screen, ButtonState state) where T : Behaviour
+	{
+		foreach (T component in screen.GetComponentsInChildren<T>(true))
+		{
+			GameObject obj = component.gameObject;
+			ButtonState current;
+			DefaultButtonStates.TryGetValue(obj, out current);
+			DefaultButtonStates[obj] = component.enabled ? (current | state) : current;
+
+			bool keep = obj == CallToAction || Array.IndexOf(TriggerButtons, obj) >= 0 || Array.IndexOf(EnabledButtons, obj) >= 0
+				|| (CallToActionFinder != null && (CallToActionFinder.ShouldEnable(component)
+					|| (CallToActionFinder.TriggerButtons != null && CallToActionFinder.TriggerButtons.Contains(obj))));
+			component.enabled = component.enabled && keep;
 		}
 	}
 }

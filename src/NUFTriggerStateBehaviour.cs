@@ -1,5 +1,4 @@
 using UnityEngine;
-using P31RestKit;
 
 /// <summary>
 /// These behaviours sit on animator states. Each one looks up a controller on the animator's object

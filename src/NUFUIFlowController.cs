@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using P31RestKit;
 
 /// <summary>
 /// Runs step definitions on step changes and screen entry and exit. Keeps GloballyDisabledButtons

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using P31.Utils;
 using UnityEngine;
 using MelriLor.PCubed;
 using MelriLor.PCubed.Services;
@@ -198,7 +197,7 @@ public class PCubedMessageReceiver : PersistentObjectComponent<PCubedMessageRece
                             {
                                 gameMessageType = GameMessageType.EventAnnouncement;
 
-                                GameMessage leaderboardAnnouncement = new GameMessage( message, GameMessageType.LeaderboardAnnouncement );
+                                GameMessage leaderboardAnnouncement = new GameMessage( message, GameMessageType.LeaderboardAnnouncement, string.Empty, string.Empty );
                                 allgameMessages.Add(leaderboardAnnouncement);
                             }
                         }

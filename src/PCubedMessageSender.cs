@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using P31.Utils;
 using UnityEngine;
 using MelriLor.PCubed;
 using Inbox;

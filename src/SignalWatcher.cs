@@ -53,7 +53,7 @@ public class SignalWatcher
     /// An existing signal keeps its first maximum; the numSignals argument is ignored. It resets on
     /// each wait, which drops earlier activations.
     /// </summary>
-    public IEnumerator Wait(string name, int numSignals)
+    public IEnumerator Wait(string name, int numSignals = 1)
     {
         Signal waitSignal = null;
         if(!Signals.TryGetValue(name, out waitSignal))

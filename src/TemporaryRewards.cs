@@ -1,5 +1,4 @@
 using UnityEngine;
-using Fabric;
 
 /// <summary>
 /// Holds reward counters and level-up results for the current battle, plus totals gathered across

@@ -1,7 +1,5 @@
 using UnityEngine;
 using Data;
-using Game;
-using MelriLor;
 
 public class UGUITestContentClipper : MonoBehaviour
 {

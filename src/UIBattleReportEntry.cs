@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Data;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.UI;
 
 public class UIBattleReportEntry : MonoBehaviour

@@ -19,6 +19,22 @@ public class UILeaderboardEntry : MonoBehaviour
 	[SerializeField] protected GameObject m_stripes02;
 	[SerializeField] protected GameObject m_gleam;
 	[SerializeField] protected GameObject m_particles;
+	[SerializeField] protected Text m_scoreLabel;
+	[SerializeField] protected Text m_nameLabel;
+
+	/// <summary>
+	/// Plain form without a colour scheme: name, rank, score and prize tier into their labels.
+	/// </summary>
+	public void Populate(string name, long rank, long score, int prize_tier)
+	{
+		m_nameLabel.text = name;
+		m_rank.GetComponent<Text>().text = "#" + rank.ToString("N0");
+		m_scoreLabel.text = score.ToString("N0");
+		if (m_prizeTierText != null)
+		{
+			m_prizeTierText.text = (prize_tier + 1).ToString("N0"); //prize tier is 0 based on server, +1 for UI
+		}
+	}
 
 	public void Populate(string name, long rank, long score, int prize_tier, LeaderboardDisplaySettings.PopulationData displayData)
 	{

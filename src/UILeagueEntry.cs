@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-using MelriLor.UI;
-using MelriLor.Core.View;
 
 using Data;
 

@@ -1,9 +1,7 @@
 using MelriLor.PCubed;
-using MelriLor.PCubedLive.Profile;
 using UnityEngine;
 using UnityEngine.UI;
 using Data;
-using UPrefs;
 
 /// <summary>
 /// Update the matchmaking entry UI for a found opponent in BattlePreview.cs

@@ -18,7 +18,7 @@ public class UIPopupManager : MonoBehaviour
 
 	void Start()
 	{	
-		Popups = new Dictionary<string, PopupOnTop>();
+		UIPopupManager.Popups = new Dictionary<string, PopupOnTop>();
 
 		var UIRoot = GetComponent<UIRoot>();
 		// Passing true includes inactive popups, which is needed since hidden popups are usually

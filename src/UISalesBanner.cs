@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using P31.Utils;
 using UnityEngine;
 using Inbox;
 using Data;

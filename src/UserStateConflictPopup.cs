@@ -1,4 +1,3 @@
-using P31.Net;
 using Profile;
 using System;
 using UnityEngine;

@@ -28,7 +28,28 @@ namespace Data
         #region Properties
         private Dictionary<Type, DatabaseContainer> DataContainers
         { get; set; }
+
+        /// <summary>
+        /// Fixed names shared by the game, such as the audio bank names.
+        /// </summary>
+        public readonly ConstantNames Constants = new ConstantNames();
         #endregion /Properties
+
+        /// <summary>
+        /// Fixed names shared by the game.
+        /// </summary>
+        public class ConstantNames
+        {
+            /// <summary>
+            /// Names of the audio banks.
+            /// </summary>
+            public class AudioPoolNames
+            {
+                public readonly string UIAudio = "UIAudio";
+            }
+
+            public readonly AudioPoolNames AudioPool = new AudioPoolNames();
+        }
 
         private Database()
         {

@@ -151,7 +151,7 @@ public class GameMessage : IComparable
             Text = stringTable.TranslateWithParameter("ID_ENERGY_REWARD_TOKEN_GIFT_MESSAGE", m_pCubedMessage.Data["Name"]);
 			ButtonText = stringTable.Translate("ID_ENERGY_REWARD_TOKEN_GIFT_BUTTON");
 		}
-		else if (Type.IsLTEMessage())
+		else if (Inbox.GameMessageTypeExt.IsLTEMessage(Type))
 		{
 			// For LTE types, Title and Text hold string table keys that are translated in place.
 			Title = stringTable.Translate(Title);
@@ -787,7 +787,7 @@ public class GameMessage : IComparable
 	public void ShowFacebookLogin()
 	{
 		// No analytics required here.
-		FacebookUpSellHandler.BringInUpsell(FacebookUpSellHandler.Invoker.User);
+		FacebookUpSellHandler.BringInUpsell(FacebookUpSellHandler.Invoker.User, null);
 		UIPopupManager.ShowPopup("FacebookNUF");
 	}
 

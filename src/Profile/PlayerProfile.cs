@@ -41,6 +41,16 @@ namespace Profile
         /// </summary>
         public static int NumMonsters { get { return 4; } }
 
+        /// <summary>
+        /// Cards in a full deck; a saved deck of any other length is rejected.
+        /// </summary>
+        public static int MaxDeckSize { get { return 12; } }
+
+        /// <summary>
+        /// The hand skill table, where the skills of equipped cards are looked up.
+        /// </summary>
+        public static Data.HandSkillData EquippedHandSkillsLookup { get { return Data.Database.Instance.GetData<Data.HandSkillData>(); } }
+
         public static ProfileCardCollection AttackCards
         {
             get { return Instance.m_attackCards; }

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using MelriLor.Core.Storage;
-using MelriLor.Core.Coordinator;
 
 namespace Profile
 {

@@ -106,7 +106,7 @@ namespace MelriLor.Store
 
 				if (!string.IsNullOrEmpty(json))
 				{
-					var obj = MelriLor.Core.Json.Deserialize(json);
+					var obj = MelriLor.Core.JSON.Deserialise(json);
 
 					if (obj != null)
 					{

@@ -1,0 +1,11 @@
+/// <summary>
+/// Kind of a reward.
+/// </summary>
+public enum RewardType
+{
+    AttackCard,
+    DefenseCard,
+    Energy,
+    Tokens,
+    PremiumCurrency
+}
