@@ -61,6 +61,11 @@ public class FacebookLogin : MonoBehaviour
         {
             DoCheckForPermissions(null);
         }
+        else if (success)
+        {
+            // The server sign-in does not log the Facebook manager in, so it logs in here too.
+            FacebookManager.Instance.Login(DoCheckForPermissions);
+        }
         else
         {
             LoginFailure();

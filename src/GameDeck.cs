@@ -322,6 +322,8 @@ public abstract class GameDeck : MonoBehaviour
 				yield return StartCoroutine(SignalWatcher.Wait("OnCatchupActivated"));
 			}
 		}
+
+		Utilities.InvokeEndOfFrame(GameContext.Instance.Controller, "OnCatchupsActivated");
 	}
 
 	public void OnCatchupActivated()
@@ -520,7 +522,7 @@ public abstract class GameDeck : MonoBehaviour
 			}
 		}
 
-		Utilities.InvokeEndOfFrame(GameContext.Instance.Controller, "OnCombustTicked");
+		Utilities.InvokeEndOfFrame(GameContext.Instance.Controller, "OnCardCombustAnimationFinished");
 	}
 
 	public void OnCombustTicked()

@@ -12,9 +12,9 @@ public class GameDefenseDeck : GameDeck
         GameContext.Instance.DefenseDeck = this;
 
         // Check for 0 card error state
-        List<int> defenseCards = GameDeckCardManager.DefenseCards;
+        List<int> defenseCards = new List<int>(GameDeckCardManager.DefenseCards);
         // Any deck with fewer than 12 cards, not only an empty one, is topped up to 12 with random
-        // picks; the indices are appended to the manager's own list.
+        // picks; the indices go to a copy, so the profile's or opponent's list stays as it is.
         if(defenseCards.Count < 12)
         {
             Data.DefenseCardData defenseCardData = Data.Database.Instance.GetData<Data.DefenseCardData>();

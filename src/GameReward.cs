@@ -103,11 +103,11 @@ public class GameReward : IComparable
         CardID = cardID;
         AttackCardData toCharacterSheetData = Database.Instance.GetData<AttackCardData>();
         DefenseCardData controlCharacterSheetData = Database.Instance.GetData<DefenseCardData>();
-        // Looks the card up in the table that matches the type; it relies on the table indexer to
-        // handle an ID out of range.
+        // Looks the card up in the table that matches the type; an ID out of range leaves Card
+        // null, for Validate to refuse.
         if (Type == RewardType.AttackCard)
-            Card = toCharacterSheetData[CardID];
+            Card = CardID >= 0 && CardID < toCharacterSheetData.Count ? toCharacterSheetData[CardID] : null;
         else
-            Card = controlCharacterSheetData[CardID];
+            Card = CardID >= 0 && CardID < controlCharacterSheetData.Count ? controlCharacterSheetData[CardID] : null;
     }
 }

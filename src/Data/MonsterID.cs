@@ -1,13 +1,14 @@
 namespace Data
 {
     /// <summary>
-    /// Monster identifier; the value equals MonsterData's MonsterID (its row index).
+    /// Monster identifier; the value equals MonsterData's MonsterID (its row index), in the order
+    /// AnalyticsManager.OnMonsterUnlocked names them.
     /// </summary>
     public enum MonsterID
     {
-        Boathead = 0,
-        Ferocious = 1,
-        Reginald = 2,
-        Shigoto = 3
+        Ferocious = 0,
+        Shigoto = 1,
+        Boathead = 2,
+        Reginald = 3
     }
 }

@@ -2,7 +2,8 @@ namespace Inbox
 {
     /// <summary>
     /// Kind of a message sent through the server, written as an integer in the message data.
-    /// The last value is also the protocol version: messages of a higher version are dropped.
+    /// PCubedMessageTypeVersion is the message format version written with each message: the
+    /// inbox's own version (InboxManager.CurrentMessageVersion), as the inbox drops higher ones.
     /// </summary>
     public enum PCubedMessageType
     {
@@ -18,7 +19,7 @@ namespace Inbox
         PCubedBattleReport = 9,
         PCubedEnergyReward = 10,
         PCubedForcedCloudSave = 11,
-        /// <summary>Protocol version (and count of the kinds).</summary>
-        PCubedMessageTypeVersion = 12
+        /// <summary>Message format version, not a kind.</summary>
+        PCubedMessageTypeVersion = 3
     }
 }

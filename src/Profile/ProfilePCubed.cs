@@ -384,6 +384,7 @@ namespace Profile
                 this.HasFacebookReward = pcubedProfile.TryGetData<bool>(FacebookRewardKey);
                 this.ClaimedFacebookReward = pcubedProfile.TryGetData<bool>(FacebookClaimedKey);
                 this.ForceSaveUserState = pcubedProfile.TryGetData<bool>(KeyForceSaveUserState);
+                this.SecurityScore = pcubedProfile.TryGetData<int>(SecurityKey);
             }
 
             Log.Debug("Loading ReadPersistentMessages");

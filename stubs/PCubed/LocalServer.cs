@@ -65,6 +65,14 @@ namespace MelriLor.PCubed
             return account.ID;
         }
 
+        /// <summary>Links a user to a Facebook id and name, as if it had signed in with Facebook elsewhere (stand-in only).</summary>
+        public void LinkFacebook(long userID, string facebookID, string name)
+        {
+            m_state.Accounts[userID].FacebookID = facebookID;
+            m_state.Accounts[userID].Name = name;
+            Save();
+        }
+
         /// <summary>Sets a user's score on a leaderboard.</summary>
         public void SetScore(string leaderboard, long userID, long score)
         {

@@ -128,7 +128,8 @@ namespace MelriLor.PCubed.Tasks
                 next(true);
                 return;
             }
-            FB.Login(string.Empty, result => next(FB.IsLoggedIn));
+            // The sign-in asks for the friends its Friends step reads.
+            FB.Login("user_friends", result => next(FB.IsLoggedIn));
         }
 
         private static void FacebookLink(ServerTaskMachine machine, Action<bool> next)

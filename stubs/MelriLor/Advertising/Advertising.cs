@@ -157,5 +157,11 @@ namespace MelriLor.Advertising
                 s_instance = this;
             }
         }
+
+        /// <summary>Starts the registered providers' sessions, as the library does once it is running.</summary>
+        private void Start()
+        {
+            StartSession();
+        }
     }
 }

@@ -125,16 +125,19 @@ namespace UnityEngine
         /// <summary>Adds a component of the type (its [RequireComponent] types first); Awake/OnEnable run at once when active.</summary>
         public Component AddComponent(Type componentType)
         {
+            // Types being added on this object are not added again (two types requiring each other).
+            m_adding.Add(componentType);
             foreach (RequireComponent rc in componentType.GetCustomAttributes(typeof(RequireComponent), true))
             {
                 foreach (Type required in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
                 {
-                    if (required != null && GetComponent(required) == null)
+                    if (required != null && GetComponent(required) == null && !m_adding.Contains(required))
                     {
                         AddComponent(required);
                     }
                 }
             }
+            m_adding.Remove(componentType);
             if (typeof(Transform).IsAssignableFrom(componentType))
             {
                 return ReplaceTransform(componentType);
@@ -149,6 +152,8 @@ namespace UnityEngine
             }
             return c;
         }
+
+        private readonly List<Type> m_adding = new List<Type>();
 
         internal void Attach(Component c)
         {

@@ -172,7 +172,7 @@ namespace UnityEngine
                         {
                             return AsType(LoadFile(file, typeof(TextAsset)), type);
                         }
-                        asset = Cloner.ReadScriptableObject(doc.RootElement, type, Path.GetFileNameWithoutExtension(file));
+                        asset = Cloner.ReadScriptableObject(doc.RootElement, type, Path.GetFileNameWithoutExtension(file), so => s_loaded[key] = so);
                     }
                 }
                 if (asset == null)

@@ -1,0 +1,59 @@
+using MelriLor.Core.Storage;
+using MelriLor.PCubed;
+using Start;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Job 2: the boot logs in on the server, loads the payload, gets the announcement and goes online; or goes offline.
+    /// </summary>
+    [Collection("Engine")]
+    public class Job02BootTests
+    {
+        [Fact]
+        public void BootLoginAndGoOnline()
+        {
+            Harness.Fresh();
+            int online = 0;
+            OnlineState.OnPCubedGameOnline += () => online++;
+            Assert.True(GameScenes.Boot(3000));
+
+            Assert.True(PersistentObjectComponent<MCTPCubedManager>.Instance.LoggedIn);
+            long id = Profile.PlayerProfile.PCubed.PCubedID;
+            Assert.True(id > 0);
+            DictionaryValue stored;
+            Assert.True(KeyValueStorage.TryGetKeyValue("PCubedUser", out stored));
+            OnlineState state = OnlineState.Instance;
+            Assert.True(state.IsPayloadLoaded());
+            Assert.Equal(LocalServer.Current.CurrentLeaderboardName, state.CurrentLeaderboardName);
+            Assert.True(state.IsGameOnline());
+            Assert.Equal(1, online);
+            Assert.Equal("MainMenu", Application.loadedLevelName);
+            Assert.True(GameObject.FindGameObjectWithTag("UIRoot").GetComponent<Animator>().IsTriggerSet("pcubed_loading"));
+
+            // A restart on the same device logs in again with the stored user.
+            string folder = Application.persistentDataPath;
+            Engine.Quit();
+            Harness.Fresh();
+            Application.SetPersistentDataPath(folder);
+            KeyValueStorage.Reload();
+            Assert.True(GameScenes.Boot(3000));
+            Assert.Equal(id, Profile.PlayerProfile.PCubed.PCubedID);
+        }
+
+        [Fact]
+        public void BootGoesOfflineWhenServerNeverReady()
+        {
+            Harness.Fresh();
+            GameScenes.Server.ServerAvailable = false;
+            Assert.False(GameScenes.Boot(3000));
+
+            Assert.False(PersistentObjectComponent<MCTPCubedManager>.Instance.LoggedIn);
+            Assert.False(OnlineState.Instance.IsGameOnline());
+            Assert.True(Time.realtimeSinceStartup >= 30f);
+            Assert.True(GameObject.FindGameObjectWithTag("UIRoot").GetComponent<Animator>().IsTriggerSet("pcubed_loading"));
+        }
+    }
+}

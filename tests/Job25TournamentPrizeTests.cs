@@ -1,0 +1,107 @@
+using System.Linq;
+using Inbox;
+using MelriLor.PCubed;
+using Profile;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Job 25: reward tiers and tournament expiry from the server's announcement; the prize claimed at the tournament's end.
+    /// </summary>
+    [Collection("Engine")]
+    public class Job25TournamentPrizeTests
+    {
+        /// <summary>The TournamentPrizes panel under the UIRoot's Popups as the scene holds it (texts in rows, groups, art blank).</summary>
+        private static TournamentPrizes PrizePanel()
+        {
+            GameObject go = OnlineUI.Child(OnlineUI.Popups, "TournamentPrizes", false);
+            TournamentPrizes prizes = go.AddComponent<TournamentPrizes>();
+            foreach (string text in new[] { "m_textTrophyRank", "m_textDivider", "m_textTier", "m_cardCount", "m_chanceOfText" })
+            {
+                OnlineUI.Set(prizes, text, OnlineUI.Text(go, text));
+            }
+            foreach (string text in new[] { "m_textPremiumCurrency", "m_textTokens", "m_textEnergy", "m_textCurrencyOnlyPC", "m_textCurrencyOnlyTokens", "m_textCurrencyOnlyEnergy" })
+            {
+                OnlineUI.Set(prizes, text, OnlineUI.Text(OnlineUI.Child(go, text + "Row"), text));
+            }
+            foreach (string image in new[] { "m_prizeTierImage", "m_tierRibbonLeft", "m_tierRibbonRight", "m_ribbonLeft", "m_ribbonRight", "m_border" })
+            {
+                OnlineUI.Set(prizes, image, OnlineUI.Add<Image>(go, image));
+            }
+            foreach (string node in new[] { "m_chanceOfDiamond", "m_chanceOfGold", "m_chanceOfSilver", "m_chanceOfBronze", "m_CardsLayoutGroup", "m_Card1", "m_Card2",
+                "m_cardRewardLayoutGroup", "m_currencyOnlyRewardGroup", "m_gachaCardPack", "m_gachaMaskGroup" })
+            {
+                OnlineUI.Set(prizes, node, OnlineUI.Child(go, node));
+            }
+            go.SetActive(true);
+            return prizes;
+        }
+
+        [Fact]
+        public void TournamentPrizes()
+        {
+            Assert.True(Harness.Boot());
+            long me = PlayerProfile.PCubed.PCubedID;
+            RewardTierManager tiers = RewardTierManager.Instance;
+            Assert.True(tiers.RewardTiersReady);
+            Assert.Equal(3, tiers.CurrentLeagueRewards.Count);
+            Assert.Equal(1, tiers.GetRewardTierNumber(5));
+            Assert.Equal(2, tiers.GetRewardTierNumber(5000));
+            Assert.StartsWith("167:", TournamentTimer.Instance.GetTimeUntilTournamentEnd());
+
+            // The player tops the board when the tournament ends; the prize message arrives with the next poll.
+            string board = LocalServer.Current.CurrentLeaderboardName;
+            LocalServer.Current.SetScore(board, me, 2000);
+            LocalServer.Current.SetScore(board, LocalServer.Current.AddUser("SECOND", null, 0), 1500);
+            LocalServer.Current.EndTournament();
+            OnlineUI.PassMinutes(6);
+            GameMessage prize = InboxManager.Instance.GameMessages.First(m => m.Type == GameMessageType.LeaderboardReward);
+            Assert.NotEqual(board, OnlineState.Instance.CurrentLeaderboardName);
+
+            TournamentPrizes panel = PrizePanel();
+            int tokens = PlayerProfile.Tokens.Current;
+            int currency = PlayerProfile.Currency.Current;
+            int cards = PlayerProfile.AttackCards.Inventory.Cards.Count + PlayerProfile.DefenseCards.Inventory.Cards.Count;
+            prize.ApplyEffect();
+            Assert.True(OnlineUI.Flow.IsTriggerSet("inbox_reward.enter"));
+            Assert.Equal("#1", ((Text)typeof(TournamentPrizes).GetField("m_textTrophyRank", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(panel)).text);
+
+            panel.OnClaimPrizes();
+            Engine.RunFrames(5);
+            Assert.Equal(tokens + 500, PlayerProfile.Tokens.Current);
+            Assert.Equal(currency + 20, PlayerProfile.Currency.Current);
+            Assert.Equal(cards + 3, PlayerProfile.AttackCards.Inventory.Cards.Count + PlayerProfile.DefenseCards.Inventory.Cards.Count);
+            Assert.Equal(1, PlayerProfile.PCubed.TopTierCount);
+            Assert.NotNull(InboxManager.Instance.GameMessages.FirstOrDefault(m => m.Type == GameMessageType.TopTierBragging));
+            Assert.True(prize.IsRead);
+
+            // The prize cannot be claimed twice.
+            panel.OnClaimPrizes();
+            Engine.RunFrames(5);
+            Assert.Equal(tokens + 500, PlayerProfile.Tokens.Current);
+        }
+
+        [Fact]
+        public void AnnouncementWithOneLeagueIsNotReady()
+        {
+            Assert.True(Harness.Boot());
+            RewardTierManager tiers = RewardTierManager.Instance;
+            var one = new System.Collections.Generic.List<object>
+            {
+                new System.Collections.Generic.Dictionary<string, object>
+                {
+                    { "partition", 1L }, { "min_rank", 1L }, { "max_rank", 10L },
+                    { "rewards", new System.Collections.Generic.List<object> { new System.Collections.Generic.Dictionary<string, object> { { "items", new System.Collections.Generic.List<object> { new System.Collections.Generic.Dictionary<string, object> { { "data", "{\"Currency\":\"t:100\"}" } } } } } } },
+                },
+            };
+
+            tiers.SetRewardTiers(one);
+
+            Assert.False(tiers.RewardTiersReady);
+            Assert.Equal(0, tiers.GetRewardTierNumber(50));
+        }
+    }
+}

@@ -1,0 +1,111 @@
+using Profile;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using State = BattleController.State;
+using Step = Profile.ProfileNUF.NUFStep;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Job 29: a tutorial battle is tuned by its NUF settings, paused by the tutorial's blocking
+    /// popup, and ends with the settings' fixed rewards instead of a match result; the NUF moves on.
+    /// </summary>
+    [Collection("Engine")]
+    public class Job29NUFBattleTests
+    {
+        private static NUFBattleAction Action(State state, string text, string button)
+        {
+            return new NUFBattleAction
+            {
+                BattleState = state,
+                Text = text,
+                PopupOptions = new NUFPopup.PopupOptions { Button = button },
+                PointyFingerOptions = new NUFPointyFinger.FingerOptions(),
+                TriggerButtons = new GameObject[0],
+                EnabledButtons = new GameObject[0],
+                HiddenObjects = new GameObject[0],
+            };
+        }
+
+        /// <summary>The battle scene's NUF controller and results screen, with the first battle's steps.</summary>
+        private static void Tutorial(BattleStage s, out NUFBattleFlowController nuf, out GameObject ok, out BattleResults results)
+        {
+            nuf = s.Root.GetComponentInChildren<NUFBattleFlowController>(true);
+            nuf.DefenseDeckAI = nuf.gameObject.AddComponent<NUFDefenseDeckAI>();
+            ok = CardScreens.Child(nuf.Popup, "OK");
+            ok.AddComponent<Button>();
+            nuf.Definitions = new[]
+            {
+                new NUFBattleStepDefinition { NUFStep = Step.FirstBattle, Screen = nuf.transform, Actions = new[] { Action(State.MonsterSelectAction, "Pick a card", "OK"), Action(State.GameOverWin, null, null) } },
+                new NUFBattleStepDefinition { NUFStep = Step.FirstBattleResults, Screen = nuf.transform, Actions = new NUFBattleAction[0] },
+            };
+            GameObject flow = CardScreens.Child(s.Root, "BattleUI");
+            flow.AddComponent<BattleUIFlowController>().Results = CardScreens.Child(flow, "Results");
+            GameObject go = flow.GetComponent<BattleUIFlowController>().Results;
+            go.AddComponent<Animator>();
+            results = go.AddComponent<BattleResults>();
+            results.LevelUpRondel = Job13MonsterLevelUpTests.Rondel(go);
+            results.ExperienceReward = CardScreens.Child(go, "Xp").AddComponent<Text>();
+            results.GatchaNew = CardScreens.Child(go, "Tokens").AddComponent<Text>();
+            results.PopulationGroup = CardScreens.Child(go, "PopulationGroup");
+            results.WinContainer = CardScreens.Child(go, "Win");
+            results.LoseContainer = CardScreens.Child(go, "Lose");
+            results.Background = CardScreens.Child(go, "Background").AddComponent<Image>();
+        }
+
+        [Fact]
+        public void TutorialBattles()
+        {
+            Assert.True(Harness.Boot());
+            Job28NUFFlowTests.AdvanceTo(Step.FirstBattle);
+            int tokens = PlayerProfile.Tokens.Current;
+            ProfileMonster monster = PlayerProfile.Monster;
+            NUFBattleFlowController nuf = null;
+            GameObject ok = null;
+            BattleResults results = null;
+            BattleStage stage = BattleStage.Build(s => Tutorial(s, out nuf, out ok, out results));
+            stage.Tap = i => i.CalculateAccuracy() >= 1f;
+            NUFPopup popup = nuf.Popup.GetComponent<NUFPopup>();
+            HealthComponent city = stage.Context.City.GetComponent<HealthComponent>();
+
+            // The tutorial's city and its blocking popup: the battle waits for the popup's button.
+            Assert.True(stage.Play(() => popup.Visible, x => { }, 1000));
+            Assert.Equal(60, city.MaxHealth);
+            Assert.Equal("Pick a card", popup.Text);
+            stage.Play(() => false, x => { }, 30);
+            Assert.Equal(State.MonsterSelectAction, stage.Controller.CurrentState);
+            Assert.True(popup.Visible);
+            nuf.Advance(ok);
+            Assert.False(popup.Visible);
+            Engine.RunFrame();
+            Job09BattleTests.FirstCard(stage);
+
+            // Won: the fixed rewards, no match submitted, and the tutorial moves past the results.
+            Assert.True(stage.Play(() => PlayerProfile.NUF.CurrentStep == Step.GiftPremiumCurrency, Job09BattleTests.FirstCard, 4000));
+            Assert.Equal(State.GameOverWin, stage.Controller.CurrentState);
+            Assert.Equal(tokens + 100, PlayerProfile.Tokens.Current);
+            Assert.Equal(50, monster.Exp);
+            Assert.Equal("+50 XP", results.ExperienceReward.text);
+            Assert.False(MatchResults.Instance.ResultsSuccess || MatchResults.Instance.ResultsFailed);
+        }
+
+        [Theory]
+        [InlineData(Step.FirstBattle, 60, false)]
+        [InlineData(Step.SecondBattle, 90, true)]
+        public void EachTutorialBattleIsTunedByItsSettings(Step step, int cityHealth, bool extras)
+        {
+            Assert.True(Harness.Boot());
+            Job28NUFFlowTests.AdvanceTo(step);
+            BattleStage stage = BattleStage.Build(s => s.Root.GetComponentInChildren<NUFBattleFlowController>(true).DefenseDeckAI = s.Root.AddComponent<NUFDefenseDeckAI>());
+            Assert.True(stage.Play(() => stage.Controller.CurrentState == State.MonsterSelectAction || stage.Controller.CurrentState == State.CitySelectAction, x => { }, 1000));
+
+            Assert.Equal(State.MonsterSelectAction, stage.Controller.CurrentState);
+            Assert.Equal(cityHealth, stage.Context.City.GetComponent<HealthComponent>().CurrentHealth);
+            Assert.Equal(extras, stage.Context.CriticalHitManager.Enabled);
+            Assert.Equal(extras, stage.Context.MegazonePointManager.Enabled);
+            Assert.False(stage.Interactions.InteractionToggle.activeSelf);
+            Assert.IsType<NUFDefenseDeckAI>(stage.Context.DefenseDeck.AI);
+        }
+    }
+}
