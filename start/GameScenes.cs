@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using MelriLor.Advertising.Providers.Upsight;
 using MelriLor.PCubed;
+using MelriLor.Store;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -37,10 +39,9 @@ namespace Start
             Application.RegisterLevel("Battle", BuildBattle);
         }
 
-        /// <summary>Registers everything, loads the Launch level and runs frames until the game goes online or offline (or maxFrames ran); returns whether it is online.</summary>
+        /// <summary>Loads the Launch level (RegisterAll must have run) and runs frames until the game goes online or offline (or maxFrames ran); returns whether it is online.</summary>
         public static bool Boot(int maxFrames)
         {
-            RegisterAll();
             s_online = false;
             s_offline = false;
             OnlineState.OnPCubedGameOnline += OnOnline;
@@ -114,6 +115,11 @@ namespace Start
 
             go.AddComponent<TemporaryRewards>();
             go.AddComponent<AnalyticsManager>();
+            // The analytics providers register themselves with Analytics when enabled.
+            Kontagent kontagent = go.AddComponent<Kontagent>();
+            kontagent.AndroidSettings = new Kontagent.KontagentSettings { ProductionKey = "kontagent-key" };
+            kontagent.iOSSettings = new Kontagent.KontagentSettings();
+            go.AddComponent<Omniture>();
             go.AddComponent<InboxManager>();
             go.AddComponent<Test.SoakTestRunner>().TestObjects = new GameObject[0];
             go.AddComponent<CurrentMatch>();
@@ -124,6 +130,11 @@ namespace Start
             go.AddComponent<BattleReportManager>();
             go.AddComponent<DailyCardManager>();
             go.AddComponent<AdvertisingManager>();
+            Upsight upsight = go.AddComponent<Upsight>();
+            upsight.UpsightSettingsAndroid = new Upsight.UpsightSettings { AppToken = "upsight-token", AppSecret = "upsight-secret" };
+            // Slot 0 is the start screen's, slot 1 the leaderboards'.
+            upsight.UpsightSettingsAndroid.AdPlacementIds.AddRange(new[] { "start_slot", "leaderboard_slot" });
+            go.AddComponent<MelriLor.Advertising.Providers.Fyber.Fyber>();
             go.AddComponent<MatchResults>();
             go.AddComponent<RewardHandler>();
             PrizeTierTextures prizes = go.AddComponent<PrizeTierTextures>();
@@ -138,6 +149,12 @@ namespace Start
             go.AddComponent<TournamentTimer>();
             go.AddComponent<SecurityScore>();
             go.AddComponent<MCTStoreManager>();
+            // The shipped products load by path; ProductCatalogueConfig (beside PCubedManager) downloads the remote catalogue.
+            ProductCatalogue catalogue = ScriptableObject.CreateInstance<ProductCatalogue>();
+            catalogue.Products.Add(new ResourcesObject { ResourcePath = "Store/PCPackSmall" });
+            go.AddComponent<StoreManager>().Catalogue = catalogue;
+            go.AddComponent<ProductCatalogueConfig>();
+            go.AddComponent<AndroidBackButton>();
             go.AddComponent<ProfileAutosave>();
             go.AddComponent<CumulativeRewards>();
             CacheManager caches = go.AddComponent<CacheManager>();
@@ -174,7 +191,7 @@ namespace Start
             go.SetActive(true);
         }
 
-        /// <summary>The MainMenu level: the object tagged UIRoot (UIRoot, Animator, Scenes/Popups children, LoadingBootstrap) and OnEnterMainMenu.</summary>
+        /// <summary>The MainMenu level: the object tagged UIRoot (UIRoot, Animator, Scenes/Popups children, LoadingBootstrap), OnEnterMainMenu, and the objects tagged ErrorPopup and InputShield.</summary>
         public static void BuildMainMenu()
         {
             GameObject root = new GameObject("UIRoot");
@@ -202,6 +219,23 @@ namespace Start
             enter.NUFUIFlowController = nuf;
 
             Child(root, "LoadingBootstrap", true).AddComponent<LoadingBootstrap>();
+
+            // The objects PopupHandler and InputShield find by tag.
+            GameObject error = Child(ui.PopupsOverFrame.gameObject, "ErrorPopup", true);
+            error.tag = "ErrorPopup";
+            error.AddComponent<Text>();
+            error.AddComponent<Animator>();
+            ErrorMessage popup = error.AddComponent<ErrorMessage>();
+            popup.ErrorText = TextChild(error, "ErrorText");
+            popup.HeaderText = TextChild(error, "HeaderText");
+            popup.LoadingSpinner = Child(error, "LoadingSpinner", true);
+            popup.LoadingSpinner.AddComponent<Animator>();
+            popup.CloseButton = Child(error, "CloseButton", true);
+            popup.GraphicsObject = Child(error, "Graphics", false);
+            popup.PCubedID = Child(error, "PCubedID", true);
+            GameObject shield = Child(root, "InputShield", true);
+            shield.tag = "InputShield";
+            shield.AddComponent<Image>().enabled = false;
             root.SetActive(true);
         }
 
@@ -225,6 +259,13 @@ namespace Start
             GameObject go = new GameObject(name);
             go.transform.SetParent(parent.transform, false);
             go.SetActive(active);
+            return go;
+        }
+
+        private static GameObject TextChild(GameObject parent, string name)
+        {
+            GameObject go = Child(parent, name, true);
+            go.AddComponent<Text>();
             return go;
         }
 

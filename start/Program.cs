@@ -12,6 +12,7 @@ namespace Start
         /// <summary>Boots the game and reports its online state.</summary>
         public static int Main(string[] args)
         {
+            GameScenes.RegisterAll();
             bool online = GameScenes.Boot(MaxFrames);
             // The engine sends OnApplicationQuit as the program ends (the game saves its profile then).
             UnityEngine.Engine.Quit();

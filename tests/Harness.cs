@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using MelriLor.Analytics;
+using MelriLor.Core;
 using MelriLor.Core.Storage;
 using MelriLor.PCubed;
 using Start;
@@ -17,8 +18,8 @@ namespace Game.Tests
     {
         /// <summary>
         /// Resets the process-wide state as a new install would have it: the engine (objects, time, levels), a new empty
-        /// save folder, the PCubed client and server clock, billing, analytics, the game's static events and lazy
-        /// singletons; then registers the scenes and the persistent objects prefab (nothing is loaded yet).
+        /// save folder, the PCubed client and server clock, billing, analytics, the Java call log, Facebook, the game's static
+        /// events, lazy singletons and session statics; then registers the scenes and the persistent objects prefab (nothing is loaded yet).
         /// </summary>
         public static void Fresh()
         {
@@ -35,6 +36,9 @@ namespace Game.Tests
                 Analytics.Unregister(provider);
             }
             Analytics.SentEvents.Clear();
+            AndroidJavaObject.Calls.Clear();
+            AndroidJavaObject.Answers.Clear();
+            FB.Reset();
             typeof(Engine).GetField("LogMessage", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
             Assembly game = typeof(PersistentObjects).Assembly;
             foreach (Type type in game.GetTypes().Where(t => !t.ContainsGenericParameters))
@@ -58,6 +62,9 @@ namespace Game.Tests
             NUFBattleSettingsManager.Instance.ExitBattle();
             SceneLoaderMemory.LastScene = null;
             SceneLoaderMemory.NextScene = null;
+            // Session values of the game's own statics: no security flags yet, the device connected.
+            Parameters.SecurityScore = 0;
+            NetworkState.SetCurrentState(NetworkState.Status.Online);
             GameScenes.Server = new ConnectionConfig();
             GameScenes.RegisterAll();
         }

@@ -26,11 +26,6 @@ namespace Game.Tests
             bool found = false;
             service.FindMatches(OnlineState.Instance.CurrentLeaderboardName, PlayerProfile.Level.Health, (e, rank, score) => found = true);
             Assert.True(Engine.RunUntil(() => found, 300));
-            // The persistent objects prefab holds a ButtonTrigger beside CurrentMatch.
-            if (CurrentMatch.Instance.GetComponent<ButtonTrigger>() == null)
-            {
-                CurrentMatch.Instance.gameObject.AddComponent<ButtonTrigger>();
-            }
             CurrentMatch.Instance.SetCurrentMatch(service.CurrentMatches.First(m => m.OpponentID == opponent));
             Assert.True(Engine.RunUntil(() => CurrentMatch.Instance.OpponentUserState != null, 300));
             return opponent;

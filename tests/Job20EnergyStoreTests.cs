@@ -101,7 +101,6 @@ namespace Game.Tests
             long friendID = LocalServer.Current.AddUser("Buddy", null, 1);
             LocalServer.Current.LinkFacebook(friendID, "200", "Buddy Friend");
             FB.LocalUser.Friends.Add(new FacebookLocalUser { Id = "200", Name = "Buddy Friend" });
-            FB.SaveLocalUser();
             EnergyStore store = OpenStore(true);
             Assert.True(store.BottomBoxConnectButton.activeSelf);
 

@@ -174,7 +174,6 @@ namespace Game.Tests
         public void ASavedStepResumesWhereItCanStartAgain(Step saved, Step resumed)
         {
             Harness.Fresh();
-            GameWorld.PersistentObjects();
             System.Collections.Generic.Dictionary<string, Value> nuf = new System.Collections.Generic.Dictionary<string, Value>();
             nuf["CS"] = (int)saved;
             for (int i = 0; i < PlayerProfile.NUF.NUFEvents.Count; i++)

@@ -19,10 +19,9 @@ namespace Game.Tests
     {
         private int m_ready;
 
-        /// <summary>The NUF Facebook popup's connect button as the scene holds it; the local Facebook user starts signed out.</summary>
+        /// <summary>The NUF Facebook popup's connect button as the scene holds it.</summary>
         private FacebookLogin ConnectButton(FacebookLogin.FBLoginLocation location)
         {
-            FB.Init(null);
             GameObject button = new GameObject("Connect");
             button.AddComponent<ButtonTrigger>();
             FacebookAuthReward reward = button.AddComponent<FacebookAuthReward>();

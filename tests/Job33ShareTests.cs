@@ -54,7 +54,6 @@ namespace Game.Tests
             Engine.LogMessage += logged;
             int shared = 0;
             SocialShare.OnShareComplete = () => shared++;
-            int calls = AndroidJavaObject.Calls.Count;
             string[] before = Directory.GetFiles(Application.temporaryCachePath);
             ProfileMonster monster = PlayerProfile.Monster;
 
@@ -66,6 +65,8 @@ namespace Game.Tests
             Assert.Equal("Level " + monster.Level, populator.Title.text);
             Assert.Equal(monster.Index == 1, populator.LevelShareMonsterFaces[1].activeSelf);
             Assert.Contains("UI/SocialShare/Level", Analytics.SentEvents.Select(e => e.Name));
+            // The Java calls of the share itself (the event above went to Kontagent through Java too).
+            int calls = AndroidJavaObject.Calls.Count;
 
             // The screenshot is taken after the flash, then the chooser is started and the popup closes.
             Assert.True(Engine.RunUntil(() => shared == 1, 120));

@@ -1,9 +1,7 @@
-using System.Collections.Generic;
 using System.Linq;
 using MelriLor.Analytics;
 using MelriLor.Store;
 using Profile;
-using Start;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -19,25 +17,10 @@ namespace Game.Tests
         private const string PackPath = "Store/PCPackSmall";
         private const string StoreId = "pc.small";
 
-        /// <summary>Fresh state with the kept store object and its catalogue, then the boot; returns the pack's button.</summary>
+        /// <summary>The boot, then the shipped pack's button.</summary>
         private static IAPProductPurchase BootWithStore()
         {
-            Harness.Fresh();
-            PCPackStoreProduct pack = ScriptableObject.CreateInstance<PCPackStoreProduct>();
-            pack.Load(new Dictionary<string, object>
-            {
-                { "name", "Small Pack" },
-                { "premiumCurrency", 500L },
-                { "usdPrices", new List<object> { 4.99 } },
-                { "purchasing", new List<object> { new Dictionary<string, object> { { "name", "Regular" }, { "GooglePlay", StoreId } } } },
-            });
-            Resources.Register(PackPath, pack);
-            ProductCatalogue catalogue = ScriptableObject.CreateInstance<ProductCatalogue>();
-            catalogue.Products.Add(new ResourcesObject { ResourcePath = PackPath });
-            GameObject store = new GameObject("StoreManager");
-            store.AddComponent<StoreManager>().Catalogue = catalogue;
-            Object.DontDestroyOnLoad(store);
-            Assert.True(GameScenes.Boot(3000));
+            Assert.True(Harness.Boot());
 
             GameObject button = new GameObject("PackButton");
             button.SetActive(false);

@@ -1,5 +1,5 @@
 using MelriLor.Advertising;
-using MelriLor.Advertising.Providers.Upsight;
+using MelriLor.Advertising.Providers.Fyber;
 using MelriLor.Core;
 using Profile;
 using UnityEngine;
@@ -8,46 +8,23 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The ad network behind a video placement (outside the game; the network's SDK is not present): its video is
-    /// ready at once and shows; the test finishes it as the network would.
-    /// </summary>
-    internal class VideoNetwork : AdvertisingProvider
-    {
-        public NetworkVideo Video;
-
-        public override void StartSession() { }
-        public override void EndSession() { }
-        public override string GetVersion() { return "1"; }
-        public override Banner GetBanner(Banner.AdPosition position) { return null; }
-        public override void CacheInterstitial() { }
-        public override Interstitial GetInterstitial() { return null; }
-        public override void CacheVideo(string placement) { Video = new NetworkVideo { State = Ad.AdState.Ready }; }
-        public override Video GetVideo() { return Video; }
-    }
-
-    /// <summary>A network's video advert: shows when ready.</summary>
-    internal class NetworkVideo : Video
-    {
-        public override bool Show()
-        {
-            State = AdState.Showing;
-            return true;
-        }
-    }
-
-    /// <summary>
     /// Job 35: a watched video gives premium currency up to the view limit; interstitials are gated.
     /// </summary>
     [Collection("Engine")]
     public class Job35AdvertTests
     {
-        private static AdvertEvent BootWithVideo(out VideoNetwork network)
+        private const string VideoAds = "com.fyber.FyberUnityBrandEngageWrapper";
+
+        /// <summary>Boots; the game's Fyber provider is on the persistent objects, where the SDK's messages arrive by name.</summary>
+        private static AdvertEvent BootWithVideo(out GameObject sdkTarget)
         {
             Assert.True(Harness.Boot());
-            network = new GameObject("VideoNetwork").AddComponent<VideoNetwork>();
+            AndroidJavaObject.Calls.Clear();
+            // The device's part: the SDK starts a video when asked.
+            AndroidJavaObject.Answers[VideoAds + ".startEngagement"] = true;
+            sdkTarget = Object.FindObjectOfType<Fyber>().gameObject;
             AdvertEvent advert = new GameObject("WatchVideo").AddComponent<AdvertEvent>();
             advert.OnVideoWatched = new UnityEngine.Events.UnityEvent();
-            PopupScene.InputShield();
             Engine.RunFrame();
             return advert;
         }
@@ -55,20 +32,23 @@ namespace Game.Tests
         [Fact]
         public void WatchVideoForPremiumCurrency()
         {
-            VideoNetwork network;
-            AdvertEvent advert = BootWithVideo(out network);
+            GameObject sdk;
+            AdvertEvent advert = BootWithVideo(out sdk);
             int watched = 0;
             advert.OnVideoWatched.AddListener(() => watched++);
             int before = PlayerProfile.Currency.Current;
 
             advert.WatchVideo();
             Engine.RunFrames(3);
-            Assert.Equal(Ad.AdState.Showing, network.Video.State);
+            Assert.Contains(VideoAds + ".requestOffers", AndroidJavaObject.Calls);
+            sdk.SendMessage("VideoRequestFinished", "true");
+            Engine.RunFrames(3);
+            Assert.Equal(Ad.AdState.Showing, Advertising.GetVideo().State);
+            Assert.Contains(VideoAds + ".startEngagement", AndroidJavaObject.Calls);
             Assert.True(PersistentObjectComponent<AudioManager>.Instance.MuteMusic);
             Assert.True(InputShield.IsInputShieldEnabled());
 
-            network.Video.AwardUser = true;
-            network.Video.State = Ad.AdState.Finished;
+            sdk.SendMessage("VideoStatusChanged", "CLOSE_FINISHED");
             Engine.RunFrames(3);
 
             Assert.Equal(before + 5, PlayerProfile.Currency.Current);
@@ -81,42 +61,30 @@ namespace Game.Tests
         [Fact]
         public void VideoRefusedOfflineOrAtViewLimit()
         {
-            VideoNetwork network;
-            AdvertEvent advert = BootWithVideo(out network);
+            GameObject sdk;
+            AdvertEvent advert = BootWithVideo(out sdk);
             ErrorMessage popup = PopupScene.ErrorPopup();
             int before = PlayerProfile.Currency.Current;
 
             NetworkState.SetCurrentState(NetworkState.Status.Offline);
-            try
-            {
-                advert.WatchVideo();
-            }
-            finally
-            {
-                NetworkState.SetCurrentState(NetworkState.Status.Online);
-            }
+            advert.WatchVideo();
+            NetworkState.SetCurrentState(NetworkState.Status.Online);
             Assert.Equal("You are offline.", PopupScene.Text(popup));
-            Assert.Null(network.Video);
+            Assert.Null(Advertising.GetVideo());
 
             PlayerProfile.Session.VideoAdViews = 10;
             advert.WatchVideo();
+            sdk.SendMessage("VideoRequestFinished", "true");
             Engine.RunFrames(3);
             Assert.Equal("You have watched all videos for today.", PopupScene.Text(popup));
-            Assert.Equal(Ad.AdState.Ready, network.Video.State);
+            Assert.Equal(Ad.AdState.Ready, Advertising.GetVideo().State);
             Assert.Equal(before, PlayerProfile.Currency.Current);
         }
 
         [Fact]
         public void InterstitialGating()
         {
-            // The Upsight provider is a kept object from the start, as the persistent objects hold it.
-            Harness.Fresh();
-            Upsight upsight = new GameObject("Upsight").AddComponent<Upsight>();
-            upsight.UpsightSettingsAndroid = new Upsight.UpsightSettings { AppToken = "token", AppSecret = "secret" };
-            upsight.UpsightSettingsAndroid.AdPlacementIds.Add("start_slot");
-            upsight.UpsightSettingsAndroid.AdPlacementIds.Add("leaderboard_slot");
-            Object.DontDestroyOnLoad(upsight.gameObject);
-            Assert.True(Start.GameScenes.Boot(3000));
+            Assert.True(Harness.Boot());
             AdvertisingManager ads = PersistentObjectComponent<AdvertisingManager>.Instance;
             ads.CacheInterstitials();
             UpsightManager.RaiseContentPreloadSucceeded("leaderboard_slot");

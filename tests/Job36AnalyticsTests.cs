@@ -20,15 +20,7 @@ namespace Game.Tests
         [Fact]
         public void StoreVisitEventsReachKontagent()
         {
-            Harness.Fresh();
-            GameObject providers = new GameObject("Analytics");
-            Kontagent kontagent = providers.AddComponent<Kontagent>();
-            kontagent.AndroidSettings = new Kontagent.KontagentSettings { ProductionKey = "key" };
-            kontagent.iOSSettings = new Kontagent.KontagentSettings();
-            providers.AddComponent<Omniture>();
-            Object.DontDestroyOnLoad(providers);
-            AndroidJavaObject.Calls.Clear();
-            Assert.True(Start.GameScenes.Boot(3000));
+            Assert.True(Harness.Boot());
             Assert.Contains(AndroidJavaObject.Calls, c => c.EndsWith(".startSession"));
 
             AnalyticsTrigger trigger = new GameObject("StoreButton").AddComponent<AnalyticsTrigger>();
@@ -55,10 +47,7 @@ namespace Game.Tests
         public void KontagentWithoutKeyStaysOff()
         {
             Harness.Fresh();
-            GameObject providers = new GameObject("Analytics");
-            Kontagent kontagent = providers.AddComponent<Kontagent>();
-            kontagent.AndroidSettings = new Kontagent.KontagentSettings { DebugKey = "debug-only" };
-            Object.DontDestroyOnLoad(providers);
+            Resources.Load<Kontagent>(Start.GameScenes.PersistentObjectsPath).AndroidSettings = new Kontagent.KontagentSettings { DebugKey = "debug-only" };
             Assert.True(Start.GameScenes.Boot(3000));
             AndroidJavaObject.Calls.Clear();
 

@@ -13,23 +13,10 @@ namespace Game.Tests
     [Collection("Engine")]
     public class Job37AudioTests
     {
-        /// <summary>The art the shipped event lacks: one clip in its sample, as the asset holds it.</summary>
-        private static void GiveClip(string eventPath)
-        {
-            AudioEvent audioEvent = Resources.Load<AudioEvent>("Audio/Events/GlobalAudio/" + eventPath);
-            AudioSample.SampleClip clip = new AudioSample.SampleClip();
-            clip.Clip = AudioClip.Create(eventPath, 44100, 1, 44100, false);
-            clip.ChannelSelection = ChannelSelection.StealOldest;
-            audioEvent.Samples[0].Sample.Clips.Add(clip);
-        }
-
         [Fact]
         public void EventsPlayOnChannels()
         {
             Assert.True(Harness.Boot());
-            GiveClip("CurrencyGain");
-            GiveClip("CurrencySpend");
-            GiveClip("MainTheme");
             AudioManager audio = PersistentObjectComponent<AudioManager>.Instance;
             AudioTrigger trigger = new GameObject("Button").AddComponent<AudioTrigger>();
             trigger.AudioEvent = "GlobalAudio:SFX/UI/General/Currency Gain";

@@ -114,8 +114,6 @@ namespace Game.Tests
         public void BackKeyHandled()
         {
             Assert.True(Harness.Boot());
-            // The persistent objects prefab holds the back key handler.
-            PersistentObjects.Instance.gameObject.AddComponent<AndroidBackButton>();
             Image shield = PopupScene.InputShield();
             GameObject close = new GameObject("CloseButton");
             int clicks = 0;

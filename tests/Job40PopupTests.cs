@@ -7,54 +7,26 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The scene's popup objects for my job tests, built as the UI scene holds them.
+    /// The MainMenu scene's popup objects (built by the start), found by tag as the game finds them.
     /// </summary>
     internal static class PopupScene
     {
-        /// <summary>The object tagged ErrorPopup: ErrorMessage, its Animator and its parts.</summary>
+        /// <summary>The object tagged ErrorPopup.</summary>
         public static ErrorMessage ErrorPopup()
         {
-            GameObject go = new GameObject("ErrorPopup");
-            go.tag = "ErrorPopup";
-            go.AddComponent<Text>();
-            go.AddComponent<Animator>();
-            ErrorMessage popup = go.AddComponent<ErrorMessage>();
-            popup.ErrorText = Part(go, "ErrorText", true);
-            popup.HeaderText = Part(go, "HeaderText", true);
-            popup.LoadingSpinner = Part(go, "LoadingSpinner", false);
-            popup.LoadingSpinner.AddComponent<Animator>();
-            popup.CloseButton = Part(go, "CloseButton", false);
-            popup.GraphicsObject = Part(go, "Graphics", false);
-            popup.GraphicsObject.SetActive(false);
-            popup.PCubedID = Part(go, "PCubedID", false);
-            return popup;
+            return GameObject.FindGameObjectWithTag("ErrorPopup").GetComponent<ErrorMessage>();
         }
 
-        /// <summary>The object tagged InputShield with its Image (off).</summary>
+        /// <summary>The object tagged InputShield's Image.</summary>
         public static Image InputShield()
         {
-            GameObject go = new GameObject("InputShield");
-            go.tag = "InputShield";
-            Image image = go.AddComponent<Image>();
-            image.enabled = false;
-            return image;
+            return GameObject.FindGameObjectWithTag("InputShield").GetComponent<Image>();
         }
 
         /// <summary>The error text shown.</summary>
         public static string Text(ErrorMessage popup)
         {
             return popup.ErrorText.GetComponent<Text>().text;
-        }
-
-        private static GameObject Part(GameObject parent, string name, bool text)
-        {
-            GameObject go = new GameObject(name);
-            go.transform.SetParent(parent.transform, false);
-            if (text)
-            {
-                go.AddComponent<Text>();
-            }
-            return go;
         }
     }
 

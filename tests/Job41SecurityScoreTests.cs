@@ -19,9 +19,7 @@ namespace Game.Tests
         [Fact]
         public void FlagsComputedAndStored()
         {
-            Harness.Fresh();
-            Parameters.SecurityScore = 0;
-            Assert.True(Start.GameScenes.Boot(3000));
+            Assert.True(Harness.Boot());
             Assert.Equal(0, PlayerProfile.PCubed.SecurityScore);
 
             // Just under the threshold: no flag; at it: flagged on save.
@@ -44,7 +42,6 @@ namespace Game.Tests
             string folder = Application.persistentDataPath;
             Engine.Quit();
             Harness.Fresh();
-            Parameters.SecurityScore = 0;
             Application.SetPersistentDataPath(folder);
             KeyValueStorage.Reload();
             Assert.True(Start.GameScenes.Boot(3000));

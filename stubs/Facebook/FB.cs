@@ -128,10 +128,18 @@ public static class FB
         File.WriteAllText(LocalUserPath, JsonSerializer.Serialize(LocalUser, new JsonSerializerOptions { WriteIndented = true }));
     }
 
-    /// <summary>Reads the local user from its file and calls back.</summary>
+    /// <summary>Forgets the session, the local user read and what was sent, as a new process starts (stand-in only).</summary>
+    public static void Reset()
+    {
+        s_user = null;
+        s_sent.Clear();
+        IsInitialized = false;
+        ActivateAppCount = 0;
+    }
+
+    /// <summary>Starts the SDK (the local user is read from its file on first use) and calls back.</summary>
     public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity = null, string authResponse = null)
     {
-        s_user = LoadLocalUser();
         IsInitialized = true;
         if (onInitComplete != null)
         {

@@ -9,13 +9,10 @@ namespace MelriLor.PCubed
     /// </summary>
     internal static class TreeJson
     {
-        /// <summary>Parses JSON text into a tree.</summary>
+        /// <summary>Parses JSON text into a tree (MiniJSON's tree types).</summary>
         internal static object Parse(string json)
         {
-            using (JsonDocument document = JsonDocument.Parse(json))
-            {
-                return ToTree(document.RootElement);
-            }
+            return MiniJSON.Json.Deserialize(json);
         }
 
         /// <summary>Writes a tree (or any serialisable value) as JSON text.</summary>
@@ -28,38 +25,6 @@ namespace MelriLor.PCubed
         internal static object Copy(object tree)
         {
             return Parse(Write(tree));
-        }
-
-        private static object ToTree(JsonElement element)
-        {
-            switch (element.ValueKind)
-            {
-                case JsonValueKind.Object:
-                    Dictionary<string, object> dictionary = new Dictionary<string, object>();
-                    foreach (JsonProperty property in element.EnumerateObject())
-                    {
-                        dictionary[property.Name] = ToTree(property.Value);
-                    }
-                    return dictionary;
-                case JsonValueKind.Array:
-                    List<object> list = new List<object>();
-                    foreach (JsonElement item in element.EnumerateArray())
-                    {
-                        list.Add(ToTree(item));
-                    }
-                    return list;
-                case JsonValueKind.String:
-                    return element.GetString();
-                case JsonValueKind.Number:
-                    long integer;
-                    return element.TryGetInt64(out integer) ? (object)integer : element.GetDouble();
-                case JsonValueKind.True:
-                    return true;
-                case JsonValueKind.False:
-                    return false;
-                default:
-                    return null;
-            }
         }
     }
 }

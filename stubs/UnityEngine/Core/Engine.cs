@@ -1,6 +1,7 @@
 // Stand-in-only engine core (UnityEngine not present): the frame loop, the registry of live objects, messages by name and the end-of-frame destroys.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine
@@ -114,12 +115,13 @@ namespace UnityEngine
             return condition();
         }
 
-        /// <summary>Destroys every object and clears the stand-in's state: time, levels, resources, PlayerPrefs cache, coroutines, timers.</summary>
+        /// <summary>Destroys every object and clears the stand-in's state: time, levels, resources, PlayerPrefs cache, input, coroutines, timers.</summary>
         public static void Reset()
         {
-            foreach (GameObject go in s_objects.ToArray())
+            // The scene's objects first, then the kept ones, the prefab assets last: an OnDisable may still reach the persistent objects (and they their prefab).
+            foreach (GameObject go in s_objects.Where(g => g.transform.parent == null).OrderBy(Rank).ToArray())
             {
-                if (!go.m_destroyed && go.transform.parent == null)
+                if (!go.m_destroyed)
                 {
                     DestroyNow(go);
                 }
@@ -133,9 +135,16 @@ namespace UnityEngine
             Application.Reset();
             Resources.Reset();
             PlayerPrefs.Reset();
+            Input.Reset();
             s_frameCount = 0;
             LastOpenedUrl = null;
             QuitRequested = false;
+        }
+
+        /// <summary>The order Reset destroys roots in: scene objects, kept objects, prefab assets.</summary>
+        private static int Rank(GameObject go)
+        {
+            return go.m_prefab ? 2 : go.m_keepOnLoad ? 1 : 0;
         }
 
         /// <summary>Sends OnApplicationPause(paused) to every live MonoBehaviour.</summary>

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Resources (engine not present): assets registered in code first, then files under RootPath (JSON ScriptableObjects, other files as TextAsset).
+// Stand-in for UnityEngine.Resources (engine not present): assets registered in code first, then files under RootPath (JSON ScriptableObjects, .wav as AudioClip, other files as TextAsset).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -149,7 +149,7 @@ namespace UnityEngine
             return go != null && typeof(Component).IsAssignableFrom(type) ? go.GetComponent(type) : null;
         }
 
-        /// <summary>A .json file holding "$type" (or asked as a ScriptableObject type) is that ScriptableObject; any other file, or one asked as TextAsset, a TextAsset. Loaded once, then cached.</summary>
+        /// <summary>A .wav file is an AudioClip; a .json file holding "$type" (or asked as a ScriptableObject type) is that ScriptableObject; any other file, or one asked as TextAsset, a TextAsset. Loaded once, then cached.</summary>
         private static Object LoadFile(string file, Type type)
         {
             bool json = string.Equals(Path.GetExtension(file), ".json", StringComparison.OrdinalIgnoreCase);
@@ -158,7 +158,15 @@ namespace UnityEngine
             Object asset;
             if (!s_loaded.TryGetValue(key, out asset) || asset == null)
             {
-                if (asText)
+                if (string.Equals(Path.GetExtension(file), ".wav", StringComparison.OrdinalIgnoreCase))
+                {
+                    // A PCM .wav (the blank placeholder clips) loads as an AudioClip of its length; nothing is decoded.
+                    byte[] wav = File.ReadAllBytes(file);
+                    int channels = BitConverter.ToInt16(wav, 22);
+                    int frames = BitConverter.ToInt32(wav, 40) / (channels * BitConverter.ToInt16(wav, 34) / 8);
+                    asset = AudioClip.Create(Path.GetFileNameWithoutExtension(file), frames, channels, BitConverter.ToInt32(wav, 24), false);
+                }
+                else if (asText)
                 {
                     asset = new TextAsset(File.ReadAllBytes(file));
                     asset.name = Path.GetFileNameWithoutExtension(file);

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.AndroidJavaObject, AndroidJavaClass, AndroidJNI, AndroidJNIHelper and jvalue (engine and Java VM not present): every Java call is recorded and answers the type's default.
+// Stand-in for UnityEngine.AndroidJavaObject, AndroidJavaClass, AndroidJNI, AndroidJNIHelper and jvalue (engine and Java VM not present): every Java call is recorded and answers the type's default (or what a test put in Answers).
 using System;
 using System.Collections.Generic;
 
@@ -9,6 +9,9 @@ namespace UnityEngine
     {
         /// <summary>Stand-in only: every Java call made, as "class.method" ("class.&lt;init&gt;" for a constructor, "class.field" for a static field read).</summary>
         public static readonly List<string> Calls = new List<string>();
+
+        /// <summary>Stand-in only: what a call answers, keyed "class.method" as in Calls (the device's part, set by a test); absent keys answer the default.</summary>
+        public static readonly Dictionary<string, object> Answers = new Dictionary<string, object>();
 
         private readonly string m_className;
         private IntPtr m_rawObject;
@@ -41,7 +44,7 @@ namespace UnityEngine
         public ReturnType Call<ReturnType>(string methodName, params object[] args)
         {
             Record(methodName);
-            return Answer<ReturnType>();
+            return Answer<ReturnType>(methodName);
         }
 
         /// <summary>Calls a static void method.</summary>
@@ -54,14 +57,14 @@ namespace UnityEngine
         public ReturnType CallStatic<ReturnType>(string methodName, params object[] args)
         {
             Record(methodName);
-            return Answer<ReturnType>();
+            return Answer<ReturnType>(methodName);
         }
 
         /// <summary>Reads a static field (its default value).</summary>
         public FieldType GetStatic<FieldType>(string fieldName)
         {
             Record(fieldName);
-            return Answer<FieldType>();
+            return Answer<FieldType>(fieldName);
         }
 
         /// <summary>The JNI handle of the object.</summary>
@@ -93,8 +96,13 @@ namespace UnityEngine
             }
         }
 
-        private T Answer<T>()
+        private T Answer<T>(string member)
         {
+            object answer;
+            if (Answers.TryGetValue(m_className + "." + member, out answer))
+            {
+                return (T)answer;
+            }
             if (typeof(T) == typeof(AndroidJavaObject))
             {
                 return (T)(object)new AndroidJavaObject(false, m_className);

@@ -9,13 +9,12 @@ namespace Game.Tests
     /// Job 5: the profile is made from its defaults, saved by the autosave, kept across a restart and reset by the button.
     /// </summary>
     [Collection("Engine")]
-    public class ProfileTests
+    public class Job05ProfileTests
     {
         [Fact]
         public void ProfileLoadSaveReset()
         {
-            GameWorld.Start();
-            GameWorld.PersistentObjects();
+            Harness.Fresh();
             GameObject options = new GameObject("Options");
             ResetProfileButton reset = options.AddComponent<ResetProfileButton>();
 
@@ -51,8 +50,7 @@ namespace Game.Tests
         [Fact]
         public void OlderProfileVersionIsUpgradedAndKept()
         {
-            GameWorld.Start();
-            GameWorld.PersistentObjects();
+            Harness.Fresh();
             PlayerProfile.Reset();
             PlayerProfile.Tokens.Increase(50);
             PlayerProfile.Save();

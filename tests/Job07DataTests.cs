@@ -10,14 +10,14 @@ namespace Game.Tests
     /// Job 7: the tables are read from the shipped TSV files and the labels are translated.
     /// </summary>
     [Collection("Engine")]
-    public class DataTests
+    public class Job07DataTests
     {
         private const string Header = "CardID\tName\tDescription\tResource\tImage\tElement\tRarity\tDamage\tHandSkill\tHandSkillParameter\tHandSkillData\tPlaySkill\tPlaySkillParameter\tInteractionID\n";
 
         [Fact]
         public void DataTablesAndLocalisation()
         {
-            GameWorld.Start();
+            Harness.Fresh();
             Database db = Database.Instance;
             AttackCardData attack = db.GetData<AttackCardData>();
             DefenseCardData defense = db.GetData<DefenseCardData>();
@@ -49,7 +49,7 @@ namespace Game.Tests
         [Fact]
         public void MonsterRowsFollowTheMonsterIDs()
         {
-            GameWorld.Start();
+            Harness.Fresh();
             MonsterData monsters = Database.Instance.GetData<MonsterData>();
             foreach (MonsterID id in Enum.GetValues(typeof(MonsterID)))
             {
@@ -60,7 +60,7 @@ namespace Game.Tests
         [Fact]
         public void GachaNeverDrawsExcludedCards()
         {
-            GameWorld.Start();
+            Harness.Fresh();
             AttackCardData attack = Database.Instance.GetData<AttackCardData>();
             Assert.Contains(15, attack.GatchaExcludedCards);
             for (int i = 0; i < 200; i++)
