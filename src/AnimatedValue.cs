@@ -129,16 +129,7 @@ public class AnimatedValue : MonoBehaviour
 
             if (t >= 1.0f)
             {
-                CurrentValue = m_toValue;
-                CurrentMin = m_toMin;
-                CurrentMax = m_toMax;
-                m_moving = false;
-                UpdateDisplay();
-
-                if (OnTargetValueReached != null)
-                {
-                    OnTargetValueReached.Invoke();
-                }
+                UpdateImmediately(true);
                 return;
             }
         }

@@ -20,13 +20,9 @@ public class CardAttaboys : MonoBehaviour
 
     private const string PlayState = "card_attaboy";
 
-    /// <summary>The damage change last set.</summary>
-    public int Damage { get; private set; }
-
     /// <summary>Sets the damage change to show, with its sign.</summary>
     public void SetDamage(int delta)
     {
-        Damage = delta;
         if (DamageText != null)
         {
             DamageText.text = delta >= 0 ? "+" + delta.ToString("N0") : delta.ToString("N0");

@@ -59,18 +59,6 @@ public struct ObfuscatedBool
         return Value.ToString();
     }
 
-    /// <summary>Equal when the held values are equal.</summary>
-    public override bool Equals(object obj)
-    {
-        return obj is ObfuscatedBool && ((ObfuscatedBool)obj).Value == Value;
-    }
-
-    /// <summary>The held value's hash.</summary>
-    public override int GetHashCode()
-    {
-        return Value.GetHashCode();
-    }
-
     /// <summary>
     /// Reads and writes the holder as the plain JSON true or false of settings files.
     /// </summary>

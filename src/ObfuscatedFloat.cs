@@ -59,24 +59,6 @@ public struct ObfuscatedFloat
         return Value.ToString();
     }
 
-    /// <summary>The value as text in the given numeric format.</summary>
-    public string ToString(string format)
-    {
-        return Value.ToString(format);
-    }
-
-    /// <summary>Equal when the held values are equal.</summary>
-    public override bool Equals(object obj)
-    {
-        return obj is ObfuscatedFloat && ((ObfuscatedFloat)obj).Value.Equals(Value);
-    }
-
-    /// <summary>The held value's hash.</summary>
-    public override int GetHashCode()
-    {
-        return Value.GetHashCode();
-    }
-
     /// <summary>
     /// Reads and writes the holder as the plain JSON number of settings files.
     /// </summary>

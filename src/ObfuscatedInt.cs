@@ -65,18 +65,6 @@ public struct ObfuscatedInt
         return Value.ToString(format);
     }
 
-    /// <summary>Equal when the held values are equal.</summary>
-    public override bool Equals(object obj)
-    {
-        return obj is ObfuscatedInt && ((ObfuscatedInt)obj).Value == Value;
-    }
-
-    /// <summary>The held value's hash.</summary>
-    public override int GetHashCode()
-    {
-        return Value.GetHashCode();
-    }
-
     /// <summary>
     /// Reads and writes the holder as the plain JSON number of settings files.
     /// </summary>

@@ -13,8 +13,7 @@ public class Timeout
     /// </summary>
     public Timeout(float seconds)
     {
-        m_seconds = seconds;
-        SaveTime();
+        SetTimeout(seconds);
     }
 
     /// <summary>

@@ -2,14 +2,10 @@ using System;
 
 /// <summary>
 /// A full-screen web page over the game (the "More games" page) with a close button. The device's
-/// native web view shows the page; this keeps what it was asked to show.
+/// native web view draws the page; this checks the address and raises the view's events.
 /// </summary>
 public class WebView
 {
-    private readonly string m_closeButtonImage;
-    private Uri m_url;
-    private bool m_shown;
-
     /// <summary>
     /// Raised when a page has loaded (true) or failed to load (false).
     /// </summary>
@@ -21,35 +17,10 @@ public class WebView
     public event Action WebViewClosed;
 
     /// <summary>
-    /// A hidden view whose close button shows the given image.
+    /// A hidden view; the device's view draws its close button with the given image.
     /// </summary>
     public WebView(string closeButtonImage)
     {
-        m_closeButtonImage = closeButtonImage;
-    }
-
-    /// <summary>
-    /// The image of the close button.
-    /// </summary>
-    public string CloseButtonImage
-    {
-        get { return m_closeButtonImage; }
-    }
-
-    /// <summary>
-    /// The page last loaded, or null.
-    /// </summary>
-    public Uri Url
-    {
-        get { return m_url; }
-    }
-
-    /// <summary>
-    /// Whether the view is on screen.
-    /// </summary>
-    public bool IsShown
-    {
-        get { return m_shown; }
     }
 
     /// <summary>
@@ -58,7 +29,6 @@ public class WebView
     /// </summary>
     public void Load(Uri url)
     {
-        m_url = url;
         bool loaded = url != null && url.IsAbsoluteUri
             && (url.Scheme == Uri.UriSchemeHttp || url.Scheme == Uri.UriSchemeHttps || url.Scheme == Uri.UriSchemeFile);
 
@@ -69,11 +39,10 @@ public class WebView
     }
 
     /// <summary>
-    /// Puts the view on screen.
+    /// Puts the view on screen (the device's view draws it).
     /// </summary>
     public void Show()
     {
-        m_shown = true;
     }
 
     /// <summary>
@@ -81,11 +50,11 @@ public class WebView
     /// </summary>
     public void Hide()
     {
-        m_shown = false;
     }
 
     /// <summary>
-    /// What the close button does when tapped: the view is hidden and WebViewClosed raised.
+    /// What the close button does when tapped (the device's view calls it): the view is hidden
+    /// and WebViewClosed raised.
     /// </summary>
     public void Close()
     {

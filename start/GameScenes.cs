@@ -103,8 +103,8 @@ namespace Start
 
             go.AddComponent<PCubedManager>();
             MCTPCubedManager pcubed = go.AddComponent<MCTPCubedManager>();
-            SetField(pcubed, "m_connectionConfig_Test", Server);
-            SetField(pcubed, "m_connectionConfig_Submission", Server);
+            Set(pcubed, "m_connectionConfig_Test", Server);
+            Set(pcubed, "m_connectionConfig_Submission", Server);
             go.AddComponent<OnlineState>();
 
             RemoteConfigManager config = go.AddComponent<RemoteConfigManager>();
@@ -140,7 +140,7 @@ namespace Start
             PrizeTierTextures prizes = go.AddComponent<PrizeTierTextures>();
             TopTierBadgeData badges = ScriptableObject.CreateInstance<TopTierBadgeData>();
             badges.Data = new List<TopTierBadgeData.BadgeData>();
-            SetField(prizes, "m_topTierBadgeData", badges);
+            Set(prizes, "m_topTierBadgeData", badges);
             go.AddComponent<RewardTierManager>();
             go.AddComponent<PCubedMessageReceiver>();
             go.AddComponent<ReplayKitManager>();
@@ -254,7 +254,8 @@ namespace Start
             new GameObject("Battle");
         }
 
-        private static GameObject Child(GameObject parent, string name, bool active)
+        /// <summary>A child object of parent, active or not, as a scene holds it.</summary>
+        public static GameObject Child(GameObject parent, string name, bool active = true)
         {
             GameObject go = new GameObject(name);
             go.transform.SetParent(parent.transform, false);
@@ -269,9 +270,15 @@ namespace Start
             return go;
         }
 
-        private static void SetField(object target, string name, object value)
+        /// <summary>Sets a serialized field (private or inherited ones too), as the inspector would.</summary>
+        public static void Set(object target, string name, object value)
         {
-            target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
+            System.Reflection.FieldInfo field = null;
+            for (Type type = target.GetType(); field == null; type = type.BaseType)
+            {
+                field = type.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+            }
+            field.SetValue(target, value);
         }
     }
 }

@@ -12,7 +12,8 @@ using UnityEngine;
 namespace Game.Tests
 {
     /// <summary>
-    /// The shared test harness: a fresh process state, and the boot as the start does it.
+    /// The shared test harness: a fresh process state, the boot as the start does it (online, offline, again on the same
+    /// device), and the passing of game and server time and the server's messages.
     /// </summary>
     public static class Harness
     {
@@ -74,6 +75,59 @@ namespace Game.Tests
         {
             Fresh();
             return GameScenes.Boot(3000);
+        }
+
+        /// <summary>Fresh state, then the boot with a server that never answers (the game goes offline after its timeouts); returns whether it is online.</summary>
+        public static bool BootOffline()
+        {
+            Fresh();
+            GameScenes.Server.ServerAvailable = false;
+            return GameScenes.Boot(3000);
+        }
+
+        /// <summary>The program quits and starts again on the same device (its save folder kept); returns whether the new boot is online.</summary>
+        public static bool Restart()
+        {
+            string folder = Application.persistentDataPath;
+            Engine.Quit();
+            Fresh();
+            Application.SetPersistentDataPath(folder);
+            KeyValueStorage.Reload();
+            return GameScenes.Boot(3000);
+        }
+
+        /// <summary>Lets game time pass (the frame step stretched for a few frames), e.g. for the 5-minute message poll.</summary>
+        public static void PassMinutes(float minutes)
+        {
+            Engine.RunFrames(10);
+            float step = Engine.FrameStep;
+            Engine.FrameStep = minutes * 6f;
+            Engine.RunFrames(10);
+            Engine.FrameStep = step;
+            Engine.RunFrames(5);
+        }
+
+        /// <summary>Moves the server clock on and lets the client's time service measure it again.</summary>
+        public static void ServerClockForward(TimeSpan span)
+        {
+            LocalServer.ClockOffset += span;
+            CoreObjectManager.ServiceManager.GetService<MelriLor.PCubed.Services.TimeService>().Synchronise();
+            Engine.RunFrames(3);
+        }
+
+        /// <summary>A message's data as the game's senders write it (type, format version, then key/value pairs).</summary>
+        public static System.Collections.Generic.Dictionary<string, object> Message(Inbox.PCubedMessageType type, params object[] pairs)
+        {
+            System.Collections.Generic.Dictionary<string, object> data = new System.Collections.Generic.Dictionary<string, object>
+            {
+                { "MessageType", (long)type },
+                { "Version", (long)Inbox.PCubedMessageType.PCubedMessageTypeVersion },
+            };
+            for (int i = 0; i < pairs.Length; i += 2)
+            {
+                data[(string)pairs[i]] = pairs[i + 1];
+            }
+            return data;
         }
 
         private static void ClearStatic(Type type, string field)

@@ -31,29 +31,22 @@ namespace Game.Tests
             Assert.True(state.IsGameOnline());
             Assert.Equal(1, online);
             Assert.Equal("MainMenu", Application.loadedLevelName);
-            Assert.True(GameObject.FindGameObjectWithTag("UIRoot").GetComponent<Animator>().IsTriggerSet("pcubed_loading"));
+            Assert.True(SceneParts.Flow.IsTriggerSet("pcubed_loading"));
 
             // A restart on the same device logs in again with the stored user.
-            string folder = Application.persistentDataPath;
-            Engine.Quit();
-            Harness.Fresh();
-            Application.SetPersistentDataPath(folder);
-            KeyValueStorage.Reload();
-            Assert.True(GameScenes.Boot(3000));
+            Assert.True(Harness.Restart());
             Assert.Equal(id, Profile.PlayerProfile.PCubed.PCubedID);
         }
 
         [Fact]
         public void BootGoesOfflineWhenServerNeverReady()
         {
-            Harness.Fresh();
-            GameScenes.Server.ServerAvailable = false;
-            Assert.False(GameScenes.Boot(3000));
+            Assert.False(Harness.BootOffline());
 
             Assert.False(PersistentObjectComponent<MCTPCubedManager>.Instance.LoggedIn);
             Assert.False(OnlineState.Instance.IsGameOnline());
             Assert.True(Time.realtimeSinceStartup >= 30f);
-            Assert.True(GameObject.FindGameObjectWithTag("UIRoot").GetComponent<Animator>().IsTriggerSet("pcubed_loading"));
+            Assert.True(SceneParts.Flow.IsTriggerSet("pcubed_loading"));
         }
     }
 }

@@ -17,7 +17,7 @@ namespace Game.Tests
             Assert.True(quality.IsHighRes && quality.UseAsyncLoading);
             Assert.Equal(DeviceQuality.HighResQuality, QualitySettings.names[QualitySettings.GetQualityLevel()]);
             int played = Profile.PlayerProfile.Session.TotalGamesPlayed;
-            Animator ui = GameObject.FindGameObjectWithTag("UIRoot").GetComponent<Animator>();
+            Animator ui = SceneParts.Flow;
 
             new LoadBattleBehaviour().OnStateEnter(ui, new AnimatorStateInfo(), 0);
             Assert.True(SceneLoaderMemory.IsInBattle());
@@ -32,7 +32,7 @@ namespace Game.Tests
             Assert.Null(GameObject.Find("Battle"));
             Assert.Equal(played + 1, Profile.PlayerProfile.Session.TotalGamesPlayed);
             Assert.Equal(1, Profile.PlayerProfile.Session.GamesThisSession);
-            ui = GameObject.FindGameObjectWithTag("UIRoot").GetComponent<Animator>();
+            ui = SceneParts.Flow;
             Assert.True(ui.IsTriggerSet("battle.jumptomenu"));
             Assert.True(Object.FindObjectOfType<OnEnterMainMenu>().CameFromResults);
             // After 0.1 s the profile sync runs; before the tutorial ends it completes at once.

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using MelriLor.PCubed;
 using Profile;
+using Start;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -20,13 +21,13 @@ namespace Game.Tests
         private void BootWithPopup(bool finishTutorial, bool facebook)
         {
             Assert.True(Harness.Boot());
-            GameObject go = OnlineUI.Child(OnlineUI.Popups, "UserStateConflictPopup");
+            GameObject go = GameScenes.Child(SceneParts.UI.Popups.gameObject, "UserStateConflictPopup");
             go.tag = "UserStateConflictPopup";
             go.AddComponent<Animator>();
             m_popup = go.AddComponent<UserStateConflictPopup>();
-            m_popup.ServerTokens = OnlineUI.Text(go, "ServerTokens");
-            m_popup.ServerCurrency = OnlineUI.Text(go, "ServerCurrency");
-            m_popup.LocalTokens = OnlineUI.Text(go, "LocalTokens");
+            m_popup.ServerTokens = SceneParts.Add<Text>(go, "ServerTokens");
+            m_popup.ServerCurrency = SceneParts.Add<Text>(go, "ServerCurrency");
+            m_popup.LocalTokens = SceneParts.Add<Text>(go, "LocalTokens");
             if (finishTutorial)
             {
                 // As a player who has finished the tutorial (no events seen).
@@ -36,7 +37,7 @@ namespace Game.Tests
             {
                 bool? signedIn = null;
                 MCTPCubedManager.Instance.SignInWithFacebook(ok => signedIn = ok);
-                Assert.True(OnlineUI.RunUntil(() => signedIn.HasValue));
+                Assert.True(Engine.RunUntil(() => signedIn.HasValue, 600));
                 Assert.True(signedIn.Value);
             }
             Engine.RunFrame();
@@ -48,7 +49,7 @@ namespace Game.Tests
             bool done = false;
             MCTPCubedManager.Instance.FireWhenPrivateStateSynchronized(loaded => done = true);
             bool started = MCTPCubedManager.Instance.SynchronisePrivateUserState(force);
-            OnlineUI.RunUntil(() => done || m_popup.GetComponent<Animator>().IsTriggerSet("conflictpopup.enter"));
+            Engine.RunUntil(() => done || m_popup.GetComponent<Animator>().IsTriggerSet("conflictpopup.enter"), 600);
             return started;
         }
 
@@ -80,7 +81,7 @@ namespace Game.Tests
             Assert.Equal(PlayerProfile.Tokens.Current.ToString("N0"), m_popup.LocalTokens.text);
 
             m_popup.OnUseServerPressed();
-            Assert.True(OnlineUI.RunUntil(() => loadedServer));
+            Assert.True(Engine.RunUntil(() => loadedServer, 600));
             Assert.Equal(4321, PlayerProfile.Tokens.Current);
             Assert.Equal(77, PlayerProfile.Currency.Current);
             Assert.True(popup.IsTriggerSet("conflictpopup.exit"));
@@ -88,7 +89,7 @@ namespace Game.Tests
             // The public state pushed after the load is the profile's.
             bool pushed = false;
             MCTPCubedManager.Instance.PushPublicUserState(() => pushed = true);
-            Assert.True(OnlineUI.RunUntil(() => pushed));
+            Assert.True(Engine.RunUntil(() => pushed, 600));
             MCTPublicUserState expected = new MCTPublicUserState();
             expected.SetValuesFromProfile();
             Assert.Equal(expected.ToString(), LocalServer.Current.GetPublicState(m_id));

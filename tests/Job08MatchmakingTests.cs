@@ -1,5 +1,6 @@
 using MelriLor.PCubed;
 using Profile;
+using Start;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -19,35 +20,35 @@ namespace Game.Tests
         private void BootWithScreens()
         {
             Assert.True(Harness.Boot());
-            GameObject scenes = GameObject.FindGameObjectWithTag("UIRoot").GetComponent<UIRoot>().Scenes.gameObject;
-            GameObject hub = OnlineUI.Child(scenes, "MultiplayerHub");
+            GameObject scenes = SceneParts.UI.Scenes.gameObject;
+            GameObject hub = GameScenes.Child(scenes, "MultiplayerHub");
             hub.AddComponent<ButtonTrigger>();
             hub.AddComponent<ClearNewCardsTrigger>();
-            GameObject button = OnlineUI.Child(hub, "EnterMatchmaking", false);
+            GameObject button = GameScenes.Child(hub, "EnterMatchmaking", false);
             m_enter = button.AddComponent<EnterMatchmakingIfEnergy>();
-            m_enter.EnergyCost = OnlineUI.Text(button, "EnergyCost");
+            m_enter.EnergyCost = SceneParts.Add<Text>(button, "EnergyCost");
             m_enter.MultiplayerHub = hub;
             button.SetActive(true);
 
             GameObject template = Engine.NewPrefab("MatchmakingEntryTemplate");
             UIMatchMakingEntry entry = template.AddComponent<UIMatchMakingEntry>();
-            OnlineUI.Set(entry, "m_nameLabel", OnlineUI.Text(template, "Name"));
-            OnlineUI.Set(entry, "m_rankLabel", OnlineUI.Text(template, "Rank"));
-            OnlineUI.Set(entry, "m_popPrize", OnlineUI.Text(template, "Prize"));
-            OnlineUI.Set(entry, "m_cityRarityImage", OnlineUI.Add<Image>(template, "Rarity"));
-            OnlineUI.Set(entry, "m_cityRaritySprites", new Sprite[4]);
+            GameScenes.Set(entry, "m_nameLabel", SceneParts.Add<Text>(template, "Name"));
+            GameScenes.Set(entry, "m_rankLabel", SceneParts.Add<Text>(template, "Rank"));
+            GameScenes.Set(entry, "m_popPrize", SceneParts.Add<Text>(template, "Prize"));
+            GameScenes.Set(entry, "m_cityRarityImage", SceneParts.Add<Image>(template, "Rarity"));
+            GameScenes.Set(entry, "m_cityRaritySprites", new Sprite[4]);
 
             // The populator is on the entry list (it clears its children); the spinner and refresh button sit beside it.
-            GameObject screen = OnlineUI.Child(scenes, "Matchmaking", false);
-            GameObject list = OnlineUI.Child(screen, "Entries");
+            GameObject screen = GameScenes.Child(scenes, "Matchmaking", false);
+            GameObject list = GameScenes.Child(screen, "Entries");
             list.tag = "MatchmakingPopulator";
             list.AddComponent<ButtonTrigger>();
             m_populator = list.AddComponent<MatchMakingPopulator>();
             m_populator.MatchmakingEntryTemplate = template;
-            m_populator.LoadingSpinner = OnlineUI.Child(screen, "Spinner", false);
+            m_populator.LoadingSpinner = GameScenes.Child(screen, "Spinner", false);
             m_populator.LoadingSpinner.AddComponent<Animator>();
-            m_populator.RefreshButton = OnlineUI.Child(screen, "Refresh", false);
-            m_populator.RefreshCost = OnlineUI.Text(screen, "RefreshCost");
+            m_populator.RefreshButton = GameScenes.Child(screen, "Refresh", false);
+            m_populator.RefreshCost = SceneParts.Add<Text>(screen, "RefreshCost");
         }
 
         private static string PublicState(int cityLevel)
@@ -72,7 +73,7 @@ namespace Game.Tests
         private void EnterMatchmaking()
         {
             m_enter.OnClick();
-            Assert.True(OnlineUI.Flow.IsTriggerSet("matchmaking.enter"));
+            Assert.True(SceneParts.Flow.IsTriggerSet("matchmaking.enter"));
             m_populator.transform.parent.gameObject.SetActive(true);
             Engine.RunFrames(60);
         }
@@ -97,7 +98,7 @@ namespace Game.Tests
             Assert.True(m_populator.RefreshButton.activeSelf);
 
             entry.AttackOpponent();
-            Assert.True(OnlineUI.RunUntil(() => OnlineUI.Flow.IsTriggerSet("matchmaking.exit_screen")));
+            Assert.True(Engine.RunUntil(() => SceneParts.Flow.IsTriggerSet("matchmaking.exit_screen"), 600));
             Assert.Equal(rival, CurrentMatch.Instance.ChosenMatch.OpponentID);
             Assert.Equal(7, CurrentMatch.Instance.OpponentUserState.CityLevel);
             Assert.False(CurrentMatch.Instance.ChosenMatch.IsExpired);
@@ -112,8 +113,8 @@ namespace Game.Tests
             m_enter.OnClick();
 
             Assert.Equal(19, PlayerProfile.Energy.Current);
-            Assert.True(OnlineUI.Flow.IsTriggerSet("energystore.enter"));
-            Assert.False(OnlineUI.Flow.IsTriggerSet("matchmaking.enter"));
+            Assert.True(SceneParts.Flow.IsTriggerSet("energystore.enter"));
+            Assert.False(SceneParts.Flow.IsTriggerSet("matchmaking.enter"));
         }
 
         [Fact]
@@ -125,7 +126,7 @@ namespace Game.Tests
             EnterMatchmaking();
 
             Assert.Equal(energy, PlayerProfile.Energy.Current);
-            Assert.True(OnlineUI.Flow.IsTriggerSet("pcubed_error"));
+            Assert.True(SceneParts.Flow.IsTriggerSet("pcubed_error"));
         }
 
         [Fact]
@@ -139,7 +140,7 @@ namespace Game.Tests
 
             Assert.False(Entry(0).gameObject.activeSelf);
             Assert.Equal(energy, PlayerProfile.Energy.Current);
-            Assert.True(OnlineUI.Flow.IsTriggerSet("pcubed_error"));
+            Assert.True(SceneParts.Flow.IsTriggerSet("pcubed_error"));
         }
 
         [Fact]

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using MelriLor.PCubed;
 using Profile;
+using Start;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -32,23 +33,23 @@ namespace Game.Tests
         }
 
         /// <summary>The battle scene's results screen under its flow controller.</summary>
-        private static BattleResults AddResults(BattleStage stage)
+        internal static BattleResults AddResults(BattleStage stage)
         {
-            GameObject flow = CardScreens.Child(stage.Root, "BattleUI");
+            GameObject flow = GameScenes.Child(stage.Root, "BattleUI");
             BattleUIFlowController controller = flow.AddComponent<BattleUIFlowController>();
-            GameObject go = CardScreens.Child(flow, "Results");
+            GameObject go = GameScenes.Child(flow, "Results");
             go.AddComponent<Animator>();
             BattleResults results = go.AddComponent<BattleResults>();
             controller.Results = go;
             results.LevelUpRondel = Job13MonsterLevelUpTests.Rondel(go);
             results.RondelAnimator = results.LevelUpRondel.RondelAnimator;
-            results.ExperienceReward = CardScreens.Child(go, "Xp").AddComponent<Text>();
-            results.PopulationNew = CardScreens.Child(go, "Population").AddComponent<Text>();
-            results.GatchaNew = CardScreens.Child(go, "Tokens").AddComponent<Text>();
-            results.PopulationGroup = CardScreens.Child(go, "PopulationGroup");
-            results.WinContainer = CardScreens.Child(go, "Win");
-            results.LoseContainer = CardScreens.Child(go, "Lose");
-            results.Background = CardScreens.Child(go, "Background").AddComponent<Image>();
+            results.ExperienceReward = SceneParts.Add<Text>(go, "Xp");
+            results.PopulationNew = SceneParts.Add<Text>(go, "Population");
+            results.GatchaNew = SceneParts.Add<Text>(go, "Tokens");
+            results.PopulationGroup = GameScenes.Child(go, "PopulationGroup");
+            results.WinContainer = GameScenes.Child(go, "Win");
+            results.LoseContainer = GameScenes.Child(go, "Lose");
+            results.Background = SceneParts.Add<Image>(go, "Background");
             return results;
         }
 

@@ -1,6 +1,7 @@
 using System.Linq;
 using MelriLor.Core.Storage;
 using Profile;
+using Start;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.Events;
@@ -14,29 +15,6 @@ namespace Game.Tests
     /// </summary>
     internal static class CardScreens
     {
-        /// <summary>A child object under the parent.</summary>
-        public static GameObject Child(GameObject parent, string name)
-        {
-            GameObject go = new GameObject(name);
-            go.transform.SetParent(parent.transform, false);
-            return go;
-        }
-
-        /// <summary>Sets a serialized (possibly protected) field, as the inspector would.</summary>
-        public static void Set(object target, string field, object value)
-        {
-            for (System.Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                System.Reflection.FieldInfo f = t.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
-                if (f != null)
-                {
-                    f.SetValue(target, value);
-                    return;
-                }
-            }
-            throw new System.ArgumentException(field);
-        }
-
         /// <summary>The UI card prefab: populator, UIProfileCard (Holdable), Draggable and Toggle.</summary>
         public static GameObject CardPrefab(bool attack)
         {
@@ -53,13 +31,13 @@ namespace Game.Tests
             lib.GreenElement = new CardGraphicsLibrary.RarityImages();
             pop.CardGraphicsLibrary = lib;
             pop.IsUICard = true;
-            pop.FlavourImage = Child(card, "Flavour").AddComponent<Image>();
-            pop.RarityImage = Child(card, "Rarity").AddComponent<Image>();
-            pop.ElementImage = Child(card, "Element").AddComponent<Image>();
-            pop.NewImage = Child(card, "New");
+            pop.FlavourImage = SceneParts.Add<Image>(card, "Flavour");
+            pop.RarityImage = SceneParts.Add<Image>(card, "Rarity");
+            pop.ElementImage = SceneParts.Add<Image>(card, "Element");
+            pop.NewImage = GameScenes.Child(card, "New");
             pop.NewImage.SetActive(false);
-            pop.NameText = Child(card, "Name").AddComponent<Text>();
-            pop.DamageText = Child(card, "Damage").AddComponent<Text>();
+            pop.NameText = SceneParts.Add<Text>(card, "Name");
+            pop.DamageText = SceneParts.Add<Text>(card, "Damage");
             pop.CardSkillImage = SkillIcon(card, "PlaySkill");
             pop.HandSkillImage = SkillIcon(card, "HandSkill");
             UIProfileCard ui = card.AddComponent<UIProfileCard>();
@@ -71,7 +49,7 @@ namespace Game.Tests
             ui.OnSelected = new UnityEvent();
             ui.OnDeselected = new UnityEvent();
             ui.CanSelect = true;
-            ui.ShowDisabled = Child(card, "Disabled");
+            ui.ShowDisabled = GameScenes.Child(card, "Disabled");
             Draggable drag = card.AddComponent<Draggable>();
             drag.OnDragStarted = new UnityEvent();
             drag.OnDragStopped = new UnityEvent();
@@ -81,9 +59,9 @@ namespace Game.Tests
 
         private static Image SkillIcon(GameObject card, string name)
         {
-            VisualContent content = Child(card, name).AddComponent<VisualContent>();
-            content.Node = Child(content.gameObject, "Node");
-            return Child(content.Node, "Icon").AddComponent<Image>();
+            VisualContent content = SceneParts.Add<VisualContent>(card, name);
+            content.Node = GameScenes.Child(content.gameObject, "Node");
+            return SceneParts.Add<Image>(content.Node, "Icon");
         }
 
         /// <summary>Gives a CardContainer its grid and card prefabs.</summary>
@@ -94,12 +72,12 @@ namespace Game.Tests
             // Six columns and four rows of 100-unit cells: 24 cards a page.
             ((RectTransform)grid.transform).sizeDelta = new Vector2(600, 400);
             grid.AddComponent<GridLayoutGroup>();
-            Set(container, "ContainerObject", grid);
-            Set(container, "AttackCardPrefab", CardPrefab(true));
-            Set(container, "DefenseCardPrefab", CardPrefab(false));
-            Set(container, "OutlineCardPrefab", Engine.NewPrefab("Outline"));
-            Set(container, "ContainerType", type);
-            Set(container, "SelectableCards", type);
+            GameScenes.Set(container, "ContainerObject", grid);
+            GameScenes.Set(container, "AttackCardPrefab", CardPrefab(true));
+            GameScenes.Set(container, "DefenseCardPrefab", CardPrefab(false));
+            GameScenes.Set(container, "OutlineCardPrefab", Engine.NewPrefab("Outline"));
+            GameScenes.Set(container, "ContainerType", type);
+            GameScenes.Set(container, "SelectableCards", type);
             return grid;
         }
 
@@ -123,12 +101,12 @@ namespace Game.Tests
             FeedingCardContainer feeding = screen.AddComponent<FeedingCardContainer>();
             grid = CardScreens.Fill(feeding, CardContainerType.AttackInventory);
             feeding.MonsterRondel = Job13MonsterLevelUpTests.Rondel(screen);
-            GameObject levelUp = CardScreens.Child(screen, "LevelUp");
+            GameObject levelUp = GameScenes.Child(screen, "LevelUp");
             levelUp.SetActive(false);
             feeding.LevelupController = levelUp.AddComponent<FeedingLevelupController>();
             feeding.LevelupController.LevelUpRondel = feeding.MonsterRondel;
             levelUp.SetActive(true);
-            feeding.MilestoneCarrot = CardScreens.Child(screen, "Carrot").AddComponent<Text>();
+            feeding.MilestoneCarrot = SceneParts.Add<Text>(screen, "Carrot");
             feeding.ButtonTrigger = screen.AddComponent<ButtonTrigger>();
             feeding.ExpBoostTemplate = Engine.NewPrefab("ExpBoost");
             screen.SetActive(true);
@@ -175,7 +153,7 @@ namespace Game.Tests
             PlayerProfile.NUF.LoadFromPrivateUserState(0L);
             GameObject grid;
             FeedingCardContainer feeding = Screen(out grid);
-            Animator ui = GameObject.FindGameObjectWithTag("UIRoot").GetComponent<Animator>();
+            Animator ui = SceneParts.Flow;
 
             // Card 26 is gold: the first drop only asks; cancelling asks again next time.
             DragOnto(feeding, CardScreens.Card(grid, 26, false));

@@ -1,6 +1,7 @@
 using System.Reflection;
 using MelriLor.Core.Storage;
 using Profile;
+using Start;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -13,27 +14,6 @@ namespace Game.Tests
     [Collection("Engine")]
     public class Job15ChooseMonsterTests
     {
-        /// <summary>Gives every empty Text, Image and GameObject field of the component its own child, as the scene holds them.</summary>
-        private static void Wire(Component c)
-        {
-            foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
-            {
-                if (f.GetValue(c) != null && !(f.GetValue(c) is Object && (Object)f.GetValue(c) == null))
-                {
-                    continue;
-                }
-                GameObject child = CardScreens.Child(c.gameObject, f.Name);
-                if (f.FieldType == typeof(GameObject))
-                {
-                    f.SetValue(c, child);
-                }
-                else if (f.FieldType == typeof(Text) || f.FieldType == typeof(Image))
-                {
-                    f.SetValue(c, child.AddComponent(f.FieldType));
-                }
-            }
-        }
-
         private static MonsterStatsPopulator Screen()
         {
             GameObject screen = new GameObject("MonsterHub");
@@ -41,12 +21,12 @@ namespace Game.Tests
             MonsterStatsPopulator hub = screen.AddComponent<MonsterStatsPopulator>();
             hub.MonsterGraphicsLibrary = Job13MonsterLevelUpTests.Graphics();
             hub.LevelUpRondel = Job13MonsterLevelUpTests.Rondel(screen);
-            hub.MonsterDisplay = CardScreens.Child(screen, "MonsterDisplay").AddComponent<ResourceAsyncLoader>();
+            hub.MonsterDisplay = SceneParts.Add<ResourceAsyncLoader>(screen, "MonsterDisplay");
             hub.MonsterDisplay.AutoReplace = true;
             hub.StatDisplays = new Animator[9];
             for (int i = 0; i < hub.StatDisplays.Length; i++)
             {
-                hub.StatDisplays[i] = CardScreens.Child(screen, "Stat" + i).AddComponent<Animator>();
+                hub.StatDisplays[i] = SceneParts.Add<Animator>(screen, "Stat" + i);
             }
             hub.StatIconLibrary = ScriptableObject.CreateInstance<StatIconLibrary>();
             MonsterStatsLibrary stats = new MonsterStatsLibrary();
@@ -58,24 +38,24 @@ namespace Game.Tests
             hub.MonsterButtons = new ButtonSelectMonster[PlayerProfile.NumMonsters];
             for (int i = 0; i < hub.MonsterButtons.Length; i++)
             {
-                ButtonSelectMonster tab = CardScreens.Child(screen, "Monster" + i).AddComponent<ButtonSelectMonster>();
+                ButtonSelectMonster tab = SceneParts.Add<ButtonSelectMonster>(screen, "Monster" + i);
                 tab.MonsterID = i;
                 tab.MonsterStats = hub;
-                tab.DarkTab = CardScreens.Child(tab.gameObject, "Dark");
-                tab.UnlockNotification = CardScreens.Child(tab.gameObject, "Unlock");
+                tab.DarkTab = GameScenes.Child(tab.gameObject, "Dark");
+                tab.UnlockNotification = GameScenes.Child(tab.gameObject, "Unlock");
                 hub.MonsterButtons[i] = tab;
             }
-            GameObject locked = CardScreens.Child(screen, "LockedButton");
+            GameObject locked = GameScenes.Child(screen, "LockedButton");
             hub.LockedButton = locked.AddComponent<ButtonBuyMonster>();
             locked.AddComponent<ButtonTrigger>();
-            hub.LockedButton.PriceText = CardScreens.Child(locked, "Price").AddComponent<Text>();
-            hub.LockedButton.MonsterAnimTrigger = CardScreens.Child(locked, "Model").AddComponent<MonsterAnimationTrigger>();
+            hub.LockedButton.PriceText = SceneParts.Add<Text>(locked, "Price");
+            hub.LockedButton.MonsterAnimTrigger = SceneParts.Add<MonsterAnimationTrigger>(locked, "Model");
             hub.LockedButton.MonsterAnimTrigger.gameObject.AddComponent<Animator>();
             hub.LockedButton.TriggerName = "unlock";
-            hub.LockedButton.UnlockVFX = CardScreens.Child(locked, "VFX");
+            hub.LockedButton.UnlockVFX = GameScenes.Child(locked, "VFX");
             hub.LockedButton.UnlockVFX.SetActive(false);
             hub.LockedButton.VFXDelay = 2f;
-            Wire(hub);
+            SceneParts.Wire(hub);
             screen.SetActive(true);
             return hub;
         }
@@ -133,7 +113,7 @@ namespace Game.Tests
             Assert.True(Harness.Boot());
             MonsterStatsPopulator hub = Screen();
             hub.BuyMonster();
-            Animator ui = GameObject.FindGameObjectWithTag("UIRoot").GetComponent<Animator>();
+            Animator ui = SceneParts.Flow;
 
             hub.MonsterButtons[1].OnTap();
             hub.BuyMonster();

@@ -2,6 +2,7 @@ using System.Linq;
 using MelriLor.PCubed;
 using MelriLor.PCubed.Services;
 using Profile;
+using Start;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -20,16 +21,16 @@ namespace Game.Tests
             screen.SetActive(false);
             CardManagementContainer deck = screen.AddComponent<CardManagementContainer>();
             grid = CardScreens.Fill(deck, CardContainerType.DefenseDeck | CardContainerType.DefenseInventory);
-            CardScreens.Set(deck, "SelectableCards", CardContainerType.DefenseDeck);
-            deck.DeckCount = CardScreens.Child(screen, "DeckCount").AddComponent<Text>();
-            GameObject marker = CardScreens.Child(screen, "NewCards");
+            GameScenes.Set(deck, "SelectableCards", CardContainerType.DefenseDeck);
+            deck.DeckCount = SceneParts.Add<Text>(screen, "DeckCount");
+            GameObject marker = GameScenes.Child(screen, "NewCards");
             marker.SetActive(false);
             deck.NewCardsMarker = marker.AddComponent<ShowIfNewCards>();
-            deck.NewCardsMarker.GameObjectToShow = CardScreens.Child(marker, "Badge");
+            deck.NewCardsMarker.GameObjectToShow = GameScenes.Child(marker, "Badge");
             marker.SetActive(true);
-            deck.AutobuildButton = CardScreens.Child(screen, "Autobuild").AddComponent<Button>();
+            deck.AutobuildButton = SceneParts.Add<Button>(screen, "Autobuild");
             deck.AutobuildButton.gameObject.AddComponent<Animator>();
-            deck.DoneButton = CardScreens.Child(screen, "Done").AddComponent<Button>();
+            deck.DoneButton = SceneParts.Add<Button>(screen, "Done");
             deck.AddCardToDeckSFX = "SFX/UI/Cards/Add";
             deck.RemoveCardFromDeckSFX = "SFX/UI/Cards/Remove";
             screen.SetActive(true);
@@ -56,7 +57,7 @@ namespace Game.Tests
             Assert.True(Harness.Boot());
             GameObject grid;
             CardManagementContainer deck = Screen(out grid);
-            Animator ui = GameObject.FindGameObjectWithTag("UIRoot").GetComponent<Animator>();
+            Animator ui = SceneParts.Flow;
             Assert.Equal("12/12", deck.DeckCount.text);
 
             // Take gold card 8 out: the screen cannot be left with 11 cards.
@@ -126,8 +127,8 @@ namespace Game.Tests
             GameObject go = new GameObject("Tabs");
             go.SetActive(false);
             ToggleCards tabs = go.AddComponent<ToggleCards>();
-            tabs.ButtonA = CardScreens.Child(go, "Attack").AddComponent<CanvasGroup>();
-            tabs.ButtonB = CardScreens.Child(go, "Defense").AddComponent<CanvasGroup>();
+            tabs.ButtonA = SceneParts.Add<CanvasGroup>(go, "Attack");
+            tabs.ButtonB = SceneParts.Add<CanvasGroup>(go, "Defense");
             go.SetActive(true);
             Assert.False(tabs.ButtonA.interactable);
             Assert.Equal(1, tabs.ButtonA.transform.GetSiblingIndex());

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Profile;
+using Start;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -45,12 +46,12 @@ namespace Game.Tests
             city.CitySignageData.CommonSignage = city.CitySignageData.UncommonSignage = city.CitySignageData.RareSignage = city.CitySignageData.SuperRareSignage = new CitySignageResource[0];
             for (int b = 0; b < 2; b++)
             {
-                CityBuildingLocator building = CardScreens.Child(city.gameObject, "Building" + b).AddComponent<CityBuildingLocator>();
+                CityBuildingLocator building = SceneParts.Add<CityBuildingLocator>(city.gameObject, "Building" + b);
                 building.MinStoreyHeight = 3;
                 building.MaxStoreyHeight = 4;
                 for (int s = 0; s < 3; s++)
                 {
-                    CardScreens.Child(building.gameObject, "Storey" + s).AddComponent<CityStoreyLocator>().EnableSignage = false;
+                    SceneParts.Add<CityStoreyLocator>(building.gameObject, "Storey" + s).EnableSignage = false;
                 }
                 city.RarityOrder.Add(building);
             }
@@ -61,17 +62,17 @@ namespace Game.Tests
         {
             GameObject hub = new GameObject("CityHub");
             hub.SetActive(false);
-            GameObject cityObject = CardScreens.Child(hub, "City");
+            GameObject cityObject = GameScenes.Child(hub, "City");
             city = cityObject.AddComponent<AsyncCityBuilder>();
             Fill(city);
             city.Jumbotron = Jumbotron(city);
-            city.CityBackgroundImage = CardScreens.Child(hub, "Background").AddComponent<CityBackgroundImage>();
+            city.CityBackgroundImage = SceneParts.Add<CityBackgroundImage>(hub, "Background");
             city.CityBackgroundImage.RareBackground = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
             city.CityBackgroundImage.SuperRareBackground = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
 
-            CityStatsPopulator stats = CardScreens.Child(hub, "Stats").AddComponent<CityStatsPopulator>();
+            CityStatsPopulator stats = SceneParts.Add<CityStatsPopulator>(hub, "Stats");
             stats.CityBuilder = city;
-            stats.Name = CardScreens.Child(stats.gameObject, "Name").AddComponent<Text>();
+            stats.Name = SceneParts.Add<Text>(stats.gameObject, "Name");
             stats.Health = Display(stats, "Health");
             stats.CriticalDamage = Display(stats, "CriticalDamage");
             stats.CriticalChance = Display(stats, "CriticalChance");
@@ -79,22 +80,22 @@ namespace Game.Tests
             stats.SilverBuff = Display(stats, "Silver");
             stats.GoldBuff = Display(stats, "Gold");
             stats.DiamondBuff = Display(stats, "Diamond");
-            GameObject rondel = CardScreens.Child(hub, "CityRondel");
+            GameObject rondel = GameScenes.Child(hub, "CityRondel");
             stats.CityRondel = rondel.AddComponent<CityLevelUpRondel>();
             stats.CityRondel.Rondel = rondel.AddComponent<AnimatedRadialValue>();
-            stats.CityRondel.Level = CardScreens.Child(rondel, "Level").AddComponent<AnimatedTextValue>();
-            stats.CityRondel.Exp = CardScreens.Child(rondel, "Exp").AddComponent<Text>();
+            stats.CityRondel.Level = SceneParts.Add<AnimatedTextValue>(rondel, "Level");
+            stats.CityRondel.Exp = SceneParts.Add<Text>(rondel, "Exp");
             stats.CityRondel.RondelAnimator = rondel.AddComponent<Animator>();
-            stats.CityRondel.Portrait = CardScreens.Child(rondel, "Portrait").AddComponent<Image>();
+            stats.CityRondel.Portrait = SceneParts.Add<Image>(rondel, "Portrait");
             stats.CityRondel.MonsterGraphicsLibrary = Job13MonsterLevelUpTests.Graphics();
-            stats.CityRondel.ExpBoostLocator = CardScreens.Child(rondel, "ExpBoost").transform;
+            stats.CityRondel.ExpBoostLocator = GameScenes.Child(rondel, "ExpBoost").transform;
             hub.SetActive(true);
             return stats;
         }
 
         private static Jumbotron Jumbotron(CityBuildingManager city)
         {
-            Jumbotron jumbotron = CardScreens.Child(city.gameObject, "Jumbotron").AddComponent<Jumbotron>();
+            Jumbotron jumbotron = SceneParts.Add<Jumbotron>(city.gameObject, "Jumbotron");
             jumbotron.Building = city.RarityOrder[1];
             jumbotron.Mesh = jumbotron.gameObject.AddComponent<MeshRenderer>();
             jumbotron.CommonJumbotron = new ResourcesObject { ResourcePath = "City/Jumbotron/Bronze" };
@@ -106,7 +107,7 @@ namespace Game.Tests
 
         private static CityStatsPopulator.StatDisplay Display(CityStatsPopulator stats, string name)
         {
-            GameObject go = CardScreens.Child(stats.gameObject, name);
+            GameObject go = GameScenes.Child(stats.gameObject, name);
             return new CityStatsPopulator.StatDisplay { Text = go.AddComponent<Text>(), Animator = go.AddComponent<Animator>() };
         }
 
@@ -176,14 +177,14 @@ namespace Game.Tests
             EnvironmentManager environment = null;
             BattleStage stage = BattleStage.Build(s =>
             {
-                GameObject go = CardScreens.Child(s.Root, "Environment");
+                GameObject go = GameScenes.Child(s.Root, "Environment");
                 environment = go.AddComponent<EnvironmentManager>();
-                environment.Sky = CardScreens.Child(go, "Sky").AddComponent<MeshRenderer>();
+                environment.Sky = SceneParts.Add<MeshRenderer>(go, "Sky");
                 foreach (string field in new[] { "CommonSky", "UncommonSky", "RareSky", "SuperRareSky", "CommonBuildingBillboard", "UncommonBuildingBillboard", "RareBuildingBillboard", "SuperRareBuildingBillboard" })
                 {
-                    CardScreens.Set(environment, field, new ResourcesObject { ResourcePath = field == "RareSky" ? "Sky/Gold" : "Sky/None" });
+                    GameScenes.Set(environment, field, new ResourcesObject { ResourcePath = field == "RareSky" ? "Sky/Gold" : "Sky/None" });
                 }
-                environment.CityBuildings = CardScreens.Child(go, "City").AddComponent<CityBuildingManager>();
+                environment.CityBuildings = SceneParts.Add<CityBuildingManager>(go, "City");
                 Fill(environment.CityBuildings);
                 environment.Jumbotron = Jumbotron(environment.CityBuildings);
             });

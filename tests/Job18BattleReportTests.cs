@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Inbox;
 using MelriLor.PCubed;
 using Profile;
+using Start;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -27,12 +28,12 @@ namespace Game.Tests
             {
                 LocalServer.Current.SendMessage(m_id, reports[i], 3 + i);
             }
-            OnlineUI.PassMinutes(6);
+            Harness.PassMinutes(6);
         }
 
         private static Dictionary<string, object> Report(string alias, long opponentWon, long xp)
         {
-            return OnlineUI.Message(PCubedMessageType.PCubedBattleReport, "OpponentWon", opponentWon, "OpponentAlias", alias, "OpponentRank", 2L,
+            return Harness.Message(PCubedMessageType.PCubedBattleReport, "OpponentWon", opponentWon, "OpponentAlias", alias, "OpponentRank", 2L,
                 "OpponentMonster", 0L, "OpponentMonsterLevel", 3L, "PopulationLoss", 25L, "ExperienceGain", xp, "ExperienceGainMultiplier", 1.5);
         }
 
@@ -40,24 +41,24 @@ namespace Game.Tests
         {
             GameObject template = Engine.NewPrefab("BattleReportTemplate");
             UIBattleReportEntry entry = template.AddComponent<UIBattleReportEntry>();
-            entry.MonsterHead = OnlineUI.Add<Image>(template, "Head");
-            OnlineUI.Set(entry, "m_textOpponentName", OnlineUI.Text(template, "Name"));
-            OnlineUI.Set(entry, "m_textXP", OnlineUI.Text(template, "XP"));
+            entry.MonsterHead = SceneParts.Add<Image>(template, "Head");
+            GameScenes.Set(entry, "m_textOpponentName", SceneParts.Add<Text>(template, "Name"));
+            GameScenes.Set(entry, "m_textXP", SceneParts.Add<Text>(template, "XP"));
             return template;
         }
 
         /// <summary>The battle reports screen as the scene holds it (the list, its spinner, texts and collect button; monster art blank).</summary>
         private static BattleReportPopulator Screen()
         {
-            GameObject screen = OnlineUI.Child(null, "BattleReports", false);
-            GameObject list = OnlineUI.Child(screen, "List");
+            GameObject screen = GameScenes.Child(SceneParts.UI.Scenes.gameObject, "BattleReports", false);
+            GameObject list = GameScenes.Child(screen, "List");
             list.AddComponent<ButtonTrigger>();
             BattleReportPopulator populator = list.AddComponent<BattleReportPopulator>();
-            populator.LoadingSpinner = OnlineUI.Child(screen, "Spinner", false);
+            populator.LoadingSpinner = GameScenes.Child(screen, "Spinner", false);
             populator.LoadingSpinner.AddComponent<Animator>();
-            populator.ButtonCollectAll = OnlineUI.Child(screen, "CollectAll", false);
-            populator.TotalXPText = OnlineUI.Text(screen, "TotalXP");
-            populator.WinsLossesText = OnlineUI.Text(screen, "WinsLosses");
+            populator.ButtonCollectAll = GameScenes.Child(screen, "CollectAll", false);
+            populator.TotalXPText = SceneParts.Add<Text>(screen, "TotalXP");
+            populator.WinsLossesText = SceneParts.Add<Text>(screen, "WinsLosses");
             populator.BattleReportTemplateWin = EntryTemplate();
             populator.BattleReportTemplateLoss = EntryTemplate();
             MonsterGraphicsLibrary art = ScriptableObject.CreateInstance<MonsterGraphicsLibrary>();
@@ -90,7 +91,7 @@ namespace Game.Tests
             Assert.Single(LocalServer.Current.GetMessages(m_id));
 
             populator.CollectAll();
-            Assert.True(OnlineUI.RunUntil(() => OnlineUI.Flow.IsTriggerSet("battlereports.exit_screen")));
+            Assert.True(Engine.RunUntil(() => SceneParts.Flow.IsTriggerSet("battlereports.exit_screen"), 600));
             Engine.RunFrames(2);
             Assert.Equal(exp + 9, PlayerProfile.City.Exp);
             Assert.Empty(LocalServer.Current.GetMessages(m_id));
@@ -119,7 +120,7 @@ namespace Game.Tests
             BootWithReports(Report("RAIDER", 1, 4), noAlias);
             Assert.Single(BattleReportManager.Instance.BattleReports);
 
-            OnlineUI.ServerClockForward(TimeSpan.FromDays(4));
+            Harness.ServerClockForward(TimeSpan.FromDays(4));
             Engine.RunFrames(2);
 
             Assert.Empty(BattleReportManager.Instance.BattleReports);

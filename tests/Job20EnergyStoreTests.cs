@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using MelriLor.PCubed;
 using Profile;
+using Start;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -15,33 +15,16 @@ namespace Game.Tests
     [Collection("Engine")]
     public class Job20EnergyStoreTests
     {
-        /// <summary>The energy store popup as the scene holds it: its boxes, buttons (greyed by ButtonGreyOut) and texts.</summary>
-        private static EnergyStore OpenStore()
+        /// <summary>
+        /// The energy store popup as the scene holds it: its boxes, buttons (greyed by ButtonGreyOut) and texts;
+        /// withFriendBox adds the friend box (EnergyRequestPopulator and its friend entry).
+        /// </summary>
+        private static EnergyStore OpenStore(bool withFriendBox = false)
         {
-            return OpenStore(false);
-        }
-
-        /// <summary>As above; withFriendBox adds the friend box (EnergyRequestPopulator and its friend entry).</summary>
-        private static EnergyStore OpenStore(bool withFriendBox)
-        {
-            GameObject go = new GameObject("EnergyStore");
-            go.SetActive(false);
-            go.transform.SetParent(GameObject.FindGameObjectWithTag("UIRoot").GetComponent<UIRoot>().Popups, false);
+            GameObject go = GameScenes.Child(SceneParts.UI.Popups.gameObject, "EnergyStore", false);
             go.AddComponent<ButtonTrigger>();
             EnergyStore store = go.AddComponent<EnergyStore>();
-            foreach (FieldInfo field in typeof(EnergyStore).GetFields())
-            {
-                GameObject child = new GameObject(field.Name);
-                child.transform.SetParent(go.transform, false);
-                if (field.FieldType == typeof(GameObject))
-                {
-                    field.SetValue(store, child);
-                }
-                else if (field.FieldType == typeof(Text))
-                {
-                    field.SetValue(store, child.AddComponent<Text>());
-                }
-            }
+            SceneParts.Wire(store);
             store.TopBoxGetButton.AddComponent<ButtonGreyOut>();
             store.TopBoxGetButtonCTA.AddComponent<ButtonGreyOut>();
             if (withFriendBox)
@@ -49,23 +32,13 @@ namespace Game.Tests
                 EnergyRequestPopulator box = go.AddComponent<EnergyRequestPopulator>();
                 box.FriendName = store.Timer;
                 UIEnergyRequestFriend friend = store.BottomBoxFriendPortrait.AddComponent<UIEnergyRequestFriend>();
-                SetField(friend, "m_friendName", store.BottomBoxFriendPortrait.AddComponent<Text>());
-                SetField(friend, "m_friendImage", store.BottomBoxFriendPortrait.AddComponent<RawImage>());
-                SetField(box, "m_energyRequestFriend", friend);
+                GameScenes.Set(friend, "m_friendName", store.BottomBoxFriendPortrait.AddComponent<Text>());
+                GameScenes.Set(friend, "m_friendImage", store.BottomBoxFriendPortrait.AddComponent<RawImage>());
+                GameScenes.Set(box, "m_energyRequestFriend", friend);
             }
             go.SetActive(true);
             Engine.RunFrame();
             return store;
-        }
-
-        private static void SetField(object target, string name, object value)
-        {
-            target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-        }
-
-        private static Animator UIFlow()
-        {
-            return GameObject.FindGameObjectWithTag("UIRoot").GetComponent<Animator>();
         }
 
         [Fact]
@@ -91,7 +64,7 @@ namespace Game.Tests
             Assert.Equal(currency - config.Energy_StorePCCost, PlayerProfile.Currency.Current);
             Assert.Equal(energy + config.Energy_StoreAmountGained, PlayerProfile.Energy.Current);
             // Full now, so the store closes.
-            Assert.True(UIFlow().IsTriggerSet("energystore.exit_screen"));
+            Assert.True(SceneParts.Flow.IsTriggerSet("energystore.exit_screen"));
         }
 
         [Fact]
@@ -139,7 +112,7 @@ namespace Game.Tests
             OpenStore().BuyEnergy();
             Assert.Equal(RemoteConfigManager.Instance.ConfigGame.Energy_StorePCCost - 1, PlayerProfile.Currency.Current);
             Assert.Equal(energy, PlayerProfile.Energy.Current);
-            Assert.True(UIFlow().IsTriggerSet("iap.enter"));
+            Assert.True(SceneParts.Flow.IsTriggerSet("iap.enter"));
         }
 
         [Fact]

@@ -1,7 +1,7 @@
 using System.Linq;
-using System.Reflection;
 using Data;
 using Profile;
+using Start;
 using UnityEngine;
 using Xunit;
 
@@ -12,24 +12,13 @@ namespace Game.Tests
     /// </summary>
     internal static class CardStoreScreen
     {
-        /// <summary>The CardStore popup under UIRoot/Popups (or alone when no menu is loaded), enabled.</summary>
+        /// <summary>The CardStore popup under UIRoot/Popups with its nodes and tabs, enabled.</summary>
         public static CardStore Open()
         {
-            GameObject go = new GameObject("CardStore");
-            go.SetActive(false);
-            GameObject root = GameObject.FindGameObjectWithTag("UIRoot");
-            if (root != null)
-            {
-                go.transform.SetParent(root.GetComponent<UIRoot>().Popups, false);
-            }
+            GameObject go = GameScenes.Child(SceneParts.UI.Popups.gameObject, "CardStore", false);
             go.AddComponent<ButtonTrigger>();
             CardStore store = go.AddComponent<CardStore>();
-            foreach (FieldInfo field in typeof(CardStore).GetFields().Where(f => f.FieldType == typeof(GameObject)))
-            {
-                GameObject child = new GameObject(field.Name);
-                child.transform.SetParent(go.transform, false);
-                field.SetValue(store, child);
-            }
+            SceneParts.Wire(store);
             go.SetActive(true);
             Engine.RunFrame();
             return store;
@@ -59,11 +48,6 @@ namespace Game.Tests
             nuf["CS"] = (int)ProfileNUF.NUFStep.Complete;
             MelriLor.Core.Storage.KeyValueStorage.SetDictionary("NUF", nuf);
             PlayerProfile.NUF.Load();
-        }
-
-        public static Animator UIFlow()
-        {
-            return GameObject.FindGameObjectWithTag("UIRoot").GetComponent<Animator>();
         }
     }
 
@@ -127,13 +111,13 @@ namespace Game.Tests
             store.BuyCardPack(CardStoreScreen.PackButton(store.DefaultPremiumPackNode, CardPackType.PremiumPack, true, currency + 1));
             Assert.Equal(currency, PlayerProfile.Currency.Current);
             Assert.Equal(owned, PlayerProfile.AttackCards.Inventory.Count + PlayerProfile.DefenseCards.Inventory.Count);
-            Assert.True(CardStoreScreen.UIFlow().IsTriggerSet("iap.enter"));
+            Assert.True(SceneParts.Flow.IsTriggerSet("iap.enter"));
         }
 
         [Fact]
         public void OfflineAfterTheTutorialNothingIsBought()
         {
-            GameScenesOffline();
+            Assert.False(Harness.BootOffline());
             CardStoreScreen.CompleteNUF();
             CardStore store = CardStoreScreen.Open();
             int tokens = PlayerProfile.Tokens.Current;
@@ -142,13 +126,6 @@ namespace Game.Tests
             store.BuyCardPack(CardStoreScreen.PackButton(store.TokenPackNode, CardPackType.BasicCard, false, 400));
             Assert.Equal(tokens, PlayerProfile.Tokens.Current);
             Assert.Equal(owned, PlayerProfile.AttackCards.Inventory.Count + PlayerProfile.DefenseCards.Inventory.Count);
-        }
-
-        private static void GameScenesOffline()
-        {
-            Harness.Fresh();
-            Start.GameScenes.Server.ServerAvailable = false;
-            Assert.False(Start.GameScenes.Boot(3000));
         }
     }
 }

@@ -73,7 +73,7 @@ namespace Game.Tests
             Assert.Equal(DailyCardManager.Instance.CurrentTokenCost - 1, PlayerProfile.Tokens.Current);
             Assert.False(PlayerProfile.Session.DailyCard.Purchased);
             Assert.True(DailyCardManager.Instance.CanPurchaseCard);
-            Assert.True(CardStoreScreen.UIFlow().IsTriggerSet("insufficient_tokens.enter"));
+            Assert.True(SceneParts.Flow.IsTriggerSet("insufficient_tokens.enter"));
         }
     }
 }

@@ -15,7 +15,7 @@ namespace Game.Tests
         /// <summary>The CardPackReveal popup under UIRoot/PopupsOverFrame, as the menu scene holds it (three card locators).</summary>
         private static CardRevealAnimationController BuildReveal()
         {
-            UIRoot root = GameObject.FindGameObjectWithTag("UIRoot").GetComponent<UIRoot>();
+            UIRoot root = SceneParts.UI;
             GameObject go = new GameObject("CardPackReveal");
             go.SetActive(false);
             go.transform.SetParent(root.PopupsOverFrame, false);
@@ -45,7 +45,7 @@ namespace Game.Tests
         {
             Assert.True(Harness.Boot());
             CardRevealAnimationController reveal = BuildReveal();
-            Animator flow = GameObject.FindGameObjectWithTag("UIRoot").GetComponent<Animator>();
+            Animator flow = SceneParts.Flow;
             int tokens = PlayerProfile.Tokens.Current;
             int currency = PlayerProfile.Currency.Current;
             int energy = PlayerProfile.Energy.Current;
@@ -83,7 +83,7 @@ namespace Game.Tests
         {
             Assert.True(Harness.Boot());
             BuildReveal();
-            Animator flow = GameObject.FindGameObjectWithTag("UIRoot").GetComponent<Animator>();
+            Animator flow = SceneParts.Flow;
             int changed = 0;
             PlayerProfile.Tokens.OnCurrencyChangedEvent += amount => changed++;
 

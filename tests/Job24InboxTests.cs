@@ -3,6 +3,7 @@ using System.Linq;
 using Inbox;
 using MelriLor.PCubed;
 using Profile;
+using Start;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -26,17 +27,17 @@ namespace Game.Tests
                 s(m_id);
             }
             // The 5-minute poll fetches them.
-            OnlineUI.PassMinutes(6);
+            Harness.PassMinutes(6);
         }
 
         private static void EnergyGift(long to)
         {
-            LocalServer.Current.SendMessage(to, OnlineUI.Message(PCubedMessageType.PCubedEnergyReward, "Name", "BUDDY"), 7);
+            LocalServer.Current.SendMessage(to, Harness.Message(PCubedMessageType.PCubedEnergyReward, "Name", "BUDDY"), 7);
         }
 
         private static void News(long to)
         {
-            LocalServer.Current.PostAppMessage(OnlineUI.Message(PCubedMessageType.PCubedAppAnnouncement, "title", "ID_NEWS", "text", "ID_NEWS_BODY"), 7);
+            LocalServer.Current.PostAppMessage(Harness.Message(PCubedMessageType.PCubedAppAnnouncement, "title", "ID_NEWS", "text", "ID_NEWS_BODY"), 7);
         }
 
         private static GameMessage Find(GameMessageType type)
@@ -48,19 +49,19 @@ namespace Game.Tests
         {
             GameObject template = Engine.NewPrefab(name);
             UIInboxEntry entry = template.AddComponent<UIInboxEntry>();
-            OnlineUI.Set(entry, "m_titleText", OnlineUI.Text(template, "Title"));
-            OnlineUI.Set(entry, "m_buttonText", OnlineUI.Text(template, "Button"));
+            GameScenes.Set(entry, "m_titleText", SceneParts.Add<Text>(template, "Title"));
+            GameScenes.Set(entry, "m_buttonText", SceneParts.Add<Text>(template, "Button"));
             return template;
         }
 
         /// <summary>The inbox screen as the scene holds it: the list, its spinner and "no messages" text.</summary>
         private static InboxPopulator Screen()
         {
-            GameObject screen = OnlineUI.Child(null, "Inbox", false);
-            InboxPopulator populator = OnlineUI.Add<InboxPopulator>(screen, "List");
-            populator.LoadingSpinner = OnlineUI.Child(screen, "Spinner", false);
+            GameObject screen = GameScenes.Child(SceneParts.UI.Scenes.gameObject, "Inbox", false);
+            InboxPopulator populator = SceneParts.Add<InboxPopulator>(screen, "List");
+            populator.LoadingSpinner = GameScenes.Child(screen, "Spinner", false);
             populator.LoadingSpinner.AddComponent<Animator>();
-            populator.NoMessagesText = OnlineUI.Child(screen, "NoMessages", false);
+            populator.NoMessagesText = GameScenes.Child(screen, "NoMessages", false);
             populator.DefaultUITemplate = EntryTemplate("Default");
             populator.NoButtonUITemplate = EntryTemplate("NoButton");
             populator.GameMessageColors = new GameMessageColor[0];
@@ -92,7 +93,7 @@ namespace Game.Tests
             // The news is read: kept read in the profile across the next fetch.
             news.OnButtonPress();
             Engine.RunFrames(2);
-            OnlineUI.PassMinutes(6);
+            Harness.PassMinutes(6);
             Assert.Null(Find(GameMessageType.EnergyReward));
             Assert.Null(Find(GameMessageType.AppAnnouncement));
             Assert.Equal(1, InboxManager.Instance.NumUnreadMessages());
@@ -116,10 +117,10 @@ namespace Game.Tests
         {
             BootAndSend(to =>
             {
-                var newer = OnlineUI.Message(PCubedMessageType.PCubedAppAnnouncement, "title", "ID_NEWS");
+                var newer = Harness.Message(PCubedMessageType.PCubedAppAnnouncement, "title", "ID_NEWS");
                 newer["Version"] = 4L;
                 LocalServer.Current.SendMessage(to, newer, 7);
-                LocalServer.Current.SendMessage(to, OnlineUI.Message(PCubedMessageType.PCubedCustomerSupport, "Effect", 1L), 7);
+                LocalServer.Current.SendMessage(to, Harness.Message(PCubedMessageType.PCubedCustomerSupport, "Effect", 1L), 7);
                 EnergyGift(to);
             });
 
@@ -134,7 +135,7 @@ namespace Game.Tests
             BootAndSend(EnergyGift);
             Assert.NotNull(Find(GameMessageType.EnergyReward));
 
-            OnlineUI.ServerClockForward(TimeSpan.FromDays(8));
+            Harness.ServerClockForward(TimeSpan.FromDays(8));
             Engine.RunFrames(2);
 
             Assert.Null(Find(GameMessageType.EnergyReward));

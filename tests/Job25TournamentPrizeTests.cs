@@ -2,6 +2,7 @@ using System.Linq;
 using Inbox;
 using MelriLor.PCubed;
 using Profile;
+using Start;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -17,24 +18,24 @@ namespace Game.Tests
         /// <summary>The TournamentPrizes panel under the UIRoot's Popups as the scene holds it (texts in rows, groups, art blank).</summary>
         private static TournamentPrizes PrizePanel()
         {
-            GameObject go = OnlineUI.Child(OnlineUI.Popups, "TournamentPrizes", false);
+            GameObject go = GameScenes.Child(SceneParts.UI.Popups.gameObject, "TournamentPrizes", false);
             TournamentPrizes prizes = go.AddComponent<TournamentPrizes>();
             foreach (string text in new[] { "m_textTrophyRank", "m_textDivider", "m_textTier", "m_cardCount", "m_chanceOfText" })
             {
-                OnlineUI.Set(prizes, text, OnlineUI.Text(go, text));
+                GameScenes.Set(prizes, text, SceneParts.Add<Text>(go, text));
             }
             foreach (string text in new[] { "m_textPremiumCurrency", "m_textTokens", "m_textEnergy", "m_textCurrencyOnlyPC", "m_textCurrencyOnlyTokens", "m_textCurrencyOnlyEnergy" })
             {
-                OnlineUI.Set(prizes, text, OnlineUI.Text(OnlineUI.Child(go, text + "Row"), text));
+                GameScenes.Set(prizes, text, SceneParts.Add<Text>(GameScenes.Child(go, text + "Row"), text));
             }
             foreach (string image in new[] { "m_prizeTierImage", "m_tierRibbonLeft", "m_tierRibbonRight", "m_ribbonLeft", "m_ribbonRight", "m_border" })
             {
-                OnlineUI.Set(prizes, image, OnlineUI.Add<Image>(go, image));
+                GameScenes.Set(prizes, image, SceneParts.Add<Image>(go, image));
             }
             foreach (string node in new[] { "m_chanceOfDiamond", "m_chanceOfGold", "m_chanceOfSilver", "m_chanceOfBronze", "m_CardsLayoutGroup", "m_Card1", "m_Card2",
                 "m_cardRewardLayoutGroup", "m_currencyOnlyRewardGroup", "m_gachaCardPack", "m_gachaMaskGroup" })
             {
-                OnlineUI.Set(prizes, node, OnlineUI.Child(go, node));
+                GameScenes.Set(prizes, node, GameScenes.Child(go, node));
             }
             go.SetActive(true);
             return prizes;
@@ -57,7 +58,7 @@ namespace Game.Tests
             LocalServer.Current.SetScore(board, me, 2000);
             LocalServer.Current.SetScore(board, LocalServer.Current.AddUser("SECOND", null, 0), 1500);
             LocalServer.Current.EndTournament();
-            OnlineUI.PassMinutes(6);
+            Harness.PassMinutes(6);
             GameMessage prize = InboxManager.Instance.GameMessages.First(m => m.Type == GameMessageType.LeaderboardReward);
             Assert.NotEqual(board, OnlineState.Instance.CurrentLeaderboardName);
 
@@ -66,8 +67,8 @@ namespace Game.Tests
             int currency = PlayerProfile.Currency.Current;
             int cards = PlayerProfile.AttackCards.Inventory.Cards.Count + PlayerProfile.DefenseCards.Inventory.Cards.Count;
             prize.ApplyEffect();
-            Assert.True(OnlineUI.Flow.IsTriggerSet("inbox_reward.enter"));
-            Assert.Equal("#1", ((Text)typeof(TournamentPrizes).GetField("m_textTrophyRank", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(panel)).text);
+            Assert.True(SceneParts.Flow.IsTriggerSet("inbox_reward.enter"));
+            Assert.Equal("#1", panel.transform.Find("m_textTrophyRank").GetComponent<Text>().text);
 
             panel.OnClaimPrizes();
             Engine.RunFrames(5);

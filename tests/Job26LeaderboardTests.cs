@@ -1,6 +1,7 @@
 using System.Linq;
 using MelriLor.PCubed;
 using Profile;
+using Start;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -26,12 +27,12 @@ namespace Game.Tests
                 LocalServer.Current.SetScore(board, id, 2000 - i * 100);
             }
             LocalServer.Current.SetScore(board, PlayerProfile.PCubed.PCubedID, playerScore);
-            OnlineUI.PassMinutes(1);
+            Harness.PassMinutes(1);
         }
 
         private static GameObject Label(GameObject parent, string name)
         {
-            GameObject go = OnlineUI.Child(parent, name);
+            GameObject go = GameScenes.Child(parent, name);
             go.AddComponent<Text>();
             go.AddComponent<Outline>();
             go.AddComponent<Shadow>();
@@ -45,23 +46,23 @@ namespace Game.Tests
             template.AddComponent<TopTierBadge>();
             template.AddComponent<UIBadgeTooltipTrigger>();
             UILeaderboardEntry entry = template.AddComponent<UILeaderboardEntry>();
-            OnlineUI.Set(entry, "m_name", Label(template, "Name"));
-            OnlineUI.Set(entry, "m_rank", Label(template, "Rank"));
-            OnlineUI.Set(entry, "m_score", Label(template, "Score").GetComponent<Text>());
+            GameScenes.Set(entry, "m_name", Label(template, "Name"));
+            GameScenes.Set(entry, "m_rank", Label(template, "Rank"));
+            GameScenes.Set(entry, "m_score", Label(template, "Score").GetComponent<Text>());
             foreach (string image in new[] { "m_backgroundImage", "m_borderImage" })
             {
-                OnlineUI.Set(entry, image, OnlineUI.Add<Image>(template, image));
+                GameScenes.Set(entry, image, SceneParts.Add<Image>(template, image));
             }
             foreach (string node in new[] { "m_stripes01", "m_stripes02", "m_gleam", "m_particles" })
             {
-                OnlineUI.Set(entry, node, OnlineUI.Child(template, node));
+                GameScenes.Set(entry, node, GameScenes.Child(template, node));
             }
             return template;
         }
 
         private static T List<T>(GameObject screen, LeaderboardsScreen owner) where T : GenericPopulator
         {
-            GameObject list = OnlineUI.Child(screen, typeof(T).Name);
+            GameObject list = GameScenes.Child(screen, typeof(T).Name);
             T populator = list.AddComponent<T>();
             LeaderboardDisplaySettings settings = list.AddComponent<LeaderboardDisplaySettings>();
             settings.Player = new LeaderboardDisplaySettings.PopulationData();
@@ -69,7 +70,7 @@ namespace Game.Tests
             settings.Top = new LeaderboardDisplaySettings.PopulationData();
             populator.DisplaySettings = settings;
             populator.LeaderBoardEntryAllTemplate = EntryTemplate();
-            OnlineUI.Set(populator, "LeaderboardsScreen", owner);
+            GameScenes.Set(populator, "LeaderboardsScreen", owner);
             return populator;
         }
 
@@ -83,9 +84,9 @@ namespace Game.Tests
         {
             BootWithBoard(8, 1550);
 
-            GameObject screen = OnlineUI.Child(OnlineUI.Popups, "Leaderboards", false);
+            GameObject screen = GameScenes.Child(SceneParts.UI.Popups.gameObject, "Leaderboards", false);
             LeaderboardsScreen leaderboards = screen.AddComponent<LeaderboardsScreen>();
-            leaderboards.LoadingSpinner = OnlineUI.Child(screen, "Spinner", false);
+            leaderboards.LoadingSpinner = GameScenes.Child(screen, "Spinner", false);
             leaderboards.LoadingSpinner.AddComponent<Animator>();
             leaderboards.TopRankedPlayersPopulator = List<TopRankedPlayersPopulator>(screen, leaderboards);
             leaderboards.LeaderboardsPopulator = List<LeaderboardsPopulator>(screen, leaderboards);

@@ -1,9 +1,7 @@
 using System;
-using System.Collections.Generic;
-using System.Reflection;
 using MelriLor.PCubed;
-using MelriLor.PCubed.Services;
 using Profile;
+using Start;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -19,54 +17,12 @@ namespace Game.Tests
         /// <summary>An LTE message as the live-ops tool posts it to every player, lasting a day.</summary>
         private static void Post(Inbox.PCubedMessageType type, string key, object value, string config)
         {
-            LocalServer.Current.PostAppMessage(new Dictionary<string, object>
-            {
-                { "MessageType", (long)type },
-                { "Version", (long)Inbox.PCubedMessageType.PCubedMessageTypeVersion },
-                { "title", "ID_SALE_TITLE" },
-                { "text", "ID_SALE_TEXT" },
-                { "image_url", "" },
-                { key, value },
-                { "config", config },
-            }, 1);
-        }
-
-        /// <summary>Five and a half minutes of play: the message receiver's timer fetches the messages again.</summary>
-        private static void PlayMinutes()
-        {
-            float step = Engine.FrameStep;
-            Engine.FrameStep = 10f;
-            Engine.RunFrames(33);
-            Engine.FrameStep = step;
-            Engine.RunFrames(3);
-        }
-
-        /// <summary>Moves the server's clock on and lets the client learn it.</summary>
-        private static void ServerDaysLater(int days)
-        {
-            LocalServer.ClockOffset = TimeSpan.FromDays(days);
-            CoreObjectManager.ServiceManager.GetService<TimeService>().Synchronise();
-            Engine.RunFrames(3);
+            LocalServer.Current.PostAppMessage(Harness.Message(type, "title", "ID_SALE_TITLE", "text", "ID_SALE_TEXT", "image_url", "", key, value, "config", config), 1);
         }
 
         private static T Screen<T>(string name) where T : Component
         {
-            GameObject go = new GameObject(name);
-            go.SetActive(false);
-            go.transform.SetParent(GameObject.FindGameObjectWithTag("UIRoot").GetComponent<UIRoot>().Scenes, false);
-            return go.AddComponent<T>();
-        }
-
-        private static GameObject Child(Component parent, string name)
-        {
-            GameObject go = new GameObject(name);
-            go.transform.SetParent(parent.transform, false);
-            return go;
-        }
-
-        private static void Set(object target, string field, object value)
-        {
-            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+            return GameScenes.Child(SceneParts.UI.Scenes.gameObject, name, false).AddComponent<T>();
         }
 
         [Fact]
@@ -76,19 +32,19 @@ namespace Game.Tests
             CardStoreScreen.CompleteNUF();
             CardStore store = CardStoreScreen.Open();
             ShowSaleBanner banner = Screen<ShowSaleBanner>("CardSaleBanner");
-            GameObject bannerArt = Child(banner, "Banner");
-            Text timer = Child(banner, "Timer").AddComponent<Text>();
-            Set(banner, "m_banner", bannerArt);
-            Set(banner, "m_timerText", timer);
-            Set(banner, "m_bannerType", ShowSaleBanner.BannerType.CardSale);
+            GameObject bannerArt = GameScenes.Child(banner.gameObject, "Banner");
+            Text timer = SceneParts.Add<Text>(banner.gameObject, "Timer");
+            GameScenes.Set(banner, "m_banner", bannerArt);
+            GameScenes.Set(banner, "m_timerText", timer);
+            GameScenes.Set(banner, "m_bannerType", ShowSaleBanner.BannerType.CardSale);
             banner.gameObject.SetActive(true);
             SalesBannerPopulator inboxBanner = Screen<SalesBannerPopulator>("InboxBanner");
-            inboxBanner.Container = Child(inboxBanner, "Container");
-            inboxBanner.NoSaleGap = Child(inboxBanner, "NoSaleGap");
-            inboxBanner.SalesBanner = Child(inboxBanner, "SalesBanner").AddComponent<UISalesBanner>();
-            Text title = Child(inboxBanner, "Title").AddComponent<Text>();
-            Set(inboxBanner.SalesBanner, "m_textTitle", title);
-            Set(inboxBanner.SalesBanner, "m_image", Child(inboxBanner, "Image").AddComponent<Image>());
+            inboxBanner.Container = GameScenes.Child(inboxBanner.gameObject, "Container");
+            inboxBanner.NoSaleGap = GameScenes.Child(inboxBanner.gameObject, "NoSaleGap");
+            inboxBanner.SalesBanner = SceneParts.Add<UISalesBanner>(inboxBanner.gameObject, "SalesBanner");
+            Text title = SceneParts.Add<Text>(inboxBanner.gameObject, "Title");
+            GameScenes.Set(inboxBanner.SalesBanner, "m_textTitle", title);
+            GameScenes.Set(inboxBanner.SalesBanner, "m_image", SceneParts.Add<Image>(inboxBanner.gameObject, "Image"));
             inboxBanner.gameObject.SetActive(true);
             Engine.RunFrame();
             // The daily card tab opens first; the player taps the packs tab.
@@ -98,7 +54,7 @@ namespace Game.Tests
             Assert.True(store.DefaultPremiumPackNode.activeSelf);
 
             Post(Inbox.PCubedMessageType.PCubedCardSaleAnnouncement, "sale", "cards", "{\"Energy_StorePCCost\": 250}");
-            PlayMinutes();
+            Harness.PassMinutes(5.5f);
             Assert.True(LTEManager.Instance.IsCardSaleActive);
             // The sale pack replaces the default premium pack; the tunable is overridden; the banners show.
             Assert.True(store.SalePremiumPackNode.activeSelf);
@@ -111,7 +67,7 @@ namespace Game.Tests
             Assert.Equal("ID_SALE_TITLE", title.text);
 
             // Two server days later the sale has ended: prices, tunables and banners are back.
-            ServerDaysLater(2);
+            Harness.ServerClockForward(TimeSpan.FromDays(2));
             Assert.False(LTEManager.Instance.IsCardSaleActive);
             Assert.True(store.DefaultPremiumPackNode.activeSelf);
             Assert.False(store.SalePremiumPackNode.activeSelf);
@@ -128,18 +84,18 @@ namespace Game.Tests
             int max = PlayerProfile.Energy.Max;
 
             Post(Inbox.PCubedMessageType.PCubedEventAnnouncement, "event", "Halloween", "{\"Energy_BaseMaxEnergy\": 300, \"NoSuchField\": 1}");
-            PlayMinutes();
+            Harness.PassMinutes(5.5f);
             Assert.Equal("Halloween", LTEManager.Instance.LTEventName);
             Assert.Equal(300, PlayerProfile.Energy.Max);
 
             // A gated screen refreshes the services: the payload's config object is loaded anew, the override stays.
-            PlayMinutes();
+            Harness.PassMinutes(5.5f);
             MCTPCubedManager.PCubedRefreshServices();
             Engine.RunFrames(3);
             Assert.Equal(300, (int)RemoteConfigManager.Instance.ConfigGame.Energy_BaseMaxEnergy);
             Assert.Equal(300, PlayerProfile.Energy.Max);
 
-            ServerDaysLater(2);
+            Harness.ServerClockForward(TimeSpan.FromDays(2));
             Assert.Null(LTEManager.Instance.LTEventName);
             Assert.Equal(max, PlayerProfile.Energy.Max);
         }
@@ -151,7 +107,7 @@ namespace Game.Tests
             Post(Inbox.PCubedMessageType.PCubedCardSaleAnnouncement, "sale", "cards", "");
             Post(Inbox.PCubedMessageType.PCubedCardOfferAnnouncement, "cardPack", 4L, "");
             Post(Inbox.PCubedMessageType.PCubedEventAnnouncement, "event", "Spring", "");
-            PlayMinutes();
+            Harness.PassMinutes(5.5f);
             Assert.False(LTEManager.Instance.IsCardSaleActive);
             Assert.False(LTEManager.Instance.IsLTCardOfferActive);
             Assert.Equal("Spring", LTEManager.Instance.LTEventName);

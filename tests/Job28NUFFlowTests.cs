@@ -15,7 +15,7 @@ namespace Game.Tests
     [Collection("Engine")]
     public class Job28NUFFlowTests
     {
-        private static GameObject Button(Transform parent, string name)
+        internal static GameObject Button(Transform parent, string name)
         {
             GameObject go = new GameObject(name, typeof(RectTransform));
             go.transform.SetParent(parent, false);

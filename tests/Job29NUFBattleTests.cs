@@ -1,4 +1,5 @@
 using Profile;
+using Start;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -33,25 +34,14 @@ namespace Game.Tests
         {
             nuf = s.Root.GetComponentInChildren<NUFBattleFlowController>(true);
             nuf.DefenseDeckAI = nuf.gameObject.AddComponent<NUFDefenseDeckAI>();
-            ok = CardScreens.Child(nuf.Popup, "OK");
+            ok = GameScenes.Child(nuf.Popup, "OK");
             ok.AddComponent<Button>();
             nuf.Definitions = new[]
             {
                 new NUFBattleStepDefinition { NUFStep = Step.FirstBattle, Screen = nuf.transform, Actions = new[] { Action(State.MonsterSelectAction, "Pick a card", "OK"), Action(State.GameOverWin, null, null) } },
                 new NUFBattleStepDefinition { NUFStep = Step.FirstBattleResults, Screen = nuf.transform, Actions = new NUFBattleAction[0] },
             };
-            GameObject flow = CardScreens.Child(s.Root, "BattleUI");
-            flow.AddComponent<BattleUIFlowController>().Results = CardScreens.Child(flow, "Results");
-            GameObject go = flow.GetComponent<BattleUIFlowController>().Results;
-            go.AddComponent<Animator>();
-            results = go.AddComponent<BattleResults>();
-            results.LevelUpRondel = Job13MonsterLevelUpTests.Rondel(go);
-            results.ExperienceReward = CardScreens.Child(go, "Xp").AddComponent<Text>();
-            results.GatchaNew = CardScreens.Child(go, "Tokens").AddComponent<Text>();
-            results.PopulationGroup = CardScreens.Child(go, "PopulationGroup");
-            results.WinContainer = CardScreens.Child(go, "Win");
-            results.LoseContainer = CardScreens.Child(go, "Lose");
-            results.Background = CardScreens.Child(go, "Background").AddComponent<Image>();
+            results = Job12BattleResultsTests.AddResults(s);
         }
 
         [Fact]

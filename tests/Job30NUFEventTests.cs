@@ -31,11 +31,7 @@ namespace Game.Tests
             GameObject popup = new GameObject("NUFPopup");
             popup.transform.SetParent(root.transform, false);
             popup.AddComponent<NUFPopup>();
-            m_ok = new GameObject("OK");
-            m_ok.transform.SetParent(popup.transform, false);
-            m_ok.AddComponent<Button>();
-            NUFButtonTrigger trigger = m_ok.AddComponent<NUFButtonTrigger>();
-            m_ok.GetComponent<Button>().onClick.AddListener(() => trigger.Advance(m_ok));
+            m_ok = Job28NUFFlowTests.Button(popup.transform, "OK");
 
             controller.CityHub = hub;
             controller.NUFPopup = popup;

@@ -41,7 +41,7 @@ namespace Game.Tests
             Job28NUFFlowTests.AdvanceTo(ProfileNUF.NUFStep.Complete);
             FacebookLogin login = ConnectButton(FacebookLogin.FBLoginLocation.NUF);
             MCTPCubedManager pcubed = PersistentObjectComponent<MCTPCubedManager>.Instance;
-            Animator uiRoot = GameObject.FindGameObjectWithTag("UIRoot").GetComponent<Animator>();
+            Animator uiRoot = SceneParts.Flow;
 
             login.OnButtonPress();
             Assert.True(Engine.RunUntil(() => m_ready == 1, 600));

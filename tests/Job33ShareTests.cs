@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using MelriLor.Analytics;
 using Profile;
+using Start;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -16,30 +17,20 @@ namespace Game.Tests
     [Collection("Engine")]
     public class Job33ShareTests
     {
-        private static GameObject Child(GameObject parent, string name)
-        {
-            GameObject go = new GameObject(name, typeof(RectTransform));
-            go.transform.SetParent(parent.transform, false);
-            return go;
-        }
-
         /// <summary>PopupsOverFrame/Share as the scene holds it (inactive until a share).</summary>
         private static SocialShare ShareScreen()
         {
-            GameObject overFrame = GameObject.FindGameObjectWithTag("UIRoot").GetComponent<UIRoot>().PopupsOverFrame.gameObject;
-            GameObject share = Child(overFrame, "Share");
-            share.SetActive(false);
+            GameObject share = GameScenes.Child(SceneParts.UI.PopupsOverFrame.gameObject, "Share", false);
             SocialShare social = share.AddComponent<SocialShare>();
-            social.Flash = Child(share, "Flash");
-            social.Flash.SetActive(false);
-            social.ScreenShotZone = Child(share, "Zone").GetComponent<RectTransform>();
+            social.Flash = GameScenes.Child(share, "Flash", false);
+            social.ScreenShotZone = SceneParts.Add<RectTransform>(share, "Zone");
             social.ScreenShotZone.sizeDelta = new Vector2(40, 30);
             SocialSharePopulator populator = share.AddComponent<SocialSharePopulator>();
-            populator.CardShareRoot = Child(share, "Card");
-            populator.LeaderboardShareRoot = Child(share, "Leaderboard");
-            populator.LevelShareRoot = Child(share, "Level");
-            populator.Title = Child(populator.LevelShareRoot, "Title").AddComponent<Text>();
-            populator.LevelShareMonsterFaces = new[] { Child(populator.LevelShareRoot, "Face0"), Child(populator.LevelShareRoot, "Face1") };
+            populator.CardShareRoot = GameScenes.Child(share, "Card");
+            populator.LeaderboardShareRoot = GameScenes.Child(share, "Leaderboard");
+            populator.LevelShareRoot = GameScenes.Child(share, "Level");
+            populator.Title = SceneParts.Add<Text>(populator.LevelShareRoot, "Title");
+            populator.LevelShareMonsterFaces = new[] { GameScenes.Child(populator.LevelShareRoot, "Face0"), GameScenes.Child(populator.LevelShareRoot, "Face1") };
             return social;
         }
 

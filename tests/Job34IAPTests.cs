@@ -72,13 +72,13 @@ namespace Game.Tests
         public void UnpaidOrUnreachableStoreAddsNothing()
         {
             IAPProductPurchase purchase = BootWithStore();
-            ErrorMessage popup = PopupScene.ErrorPopup();
+            ErrorMessage popup = SceneParts.ErrorPopup();
             int before = PlayerProfile.Currency.Current;
 
             // Nothing marked paid: the billing refuses, the failure is shown with its code.
             purchase.Purchase();
             Engine.RunFrames(30);
-            Assert.Equal("5007: The purchase failed.", PopupScene.Text(popup));
+            Assert.Equal("5007: The purchase failed.", SceneParts.ErrorText(popup));
             Assert.False(InputShield.IsInputShieldEnabled());
 
             // The store cannot be reached: the request is never made.
@@ -86,7 +86,7 @@ namespace Game.Tests
             PlatformBilling.MarkNextPurchasePaid(StoreId);
             purchase.Purchase();
             Engine.RunFrames(30);
-            Assert.Equal("Cannot connect.", PopupScene.Text(popup));
+            Assert.Equal("Cannot connect.", SceneParts.ErrorText(popup));
 
             Assert.Equal(before, PlayerProfile.Currency.Current);
             Assert.Equal(0, PlayerProfile.Session.TotalIAPPurchasesMade);

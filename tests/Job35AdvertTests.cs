@@ -63,20 +63,20 @@ namespace Game.Tests
         {
             GameObject sdk;
             AdvertEvent advert = BootWithVideo(out sdk);
-            ErrorMessage popup = PopupScene.ErrorPopup();
+            ErrorMessage popup = SceneParts.ErrorPopup();
             int before = PlayerProfile.Currency.Current;
 
             NetworkState.SetCurrentState(NetworkState.Status.Offline);
             advert.WatchVideo();
             NetworkState.SetCurrentState(NetworkState.Status.Online);
-            Assert.Equal("You are offline.", PopupScene.Text(popup));
+            Assert.Equal("You are offline.", SceneParts.ErrorText(popup));
             Assert.Null(Advertising.GetVideo());
 
             PlayerProfile.Session.VideoAdViews = 10;
             advert.WatchVideo();
             sdk.SendMessage("VideoRequestFinished", "true");
             Engine.RunFrames(3);
-            Assert.Equal("You have watched all videos for today.", PopupScene.Text(popup));
+            Assert.Equal("You have watched all videos for today.", SceneParts.ErrorText(popup));
             Assert.Equal(Ad.AdState.Ready, Advertising.GetVideo().State);
             Assert.Equal(before, PlayerProfile.Currency.Current);
         }
@@ -91,10 +91,7 @@ namespace Game.Tests
 
             // Not shown before the tutorial is complete.
             Assert.False(ads.ShowPlayhavenSlot(1));
-            while (!PlayerProfile.NUF.NUFCompleted)
-            {
-                PlayerProfile.NUF.Advance();
-            }
+            Job28NUFFlowTests.AdvanceTo(ProfileNUF.NUFStep.Complete);
 
             int closed = 0;
             Assert.True(ads.ShowPlayhavenSlot(1, () => closed++));

@@ -1,6 +1,7 @@
 using System.Linq;
 using MelriLor.Analytics;
 using Profile;
+using Start;
 using UnityEngine;
 using Xunit;
 
@@ -47,8 +48,8 @@ namespace Game.Tests
         public void KontagentWithoutKeyStaysOff()
         {
             Harness.Fresh();
-            Resources.Load<Kontagent>(Start.GameScenes.PersistentObjectsPath).AndroidSettings = new Kontagent.KontagentSettings { DebugKey = "debug-only" };
-            Assert.True(Start.GameScenes.Boot(3000));
+            Resources.Load<Kontagent>(GameScenes.PersistentObjectsPath).AndroidSettings = new Kontagent.KontagentSettings { DebugKey = "debug-only" };
+            Assert.True(GameScenes.Boot(3000));
             AndroidJavaObject.Calls.Clear();
 
             new GameObject("Button").AddComponent<AnalyticsTrigger>().SendUISceneEvent("Options");

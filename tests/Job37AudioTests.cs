@@ -1,6 +1,5 @@
 using System.Linq;
 using Audio;
-using MelriLor.Core.Storage;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -67,13 +66,8 @@ namespace Game.Tests
             Assert.All(audio.MusicChannels, c => Assert.True(c.Source.mute));
             Assert.Equal(0f, audio.MusicVolume);
 
-            string folder = Application.persistentDataPath;
             Profile.PlayerProfile.Save();
-            Engine.Quit();
-            Harness.Fresh();
-            Application.SetPersistentDataPath(folder);
-            KeyValueStorage.Reload();
-            Assert.True(Start.GameScenes.Boot(3000));
+            Assert.True(Harness.Restart());
 
             audio = PersistentObjectComponent<AudioManager>.Instance;
             Assert.True(audio.MuteMusic);

@@ -58,10 +58,7 @@ namespace Game.Tests
             tips.OnCityHubEntered();
             Assert.Equal(requests, PushNotifications.Instance.RegisterRequests);
 
-            while (!PlayerProfile.NUF.NUFCompleted)
-            {
-                PlayerProfile.NUF.Advance();
-            }
+            Job28NUFFlowTests.AdvanceTo(ProfileNUF.NUFStep.Complete);
             PlayerProfile.NUF.NUFEvents[ProfileNUF.NUFEvent.TeachTournamentsMatchmaking] = true;
             PlayerProfile.NUF.NUFEvents[ProfileNUF.NUFEvent.TeachBattleReport] = true;
             tips.OnCityHubEntered();

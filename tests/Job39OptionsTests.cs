@@ -1,7 +1,7 @@
 using System.Linq;
-using System.Reflection;
 using MelriLor.Core;
 using Profile;
+using Start;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -14,26 +14,17 @@ namespace Game.Tests
     [Collection("Engine")]
     public class Job39OptionsTests
     {
-        private static Text TextField(MonoBehaviour owner, string field)
-        {
-            Text text = new GameObject(field).AddComponent<Text>();
-            owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(owner, text);
-            return text;
-        }
-
         [Fact]
         public void RateGameAndOptionLinks()
         {
             Assert.True(Harness.Boot());
-            UIRoot root = GameObject.FindGameObjectWithTag("UIRoot").GetComponent<UIRoot>();
-            GameObject popup = new GameObject("RateGame");
-            popup.transform.SetParent(root.PopupsOverFrame, false);
-            popup.SetActive(false);
+            GameObject popup = GameScenes.Child(SceneParts.UI.PopupsOverFrame.gameObject, "RateGame", false);
             RateGameUpsell rate = popup.AddComponent<RateGameUpsell>();
-            Text title = TextField(rate, "m_rateGameTitle");
-            TextField(rate, "m_textBody01");
-            TextField(rate, "m_textBody02");
-            TextField(rate, "m_buttonText");
+            foreach (string field in new[] { "m_rateGameTitle", "m_textBody01", "m_textBody02", "m_buttonText" })
+            {
+                GameScenes.Set(rate, field, SceneParts.Add<Text>(popup, field));
+            }
+            Text title = popup.transform.Find("m_rateGameTitle").GetComponent<Text>();
 
             // Not before enough games, nor after a loss: the caller goes on at once.
             int closed = 0;
@@ -103,9 +94,7 @@ namespace Game.Tests
             GameObject prefab = Engine.NewPrefab(name);
             if (text)
             {
-                GameObject child = new GameObject("Text");
-                child.transform.SetParent(prefab.transform, false);
-                child.AddComponent<Text>();
+                SceneParts.Add<Text>(prefab, "Text");
             }
             return prefab;
         }
@@ -114,7 +103,7 @@ namespace Game.Tests
         public void BackKeyHandled()
         {
             Assert.True(Harness.Boot());
-            Image shield = PopupScene.InputShield();
+            Image shield = SceneParts.InputShield();
             GameObject close = new GameObject("CloseButton");
             int clicks = 0;
             close.AddComponent<Button>().onClick.AddListener(() => clicks++);

@@ -7,30 +7,6 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The MainMenu scene's popup objects (built by the start), found by tag as the game finds them.
-    /// </summary>
-    internal static class PopupScene
-    {
-        /// <summary>The object tagged ErrorPopup.</summary>
-        public static ErrorMessage ErrorPopup()
-        {
-            return GameObject.FindGameObjectWithTag("ErrorPopup").GetComponent<ErrorMessage>();
-        }
-
-        /// <summary>The object tagged InputShield's Image.</summary>
-        public static Image InputShield()
-        {
-            return GameObject.FindGameObjectWithTag("InputShield").GetComponent<Image>();
-        }
-
-        /// <summary>The error text shown.</summary>
-        public static string Text(ErrorMessage popup)
-        {
-            return popup.ErrorText.GetComponent<Text>().text;
-        }
-    }
-
-    /// <summary>
     /// Job 40: errors shown with their text and code; the online gate waits for online.
     /// </summary>
     [Collection("Engine")]
@@ -40,7 +16,7 @@ namespace Game.Tests
         public void ErrorTextAndCodeShown()
         {
             Assert.True(Harness.Boot());
-            ErrorMessage popup = PopupScene.ErrorPopup();
+            ErrorMessage popup = SceneParts.ErrorPopup();
             Animator animator = popup.GetComponent<Animator>();
 
             PopupHandler.ShowLoadingPopup();
@@ -50,7 +26,7 @@ namespace Game.Tests
 
             int closed = 0;
             PopupHandler.ShowErrorMessage(ErrorType.UserBanned, () => closed++);
-            Assert.Equal("5005: This account is banned.", PopupScene.Text(popup));
+            Assert.Equal("5005: This account is banned.", SceneParts.ErrorText(popup));
             Assert.Equal("Error", popup.HeaderText.GetComponent<Text>().text);
             Assert.True(popup.PCubedID.activeSelf);
             Assert.False(popup.LoadingSpinner.activeSelf);
@@ -61,10 +37,10 @@ namespace Game.Tests
             popup.Suppressed = true;
             PopupHandler.ShowErrorMessage(ErrorType.NetworkStateOffline);
             Engine.RunFrames(2);
-            Assert.Equal("5005: This account is banned.", PopupScene.Text(popup));
+            Assert.Equal("5005: This account is banned.", SceneParts.ErrorText(popup));
             popup.Suppressed = false;
             Engine.RunFrames(2);
-            Assert.Equal("You are offline.", PopupScene.Text(popup));
+            Assert.Equal("You are offline.", SceneParts.ErrorText(popup));
             Assert.False(popup.PCubedID.activeSelf);
         }
 
@@ -72,7 +48,7 @@ namespace Game.Tests
         public void GateContinuesOnlineOnly()
         {
             Assert.True(Harness.Boot());
-            Animator ui = GameObject.FindGameObjectWithTag("UIRoot").GetComponent<Animator>();
+            Animator ui = SceneParts.Flow;
             GateOnPCubedServices gate = new GameObject("Gate").AddComponent<GateOnPCubedServices>();
             gate.TriggersIfSuccess.Add("leaderboards.enter");
             gate.EventOnSuccess = new UnityEngine.Events.UnityEvent();
@@ -84,10 +60,8 @@ namespace Game.Tests
             Assert.True(ui.IsTriggerSet("leaderboards.enter"));
 
             // Offline (the server never answers): the gate waits, then tells why.
-            Harness.Fresh();
-            Start.GameScenes.Server.ServerAvailable = false;
-            Assert.False(Start.GameScenes.Boot(3000));
-            ErrorMessage popup = PopupScene.ErrorPopup();
+            Assert.False(Harness.BootOffline());
+            ErrorMessage popup = SceneParts.ErrorPopup();
             gate = new GameObject("Gate").AddComponent<GateOnPCubedServices>();
             gate.IgnoreNUF = true;
             gate.EventOnSuccess = new UnityEngine.Events.UnityEvent();
@@ -97,9 +71,9 @@ namespace Game.Tests
             gate.Gate();
             Assert.True(popup.LoadingSpinner.activeSelf);
             Engine.RunFrames(29 * 30);
-            Assert.Equal("", PopupScene.Text(popup) ?? "");
+            Assert.Equal("", SceneParts.ErrorText(popup) ?? "");
             Engine.RunFrames(2 * 30);
-            Assert.Equal("6006: The online service failed.", PopupScene.Text(popup));
+            Assert.Equal("6006: The online service failed.", SceneParts.ErrorText(popup));
             Assert.Equal(0, passed);
         }
     }

@@ -1,5 +1,4 @@
 using MelriLor.Core;
-using MelriLor.Core.Storage;
 using Profile;
 using UnityEngine;
 using Xunit;
@@ -39,12 +38,7 @@ namespace Game.Tests
             Assert.Equal(0, PlayerProfile.PCubed.SecurityScore & SoftCurrency);
 
             // Kept across a restart (a new process starts with no session flags).
-            string folder = Application.persistentDataPath;
-            Engine.Quit();
-            Harness.Fresh();
-            Application.SetPersistentDataPath(folder);
-            KeyValueStorage.Reload();
-            Assert.True(Start.GameScenes.Boot(3000));
+            Assert.True(Harness.Restart());
             Assert.Equal(HardCurrency | FailedIAP, PlayerProfile.PCubed.SecurityScore);
         }
     }

@@ -1,5 +1,6 @@
 using MelriLor.Core.Storage;
 using Profile;
+using Start;
 using Test;
 using UnityEngine;
 using Xunit;
@@ -28,9 +29,8 @@ namespace Game.Tests
         private static void BootWithSoak(string list, GameObject tests)
         {
             PlayerSettings.Instance.Config.RunSoak = list;
-            Resources.Load<GameObject>(Start.GameScenes.PersistentObjectsPath).GetComponent<SoakTestRunner>().TestObjects = new[] { tests };
-            Application.LoadLevel("Launch");
-            Assert.True(Engine.RunUntil(() => OnlineState.Instance != null && OnlineState.Instance.IsGameOnline(), 3000));
+            Resources.Load<GameObject>(GameScenes.PersistentObjectsPath).GetComponent<SoakTestRunner>().TestObjects = new[] { tests };
+            Assert.True(GameScenes.Boot(3000));
         }
 
         private static float Saved(string key)

@@ -45,9 +45,11 @@ namespace Data
             /// </summary>
             public class AudioPoolNames
             {
+                /// <summary>The bank of the menus' sounds.</summary>
                 public readonly string UIAudio = "UIAudio";
             }
 
+            /// <summary>Names of the audio banks.</summary>
             public readonly AudioPoolNames AudioPool = new AudioPoolNames();
         }
 

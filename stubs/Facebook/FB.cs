@@ -7,7 +7,7 @@ using System.Text.Json;
 using Facebook;
 
 /// <summary>
-/// The local Facebook user and friends, saved as JSON (stand-in only; a test may edit it and call FB.SaveLocalUser).
+/// The local Facebook user and friends, saved as JSON (stand-in only; a test may edit FB.LocalUser).
 /// </summary>
 public class FacebookLocalUser
 {
@@ -81,20 +81,11 @@ public static class FB
         get { return IsInitialized && LocalUser.LoggedIn; }
     }
 
-    /// <summary>The signed-in user's id, empty when signed out.</summary>
-    public static string UserId
-    {
-        get { return IsLoggedIn ? LocalUser.Id : string.Empty; }
-    }
-
     /// <summary>The session's access token, empty when signed out.</summary>
     public static string AccessToken
     {
         get { return IsLoggedIn ? LocalUser.AccessToken : string.Empty; }
     }
-
-    /// <summary>How many times ActivateApp was called (stand-in only).</summary>
-    public static int ActivateAppCount { get; private set; }
 
     /// <summary>The local user, read from its file on first use (stand-in only).</summary>
     public static FacebookLocalUser LocalUser
@@ -115,14 +106,12 @@ public static class FB
         get { return s_sent; }
     }
 
-    /// <summary>File of the local user (stand-in only).</summary>
-    public static string LocalUserPath
+    private static string LocalUserPath
     {
         get { return Path.Combine(UnityEngine.Application.persistentDataPath, "facebook", "user.json"); }
     }
 
-    /// <summary>Writes the local user to its file (stand-in only).</summary>
-    public static void SaveLocalUser()
+    private static void SaveLocalUser()
     {
         Directory.CreateDirectory(Path.GetDirectoryName(LocalUserPath));
         File.WriteAllText(LocalUserPath, JsonSerializer.Serialize(LocalUser, new JsonSerializerOptions { WriteIndented = true }));
@@ -134,7 +123,6 @@ public static class FB
         s_user = null;
         s_sent.Clear();
         IsInitialized = false;
-        ActivateAppCount = 0;
     }
 
     /// <summary>Starts the SDK (the local user is read from its file on first use) and calls back.</summary>
@@ -147,10 +135,9 @@ public static class FB
         }
     }
 
-    /// <summary>Reports an app launch.</summary>
+    /// <summary>Reports an app launch (there is no one to report it to here).</summary>
     public static void ActivateApp()
     {
-        ActivateAppCount++;
     }
 
     /// <summary>Signs the local user in, granting the comma-separated permissions the user does not refuse.</summary>

@@ -42,13 +42,9 @@ namespace MelriLor.PCubed.AppIntegration
             get { return m_url; }
         }
 
-        /// <summary>Whether the notice has been shown (stand-in only).</summary>
-        public bool IsShown { get; private set; }
-
         /// <summary>Shows the notice (logged; there is no UI).</summary>
         public virtual void Show()
         {
-            IsShown = true;
             Debug.Log(string.Format("[PCubed] Upgrade required: {0} - {1} [{2}] {3}", Title, Body, Button, URL));
         }
 

@@ -92,7 +92,7 @@ namespace MelriLor.PCubed
     {
         private RequestCompleteCallback m_callback;
 
-        /// <summary>Creates a request for the endpoint, on behalf of the user (null for a login).</summary>
+        /// <summary>Creates a request for the endpoint, on behalf of the user (null before the first sign-in).</summary>
         public Request(string path, User user)
         {
             Path = path;
@@ -127,8 +127,6 @@ namespace MelriLor.PCubed
         public IDictionary<string, object> ResponseData { get; private set; }
 
         internal long SentTick { get; set; }
-
-        internal bool IsLogin { get; set; }
 
         /// <summary>Sets one argument.</summary>
         public void SetArgument(string name, object value)

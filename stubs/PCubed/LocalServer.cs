@@ -103,7 +103,7 @@ namespace MelriLor.PCubed
         /// <summary>A user's unread, unexpired messages: data plus "from", "push_title", "push_message", "deep_link".</summary>
         public List<Dictionary<string, object>> GetMessages(long userID)
         {
-            return m_state.Accounts[userID].Messages.Where(m => !m.Read && m.ExpiryMs > NowMs).Select(m =>
+            return Unread(m_state.Accounts[userID]).Select(m =>
             {
                 Dictionary<string, object> row = (Dictionary<string, object>)TreeJson.Parse(m.Data);
                 row["from"] = m.FromUserID;
@@ -130,9 +130,7 @@ namespace MelriLor.PCubed
         /// <summary>Replaces a user's cloud save as another device would (a new revision).</summary>
         public void SetPrivateState(long userID, Dictionary<string, object> data)
         {
-            Account account = m_state.Accounts[userID];
-            account.PrivateData = TreeJson.Write(data);
-            account.PrivateRevision++;
+            StorePrivateState(m_state.Accounts[userID], data);
             Save();
         }
 
@@ -257,9 +255,7 @@ namespace MelriLor.PCubed
                     answer["data"] = me.PrivateData == null ? null : TreeJson.Parse(me.PrivateData);
                     return Error.None;
                 case "/private_state/set":
-                    me.PrivateData = TreeJson.Write(arguments["data"]);
-                    me.PrivateRevision++;
-                    answer["revision"] = me.PrivateRevision;
+                    answer["revision"] = StorePrivateState(me, arguments["data"]);
                     return Error.None;
                 case "/leaderboard/read":
                     answer["scores"] = ScoreRows((string)arguments["name"], me.ID, (string)arguments["type"] == "top", (long)arguments["count"]);
@@ -300,37 +296,32 @@ namespace MelriLor.PCubed
                     return Error.None;
                 case "/matching/find":
                 case "/matching/with_users":
+                    return MakeMatches(path, me, arguments, answer);
                 case "/matching/refresh":
+                    return RefreshMatches(me, arguments, answer);
                 case "/matching/submit_result":
-                    return ServeMatching(path, me, arguments, answer);
+                    return SubmitResult(me, arguments, answer);
                 default:
                     return Error.HTTPUnhandled;
             }
         }
 
-        private Error ServeMatching(string path, Account me, Dictionary<string, object> arguments, Dictionary<string, object> answer)
+        private Error RefreshMatches(Account me, Dictionary<string, object> arguments, Dictionary<string, object> answer)
         {
-            if (path == "/matching/refresh")
+            List<object> ids = (List<object>)arguments["match_ids"];
+            answer["matches"] = m_state.Matches.Values.Where(m => m.UserID == me.ID && ids.Contains(m.ID)).Select(m =>
             {
-                List<object> ids = (List<object>)arguments["match_ids"];
-                answer["matches"] = m_state.Matches.Values.Where(m => m.UserID == me.ID && ids.Contains(m.ID)).Select(m =>
-                {
-                    m.ValidUntil = NowSeconds + SettingLong("MatchValiditySeconds");
-                    return (object)new Dictionary<string, object> { { "match_id", m.ID }, { "valid_until", m.ValidUntil } };
-                }).ToList();
-                return Error.None;
-            }
-            if (path == "/matching/submit_result")
-            {
-                return SubmitResult(me, arguments, answer);
-            }
+                m.ValidUntil = NowSeconds + SettingLong("MatchValiditySeconds");
+                return (object)new Dictionary<string, object> { { "match_id", m.ID }, { "valid_until", m.ValidUntil } };
+            }).ToList();
+            return Error.None;
+        }
+
+        private Error MakeMatches(string path, Account me, Dictionary<string, object> arguments, Dictionary<string, object> answer)
+        {
             string leaderboard = (string)arguments["lb_name"];
             Dictionary<long, long> board = Board(leaderboard);
-            if (!board.ContainsKey(me.ID))
-            {
-                board[me.ID] = SettingLong("StartScore");
-            }
-            long myScore = board[me.ID];
+            long myScore = Enter(board, me.ID);
             IEnumerable<Account> opponents;
             if (path == "/matching/find")
             {
@@ -385,10 +376,7 @@ namespace MelriLor.PCubed
             }
             m_state.Matches.Remove(match.ID);
             Dictionary<long, long> board = Board(match.Leaderboard);
-            if (!board.ContainsKey(me.ID))
-            {
-                board[me.ID] = SettingLong("StartScore");
-            }
+            Enter(board, me.ID);
             long rankBefore = RankOf(match.Leaderboard, me.ID);
             long result = (long)arguments["result"];
             long won = 0;
@@ -417,15 +405,19 @@ namespace MelriLor.PCubed
 
         private List<object> FetchMessages(Account me)
         {
-            long now = NowMs;
-            List<object> rows = me.Messages.Where(m => !m.Read && m.ExpiryMs > now).Select(m => MessageRow(m.ID.ToString(), true, m.ExpiryMs, TreeJson.Parse(m.Data))).ToList();
-            rows.AddRange(m_state.AppMessages.Where(m => m.ExpiryMs > now).Select(m => MessageRow("app-" + m.ID, false, m.ExpiryMs, TreeJson.Parse(m.Data))));
+            List<object> rows = Unread(me).Select(m => MessageRow(m.ID.ToString(), true, m.ExpiryMs, TreeJson.Parse(m.Data))).ToList();
+            rows.AddRange(m_state.AppMessages.Where(m => m.ExpiryMs > NowMs).Select(m => MessageRow("app-" + m.ID, false, m.ExpiryMs, TreeJson.Parse(m.Data))));
             Tournament tournament = m_state.Tournament;
             Dictionary<string, object> announcement = (Dictionary<string, object>)TreeJson.Copy(m_settings["Announcement"]);
             announcement["LeaderboardName"] = BoardName(tournament);
             announcement["Rewards"] = TreeJson.Copy(m_settings["RewardTiers"]);
             rows.Add(MessageRow("tournament-" + tournament.Index, false, tournament.End * 1000, announcement));
             return rows;
+        }
+
+        private IEnumerable<StoredMessage> Unread(Account account)
+        {
+            return account.Messages.Where(m => !m.Read && m.ExpiryMs > NowMs);
         }
 
         private static object MessageRow(string guid, bool userMessage, long expiryMs, object data)
@@ -460,13 +452,13 @@ namespace MelriLor.PCubed
             long length = (long)(Convert.ToDouble(m_settings["TournamentLengthHours"]) * 3600);
             if (m_state.Tournament == null)
             {
-                m_state.Tournament = new Tournament { Index = 1, Start = NowSeconds, End = NowSeconds + length };
+                m_state.Tournament = new Tournament { Index = 1, End = NowSeconds + length };
             }
             while (NowSeconds >= m_state.Tournament.End)
             {
                 Tournament ended = m_state.Tournament;
                 AwardPrizes(ended);
-                m_state.Tournament = new Tournament { Index = ended.Index + 1, Start = ended.End, End = ended.End + length };
+                m_state.Tournament = new Tournament { Index = ended.Index + 1, End = ended.End + length };
             }
         }
 
@@ -551,6 +543,13 @@ namespace MelriLor.PCubed
             return board.TryGetValue(userID, out score) ? score : SettingLong("StartScore");
         }
 
+        /// <summary>Puts the user on the board with the start score if not there yet; returns the user's score.</summary>
+        private long Enter(Dictionary<long, long> board, long userID)
+        {
+            board[userID] = Score(board, userID);
+            return board[userID];
+        }
+
         private Dictionary<long, long> Board(string leaderboard)
         {
             Dictionary<long, long> board;
@@ -592,6 +591,12 @@ namespace MelriLor.PCubed
                 answer["token"] = account.Token;
             }
             return answer;
+        }
+
+        private static long StorePrivateState(Account account, object data)
+        {
+            account.PrivateData = TreeJson.Write(data);
+            return ++account.PrivateRevision;
         }
 
         private StoredMessage NewMessage(object data, long expiryDays, long from)
@@ -657,7 +662,6 @@ namespace MelriLor.PCubed
         private class Tournament
         {
             public long Index;
-            public long Start;
             public long End;
         }
 

@@ -82,12 +82,11 @@ namespace MelriLor.PCubed
         private readonly List<Request> m_pending = new List<Request>();
         private readonly Dictionary<Error, List<RequestErrorHandlerCallback>> m_errorHandlers = new Dictionary<Error, List<RequestErrorHandlerCallback>>();
         private long m_tick;
+        private LocalServer m_server;
 
         /// <summary>The Accept-Language header sent with requests.</summary>
         public string LanguageHeader { get; private set; }
 
-        /// <summary>The server being talked to (after Connect).</summary>
-        public LocalServer Server { get; private set; }
 
         /// <summary>Sets the Accept-Language header.</summary>
         public void SetLanguageAcceptHeader(string header)
@@ -104,7 +103,7 @@ namespace MelriLor.PCubed
 
         internal void Open(ConnectionConfig config)
         {
-            Server = new LocalServer(config);
+            m_server = new LocalServer(config);
         }
 
         internal void AddErrorHandler(Error error, RequestErrorHandlerCallback handler)
@@ -125,7 +124,7 @@ namespace MelriLor.PCubed
             {
                 m_pending.Remove(request);
                 Dictionary<string, object> reply = null;
-                Error error = ready ? Server.Handle(request, out reply) : Error.ServiceUnavailable;
+                Error error = ready ? m_server.Handle(request, out reply) : Error.ServiceUnavailable;
                 request.Complete(error, reply);
                 if (error == Error.OldAppVersion)
                 {
@@ -137,7 +136,7 @@ namespace MelriLor.PCubed
                 }
                 List<RequestErrorHandlerCallback> handlers;
                 // A rejected stored token is handled by the login task itself.
-                bool ownError = request.IsLogin && error == Error.InvalidSession;
+                bool ownError = request.Path.StartsWith("/user/login_") && error == Error.InvalidSession;
                 if (error != Error.None && !ownError && m_errorHandlers.TryGetValue(error, out handlers))
                 {
                     foreach (RequestErrorHandlerCallback handler in handlers.ToList())

@@ -136,7 +136,7 @@ namespace MelriLor.PCubed.Tasks
         {
             FB.API("/v2.0/me?fields=id,name", HttpMethod.GET, result =>
             {
-                IDictionary<string, object> me = string.IsNullOrEmpty(result.Error) ? TreeJson.Parse(result.Text) as IDictionary<string, object> : null;
+                IDictionary<string, object> me = Answer(result);
                 if (me == null)
                 {
                     next(false);
@@ -155,9 +155,8 @@ namespace MelriLor.PCubed.Tasks
             }
             FB.API("/me/friends", HttpMethod.GET, result =>
             {
-                IDictionary<string, object> answer = string.IsNullOrEmpty(result.Error) ? TreeJson.Parse(result.Text) as IDictionary<string, object> : null;
                 List<object> data;
-                if (!answer.TryGetTypedValue("data", out data))
+                if (!Answer(result).TryGetTypedValue("data", out data))
                 {
                     next(true);
                     return;
@@ -165,6 +164,12 @@ namespace MelriLor.PCubed.Tasks
                 Dictionary<string, string> friends = data.Cast<IDictionary<string, object>>().ToDictionary(f => (string)f["id"], f => (string)f["name"]);
                 Users.UpdateFriends(friends, ok => next(true));
             });
+        }
+
+        /// <summary>The graph answer's tree, null when the call failed.</summary>
+        private static IDictionary<string, object> Answer(FBResult result)
+        {
+            return string.IsNullOrEmpty(result.Error) ? TreeJson.Parse(result.Text) as IDictionary<string, object> : null;
         }
 
         private static void Done(ServerTaskMachine machine, bool ok, Action<bool> next)

@@ -10,14 +10,8 @@ public static class GooglePlayDownloader
     /// <summary>Name of the main expansion file.</summary>
     public const string MainOBBFileName = "main.1.obb";
 
-    private static bool s_deliveredWithApp = true;
-
     /// <summary>Whether the store installs the main OBB together with the app (stand-in only; false makes the game fetch it).</summary>
-    public static bool DeliveredWithApp
-    {
-        get { return s_deliveredWithApp; }
-        set { s_deliveredWithApp = value; }
-    }
+    public static bool DeliveredWithApp { get; set; } = true;
 
     /// <summary>True on Android.</summary>
     public static bool RunningOnAndroid()
@@ -32,9 +26,8 @@ public static class GooglePlayDownloader
         {
             return null;
         }
-        string path = Path.Combine(Application.persistentDataPath, "obb");
-        Directory.CreateDirectory(path);
-        if (s_deliveredWithApp && !File.Exists(Path.Combine(path, MainOBBFileName)))
+        string path = Folder;
+        if (DeliveredWithApp && !File.Exists(Path.Combine(path, MainOBBFileName)))
         {
             WriteMainOBB(path);
         }
@@ -55,9 +48,17 @@ public static class GooglePlayDownloader
     /// <summary>Downloads the main OBB into the expansion folder.</summary>
     public static void FetchOBB()
     {
-        string path = Path.Combine(Application.persistentDataPath, "obb");
-        Directory.CreateDirectory(path);
-        WriteMainOBB(path);
+        WriteMainOBB(Folder);
+    }
+
+    private static string Folder
+    {
+        get
+        {
+            string path = Path.Combine(Application.persistentDataPath, "obb");
+            Directory.CreateDirectory(path);
+            return path;
+        }
     }
 
     private static void WriteMainOBB(string folder)

@@ -48,60 +48,6 @@ public static class UpsightManager
     {
     }
 
-    /// <summary>The SDK reports the app-open request succeeded (stand-in only).</summary>
-    public static void RaiseOpenRequestSucceeded(Dictionary<string, object> data)
-    {
-        if (openRequestSucceededEvent != null)
-        {
-            openRequestSucceededEvent(data);
-        }
-    }
-
-    /// <summary>The SDK reports the app-open request failed (stand-in only).</summary>
-    public static void RaiseOpenRequestFailed(string error)
-    {
-        if (openRequestFailedEvent != null)
-        {
-            openRequestFailedEvent(error);
-        }
-    }
-
-    /// <summary>The SDK reports content about to display (stand-in only).</summary>
-    public static void RaiseContentWillDisplay(string placement)
-    {
-        if (contentWillDisplayEvent != null)
-        {
-            contentWillDisplayEvent(placement);
-        }
-    }
-
-    /// <summary>The SDK reports content displayed (stand-in only).</summary>
-    public static void RaiseContentDidDisplay(string placement)
-    {
-        if (contentDidDisplayEvent != null)
-        {
-            contentDidDisplayEvent(placement);
-        }
-    }
-
-    /// <summary>The SDK reports a content request loaded (stand-in only).</summary>
-    public static void RaiseContentRequestLoaded(string placement)
-    {
-        if (contentRequestLoadedEvent != null)
-        {
-            contentRequestLoadedEvent(placement);
-        }
-    }
-
-    /// <summary>The SDK reports a content request failed (stand-in only).</summary>
-    public static void RaiseContentRequestFailed(string placement, string error)
-    {
-        if (contentRequestFailedEvent != null)
-        {
-            contentRequestFailedEvent(placement, error);
-        }
-    }
-
     /// <summary>The SDK reports content preloaded (stand-in only).</summary>
     public static void RaiseContentPreloadSucceeded(string placement)
     {
@@ -111,30 +57,12 @@ public static class UpsightManager
         }
     }
 
-    /// <summary>The SDK reports a preload failed (stand-in only).</summary>
-    public static void RaiseContentPreloadFailed(string placement, string error)
-    {
-        if (contentPreloadFailedEvent != null)
-        {
-            contentPreloadFailedEvent(placement, error);
-        }
-    }
-
     /// <summary>The SDK reports content dismissed (stand-in only).</summary>
     public static void RaiseContentDismissed(string placement, string dismissType)
     {
         if (contentDismissedEvent != null)
         {
             contentDismissedEvent(placement, dismissType);
-        }
-    }
-
-    /// <summary>Content asks for a purchase (stand-in only).</summary>
-    public static void RaiseMakePurchase(UpsightPurchase purchase)
-    {
-        if (makePurchaseEvent != null)
-        {
-            makePurchaseEvent(purchase);
         }
     }
 }

@@ -19,6 +19,9 @@ namespace MelriLor.Store
         /// </summary>
         public PurchasingList ProductPurchasing = new PurchasingList();
 
+        // The stores whose ids a definition holds, each under its StoreType name.
+        private static readonly StoreType[] s_stores = { StoreType.GooglePlay, StoreType.iTunesConnect, StoreType.Amazon };
+
         private Purchasing m_activePurchasing;
 
         /// <summary>
@@ -96,7 +99,7 @@ namespace MelriLor.Store
                     object name;
                     fields.TryGetValue("name", out name);
                     Purchasing purchasing = new Purchasing(name as string);
-                    foreach (StoreType store in new StoreType[] { StoreType.GooglePlay, StoreType.iTunesConnect, StoreType.Amazon })
+                    foreach (StoreType store in s_stores)
                     {
                         object identifier;
                         if (fields.TryGetValue(store.ToString(), out identifier))
@@ -122,7 +125,7 @@ namespace MelriLor.Store
             {
                 Dictionary<string, object> fields = new Dictionary<string, object>();
                 fields["name"] = purchasing.Name;
-                foreach (StoreType store in new StoreType[] { StoreType.GooglePlay, StoreType.iTunesConnect, StoreType.Amazon })
+                foreach (StoreType store in s_stores)
                 {
                     fields[store.ToString()] = purchasing[store];
                 }

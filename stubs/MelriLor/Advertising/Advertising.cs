@@ -1,4 +1,5 @@
 // Stand-in for MelriLor.Advertising.Advertising and AdvertisingProvider (the maker's advertising library, not present): the singleton that hands on to the game's providers (Upsight, Fyber).
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -73,8 +74,8 @@ namespace MelriLor.Advertising
             }
         }
 
-        /// <summary>Whether the instance exists (stand-in only).</summary>
-        public static bool HasInstance
+        /// <summary>Whether the instance exists.</summary>
+        internal static bool HasInstance
         {
             get { return s_instance != null; }
         }
@@ -88,56 +89,47 @@ namespace MelriLor.Advertising
         /// <summary>Starts every provider's session.</summary>
         public static void StartSession()
         {
-            foreach (AdvertisingProvider provider in Instance.m_providers.ToArray())
-            {
-                provider.StartSession();
-            }
+            ForEachProvider(provider => provider.StartSession());
         }
 
         /// <summary>Asks every provider to preload interstitials.</summary>
         public static void CacheInterstitial()
         {
-            foreach (AdvertisingProvider provider in Instance.m_providers.ToArray())
-            {
-                provider.CacheInterstitial();
-            }
+            ForEachProvider(provider => provider.CacheInterstitial());
         }
 
         /// <summary>Asks every provider to preload a video for its default placement.</summary>
         public static void CacheVideo()
         {
-            foreach (AdvertisingProvider provider in Instance.m_providers.ToArray())
-            {
-                provider.CacheVideo(null);
-            }
+            ForEachProvider(provider => provider.CacheVideo(null));
         }
 
         /// <summary>The first Ready interstitial of the providers, else the first one offered, else null.</summary>
         public static Interstitial GetInterstitial()
         {
-            Interstitial first = null;
-            foreach (AdvertisingProvider provider in Instance.m_providers)
-            {
-                Interstitial ad = provider.GetInterstitial();
-                if (ad != null && ad.State == Ad.AdState.Ready)
-                {
-                    return ad;
-                }
-                if (first == null)
-                {
-                    first = ad;
-                }
-            }
-            return first;
+            return FirstReady(provider => provider.GetInterstitial());
         }
 
         /// <summary>The first Ready video of the providers, else the first one offered, else null.</summary>
         public static Video GetVideo()
         {
-            Video first = null;
+            return FirstReady(provider => provider.GetVideo());
+        }
+
+        private static void ForEachProvider(Action<AdvertisingProvider> action)
+        {
+            foreach (AdvertisingProvider provider in Instance.m_providers.ToArray())
+            {
+                action(provider);
+            }
+        }
+
+        private static T FirstReady<T>(Func<AdvertisingProvider, T> get) where T : Ad
+        {
+            T first = null;
             foreach (AdvertisingProvider provider in Instance.m_providers)
             {
-                Video ad = provider.GetVideo();
+                T ad = get(provider);
                 if (ad != null && ad.State == Ad.AdState.Ready)
                 {
                     return ad;

@@ -23,13 +23,9 @@ namespace MelriLor.CrossPromo
             }
         }
 
-        /// <summary>How many times Resume was called (stand-in only).</summary>
-        public int ResumeCount { get; private set; }
-
         /// <summary>Shows a cross-promotion if one is due; none is, so onNoCrossPromoShown runs.</summary>
         public void Resume(Action onNoCrossPromoShown)
         {
-            ResumeCount++;
             if (onNoCrossPromoShown != null)
             {
                 onNoCrossPromoShown();

@@ -136,7 +136,7 @@ namespace MelriLor.Notifications
     }
 
     /// <summary>
-    /// Push-notification registration: the request is recorded; the answer comes from CompleteRegistration/FailRegistration.
+    /// Push-notification registration: the request is recorded; no OS is here to answer it.
     /// </summary>
     public class PushNotifications
     {
@@ -168,24 +168,6 @@ namespace MelriLor.Notifications
         public void RegisterDevice()
         {
             RegisterRequests++;
-        }
-
-        /// <summary>The OS answers with a token (stand-in only).</summary>
-        public void CompleteRegistration(string pushToken)
-        {
-            if (DeviceRegistered != null)
-            {
-                DeviceRegistered(pushToken);
-            }
-        }
-
-        /// <summary>The OS answers with an error (stand-in only).</summary>
-        public void FailRegistration(string error)
-        {
-            if (DeviceRegistrationError != null)
-            {
-                DeviceRegistrationError(error);
-            }
         }
     }
 }

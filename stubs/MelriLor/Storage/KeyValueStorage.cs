@@ -13,15 +13,11 @@ namespace MelriLor.Core.Storage
     /// </summary>
     public static class KeyValueStorage
     {
-        /// <summary>File name of the store inside Application.persistentDataPath.</summary>
-        public const string FileName = "KeyValueStorage.json";
-
         private static Dictionary<string, Value> s_values;
 
-        /// <summary>Full path of the store's file (stand-in only).</summary>
-        public static string FilePath
+        private static string FilePath
         {
-            get { return Path.Combine(UnityEngine.Application.persistentDataPath, FileName); }
+            get { return Path.Combine(UnityEngine.Application.persistentDataPath, "KeyValueStorage.json"); }
         }
 
         private static Dictionary<string, Value> Values
@@ -30,7 +26,7 @@ namespace MelriLor.Core.Storage
             {
                 if (s_values == null)
                 {
-                    s_values = Load(FilePath);
+                    s_values = Load();
                 }
                 return s_values;
             }
@@ -98,13 +94,7 @@ namespace MelriLor.Core.Storage
             using (FileStream stream = File.Create(path))
             using (Utf8JsonWriter writer = new Utf8JsonWriter(stream, new JsonWriterOptions { Indented = true, Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping }))
             {
-                writer.WriteStartObject();
-                foreach (KeyValuePair<string, Value> pair in Values)
-                {
-                    writer.WritePropertyName(pair.Key);
-                    Write(writer, pair.Value);
-                }
-                writer.WriteEndObject();
+                WriteEntries(writer, Values);
             }
         }
 
@@ -114,20 +104,38 @@ namespace MelriLor.Core.Storage
             s_values = null;
         }
 
-        private static Dictionary<string, Value> Load(string path)
+        private static Dictionary<string, Value> Load()
         {
-            Dictionary<string, Value> values = new Dictionary<string, Value>();
-            if (File.Exists(path))
+            if (!File.Exists(FilePath))
             {
-                using (JsonDocument document = JsonDocument.Parse(File.ReadAllText(path)))
-                {
-                    foreach (JsonProperty property in document.RootElement.EnumerateObject())
-                    {
-                        values[property.Name] = Read(property.Value);
-                    }
-                }
+                return new Dictionary<string, Value>();
             }
-            return values;
+            using (JsonDocument document = JsonDocument.Parse(File.ReadAllText(FilePath)))
+            {
+                return ReadEntries(document.RootElement);
+            }
+        }
+
+        // The file and a stored dictionary are both a JSON object of key: value.
+        private static void WriteEntries(Utf8JsonWriter writer, IEnumerable<KeyValuePair<string, Value>> entries)
+        {
+            writer.WriteStartObject();
+            foreach (KeyValuePair<string, Value> pair in entries)
+            {
+                writer.WritePropertyName(pair.Key);
+                Write(writer, pair.Value);
+            }
+            writer.WriteEndObject();
+        }
+
+        private static Dictionary<string, Value> ReadEntries(JsonElement element)
+        {
+            Dictionary<string, Value> entries = new Dictionary<string, Value>();
+            foreach (JsonProperty property in element.EnumerateObject())
+            {
+                entries[property.Name] = Read(property.Value);
+            }
+            return entries;
         }
 
         // Each value is an object of one property naming its type, e.g. {"int": 5}.
@@ -139,13 +147,8 @@ namespace MelriLor.Core.Storage
             object data = value == null ? null : value.Data;
             if (dictionary != null)
             {
-                writer.WriteStartObject("dict");
-                foreach (KeyValuePair<string, Value> pair in dictionary)
-                {
-                    writer.WritePropertyName(pair.Key);
-                    Write(writer, pair.Value);
-                }
-                writer.WriteEndObject();
+                writer.WritePropertyName("dict");
+                WriteEntries(writer, dictionary);
             }
             else if (list != null)
             {
@@ -195,12 +198,7 @@ namespace MelriLor.Core.Storage
                 switch (property.Name)
                 {
                     case "dict":
-                        Dictionary<string, Value> items = new Dictionary<string, Value>();
-                        foreach (JsonProperty item in data.EnumerateObject())
-                        {
-                            items[item.Name] = Read(item.Value);
-                        }
-                        return new DictionaryValue(items);
+                        return new DictionaryValue(ReadEntries(data));
                     case "list":
                         List<Value> list = new List<Value>();
                         foreach (JsonElement item in data.EnumerateArray())

@@ -39,7 +39,8 @@ namespace MelriLor.PCubed.Services
                 return (T)(object)TreeJson.Write(raw);
             }
             T value;
-            return m_values.TryGetTypedValue(key, defaultValue, out value) ? value : defaultValue;
+            m_values.TryGetTypedValue(key, defaultValue, out value);
+            return value;
         }
     }
 

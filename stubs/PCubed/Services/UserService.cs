@@ -75,7 +75,7 @@ namespace MelriLor.PCubed.Services
                 { "auth_id", stored.PrimaryAuthService.ID },
                 { "token", stored.PrimaryAuthService.Token },
             };
-            SendLogin("/user/login_token", arguments, ok =>
+            SendForUser("/user/login_token", arguments, ok =>
             {
                 if (ok)
                 {
@@ -91,14 +91,7 @@ namespace MelriLor.PCubed.Services
         /// <summary>Links the Facebook account to the signed-in user (or switches to the user already linked to it).</summary>
         internal void LinkFacebook(string facebookID, string facebookName, Action<bool> done)
         {
-            Send("/user/link_facebook", new Dictionary<string, object> { { "fb_id", facebookID }, { "fb_name", facebookName } }, r =>
-            {
-                if (r.IsSuccessful)
-                {
-                    UpdateCurrentUser(r.ResponseData);
-                }
-                done(r.IsSuccessful);
-            });
+            SendForUser("/user/link_facebook", new Dictionary<string, object> { { "fb_id", facebookID }, { "fb_name", facebookName } }, done);
         }
 
         /// <summary>Looks up which of the Facebook friends play, and raises FriendsUpdated.</summary>
@@ -126,26 +119,20 @@ namespace MelriLor.PCubed.Services
 
         private void LoginWithDevice(Action<bool> done)
         {
-            SendLogin("/user/login_device", new Dictionary<string, object> { { "device_id", ClientFile.DeviceID } }, done);
+            SendForUser("/user/login_device", new Dictionary<string, object> { { "device_id", ClientFile.DeviceID } }, done);
         }
 
-        private void SendLogin(string path, Dictionary<string, object> arguments, Action<bool> done)
+        /// <summary>Sends a request answered with the signed-in user, who becomes CurrentUser.</summary>
+        private void SendForUser(string path, Dictionary<string, object> arguments, Action<bool> done)
         {
-            Request request = new Request(path, null);
-            request.IsLogin = true;
-            foreach (KeyValuePair<string, object> argument in arguments)
-            {
-                request.SetArgument(argument.Key, argument.Value);
-            }
-            request.SetCompleteCallback(r =>
+            Send(path, arguments, r =>
             {
                 if (r.IsSuccessful)
                 {
-                    CurrentUser = User.FromTree(r.ResponseData, true);
+                    UpdateCurrentUser(r.ResponseData);
                 }
                 done(r.IsSuccessful);
             });
-            m_requestManager.SendRequest(request);
         }
 
         private void UpdateCurrentUser(IDictionary<string, object> tree)

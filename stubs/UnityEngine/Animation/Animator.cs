@@ -15,7 +15,6 @@ namespace UnityEngine
         {
             public string Name;
             public string State;
-            public float EnterTime;
         }
 
         [Serializable]
@@ -38,7 +37,7 @@ namespace UnityEngine
         private readonly List<StateMachineBehaviour> m_behaviours = new List<StateMachineBehaviour>();
 
         /// <summary>A stable hash of a parameter or state name (32-bit FNV-1a).</summary>
-        public static int StringToHash(string name)
+        internal static int StringToHash(string name)
         {
             unchecked
             {
@@ -76,23 +75,10 @@ namespace UnityEngine
             m_triggerHistory.Add(name);
         }
 
-        /// <summary>Sets a trigger by hash.</summary>
-        public void SetTrigger(int id)
-        {
-            m_triggers.Add(id);
-            m_triggerHistory.Add(id.ToString());
-        }
-
         /// <summary>Clears a trigger.</summary>
         public void ResetTrigger(string name)
         {
             m_triggers.Remove(StringToHash(name));
-        }
-
-        /// <summary>Clears a trigger by hash.</summary>
-        public void ResetTrigger(int id)
-        {
-            m_triggers.Remove(id);
         }
 
         /// <summary>Sets a bool parameter.</summary>
@@ -101,23 +87,11 @@ namespace UnityEngine
             m_bools[StringToHash(name)] = value;
         }
 
-        /// <summary>Sets a bool parameter by hash.</summary>
-        public void SetBool(int id, bool value)
-        {
-            m_bools[id] = value;
-        }
-
         /// <summary>A bool parameter (false when never set).</summary>
         public bool GetBool(string name)
         {
-            return GetBool(StringToHash(name));
-        }
-
-        /// <summary>A bool parameter by hash.</summary>
-        public bool GetBool(int id)
-        {
             bool value;
-            m_bools.TryGetValue(id, out value);
+            m_bools.TryGetValue(StringToHash(name), out value);
             return value;
         }
 
@@ -127,49 +101,17 @@ namespace UnityEngine
             m_ints[StringToHash(name)] = value;
         }
 
-        /// <summary>Sets an int parameter by hash.</summary>
-        public void SetInteger(int id, int value)
-        {
-            m_ints[id] = value;
-        }
-
-        /// <summary>An int parameter (0 when never set).</summary>
-        public int GetInteger(string name)
-        {
-            return GetInteger(StringToHash(name));
-        }
-
-        /// <summary>An int parameter by hash.</summary>
-        public int GetInteger(int id)
-        {
-            int value;
-            m_ints.TryGetValue(id, out value);
-            return value;
-        }
-
         /// <summary>Sets a float parameter.</summary>
         public void SetFloat(string name, float value)
         {
             m_floats[StringToHash(name)] = value;
         }
 
-        /// <summary>Sets a float parameter by hash.</summary>
-        public void SetFloat(int id, float value)
-        {
-            m_floats[id] = value;
-        }
-
         /// <summary>A float parameter (0 when never set).</summary>
         public float GetFloat(string name)
         {
-            return GetFloat(StringToHash(name));
-        }
-
-        /// <summary>A float parameter by hash.</summary>
-        public float GetFloat(int id)
-        {
             float value;
-            m_floats.TryGetValue(id, out value);
+            m_floats.TryGetValue(StringToHash(name), out value);
             return value;
         }
 
@@ -232,7 +174,6 @@ namespace UnityEngine
                 stateName = stateName.Substring(m_layers[layer].Name.Length + 1);
             }
             m_layers[layer].State = stateName;
-            m_layers[layer].EnterTime = Time.time;
         }
 
         /// <summary>Leaves recorder playback mode; the stand-in has no recorder, so the state is kept.</summary>
@@ -250,26 +191,13 @@ namespace UnityEngine
             Layer layer = m_layers[layerIndex];
             StateLength set = m_stateLengths.Find(l => l.State == layer.State);
             float length = set != null ? set.Length : DefaultStateLength;
-            return new AnimatorStateInfo(layer.Name, layer.State, length, Time.time - layer.EnterTime);
+            return new AnimatorStateInfo(layer.Name, layer.State, length);
         }
 
         /// <summary>Stand-in only: attaches a behaviour, as the controller's states would hold it.</summary>
         public void AddBehaviour(StateMachineBehaviour behaviour)
         {
             m_behaviours.Add(behaviour);
-        }
-
-        /// <summary>The first attached behaviour of type T, or null.</summary>
-        public T GetBehaviour<T>() where T : StateMachineBehaviour
-        {
-            foreach (StateMachineBehaviour behaviour in m_behaviours)
-            {
-                if (behaviour is T)
-                {
-                    return (T)behaviour;
-                }
-            }
-            return null;
         }
 
         /// <summary>Every attached behaviour of type T.</summary>
@@ -293,41 +221,21 @@ namespace UnityEngine
         private readonly int m_fullPathHash;
         private readonly int m_shortNameHash;
         private readonly float m_length;
-        private readonly float m_elapsed;
         private readonly bool m_valid;
 
-        /// <summary>Stand-in: the info of state stateName on layer layerName, entered elapsed seconds ago.</summary>
-        public AnimatorStateInfo(string layerName, string stateName, float length, float elapsed)
+        /// <summary>Stand-in: the info of state stateName on layer layerName.</summary>
+        public AnimatorStateInfo(string layerName, string stateName, float length)
         {
             m_fullPathHash = Animator.StringToHash(layerName + "." + stateName);
             m_shortNameHash = Animator.StringToHash(stateName);
             m_length = length;
-            m_elapsed = elapsed;
             m_valid = true;
-        }
-
-        /// <summary>Hash of "Layer.State".</summary>
-        public int fullPathHash
-        {
-            get { return m_fullPathHash; }
-        }
-
-        /// <summary>Hash of the state name.</summary>
-        public int shortNameHash
-        {
-            get { return m_shortNameHash; }
         }
 
         /// <summary>Length of the state in seconds.</summary>
         public float length
         {
             get { return m_length; }
-        }
-
-        /// <summary>Time in the state as a fraction of its length (counts past 1).</summary>
-        public float normalizedTime
-        {
-            get { return m_length > 0.0f ? m_elapsed / m_length : 0.0f; }
         }
 
         /// <summary>Whether name is the state's name or "Layer.State" path.</summary>
@@ -353,16 +261,6 @@ namespace UnityEngine
 
         /// <summary>Called when a state is left.</summary>
         public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
-        {
-        }
-
-        /// <summary>Called after root motion of a state.</summary>
-        public virtual void OnStateMove(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
-        {
-        }
-
-        /// <summary>Called after IK of a state.</summary>
-        public virtual void OnStateIK(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
         {
         }
 

@@ -35,14 +35,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        /// <summary>First required type.</summary>
+        /// <summary>The required type.</summary>
         public Type m_Type0;
-
-        /// <summary>Second required type.</summary>
-        public Type m_Type1;
-
-        /// <summary>Third required type.</summary>
-        public Type m_Type2;
 
         /// <summary>Requires one component type.</summary>
         public RequireComponent(Type requiredComponent)

@@ -112,12 +112,6 @@ namespace UnityEngine
             Load(name, false);
         }
 
-        /// <summary>Loads the level, keeping the current objects.</summary>
-        public static void LoadLevelAdditive(string name)
-        {
-            Load(name, true);
-        }
-
         /// <summary>Loads the level at the start of the next frame; the operation is then done.</summary>
         public static AsyncOperation LoadLevelAsync(string levelName)
         {

@@ -27,12 +27,6 @@ namespace UnityEngine
             set { m_gameObject.tag = value; }
         }
 
-        /// <summary>True when the GameObject's tag equals the given one.</summary>
-        public bool CompareTag(string tag)
-        {
-            return m_gameObject.CompareTag(tag);
-        }
-
         /// <summary>The first component of the type on the same GameObject, or null.</summary>
         public T GetComponent<T>()
         {
@@ -109,12 +103,6 @@ namespace UnityEngine
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             m_gameObject.SendMessage(methodName, value, options);
-        }
-
-        /// <summary>Calls the method of that name on every MonoBehaviour of the GameObject and its active children.</summary>
-        public void BroadcastMessage(string methodName)
-        {
-            m_gameObject.BroadcastMessage(methodName);
         }
     }
 

@@ -24,12 +24,6 @@ namespace UnityEngine
             Log(message);
         }
 
-        /// <summary>Logs a formatted message.</summary>
-        public static void LogFormat(string format, params object[] args)
-        {
-            Log(string.Format(format, args));
-        }
-
         /// <summary>Logs a warning.</summary>
         public static void LogWarning(object message)
         {

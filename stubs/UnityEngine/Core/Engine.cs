@@ -1,4 +1,4 @@
-// Stand-in-only engine core (UnityEngine not present): the frame loop, the registry of live objects, messages by name and the end-of-frame destroys.
+// Stand-in for the UnityEngine runtime core (engine not present): the frame loop, the registry of live objects, messages by name and the end-of-frame destroys.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -115,7 +115,7 @@ namespace UnityEngine
             return condition();
         }
 
-        /// <summary>Destroys every object and clears the stand-in's state: time, levels, resources, PlayerPrefs cache, input, coroutines, timers.</summary>
+        /// <summary>Destroys every object and clears the stand-in's state: time, levels, resources, input, coroutines, timers.</summary>
         public static void Reset()
         {
             // The scene's objects first, then the kept ones, the prefab assets last: an OnDisable may still reach the persistent objects (and they their prefab).
@@ -134,7 +134,6 @@ namespace UnityEngine
             Time.Reset();
             Application.Reset();
             Resources.Reset();
-            PlayerPrefs.Reset();
             Input.Reset();
             s_frameCount = 0;
             LastOpenedUrl = null;

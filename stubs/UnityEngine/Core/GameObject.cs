@@ -110,12 +110,6 @@ namespace UnityEngine
             Engine.Refresh(this);
         }
 
-        /// <summary>True when the tag equals the given one.</summary>
-        public bool CompareTag(string tag)
-        {
-            return this.tag == tag;
-        }
-
         /// <summary>Adds a component of the type (its [RequireComponent] types first); Awake/OnEnable run at once when active.</summary>
         public T AddComponent<T>() where T : Component
         {
@@ -129,12 +123,9 @@ namespace UnityEngine
             m_adding.Add(componentType);
             foreach (RequireComponent rc in componentType.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type required in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
+                if (GetComponent(rc.m_Type0) == null && !m_adding.Contains(rc.m_Type0))
                 {
-                    if (required != null && GetComponent(required) == null && !m_adding.Contains(required))
-                    {
-                        AddComponent(required);
-                    }
+                    AddComponent(rc.m_Type0);
                 }
             }
             m_adding.Remove(componentType);
@@ -314,45 +305,6 @@ namespace UnityEngine
             {
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
             }
-        }
-
-        /// <summary>Calls the method of that name on every MonoBehaviour of this object and its active children.</summary>
-        public void BroadcastMessage(string methodName)
-        {
-            BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        }
-
-        /// <summary>Calls the method of that name with the value on every MonoBehaviour of this object and its active children.</summary>
-        public void BroadcastMessage(string methodName, object parameter)
-        {
-            BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
-        }
-
-        /// <summary>Calls the method of that name with the value on every MonoBehaviour of this object and its active children.</summary>
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-        {
-            bool received = false;
-            foreach (GameObject go in SelfAndActiveChildren())
-            {
-                received |= go.Deliver(methodName, parameter);
-            }
-            if (!received && options == SendMessageOptions.RequireReceiver)
-            {
-                Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-            }
-        }
-
-        private List<GameObject> SelfAndActiveChildren()
-        {
-            List<GameObject> list = new List<GameObject> { this };
-            foreach (Transform child in m_transform.m_children)
-            {
-                if (child.gameObject.activeInHierarchy)
-                {
-                    list.AddRange(child.gameObject.SelfAndActiveChildren());
-                }
-            }
-            return list;
         }
 
         private bool Deliver(string methodName, object value)

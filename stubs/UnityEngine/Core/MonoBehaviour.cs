@@ -13,7 +13,6 @@ namespace UnityEngine
             public MonoBehaviour Target;
             public string Method;
             public float Time;
-            public float Repeat;
             public int Frame;
         }
 
@@ -61,13 +60,7 @@ namespace UnityEngine
         /// <summary>Calls the method of that name (no arguments) after time seconds of game time.</summary>
         public void Invoke(string methodName, float time)
         {
-            InvokeRepeating(methodName, time, -1f);
-        }
-
-        /// <summary>Calls the method of that name after time seconds, then every repeatRate seconds.</summary>
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            s_invokes.Add(new InvokeTimer { Target = this, Method = methodName, Time = UnityEngine.Time.time + time, Repeat = repeatRate, Frame = Engine.FrameCount });
+            s_invokes.Add(new InvokeTimer { Target = this, Method = methodName, Time = UnityEngine.Time.time + time, Frame = Engine.FrameCount });
         }
 
         /// <summary>Cancels every pending Invoke of this behaviour.</summary>
@@ -80,24 +73,6 @@ namespace UnityEngine
         public void CancelInvoke(string methodName)
         {
             s_invokes.RemoveAll(i => ReferenceEquals(i.Target, this) && i.Method == methodName);
-        }
-
-        /// <summary>True when an Invoke of that method name is pending.</summary>
-        public bool IsInvoking(string methodName)
-        {
-            return s_invokes.Exists(i => ReferenceEquals(i.Target, this) && i.Method == methodName);
-        }
-
-        /// <summary>True when any Invoke of this behaviour is pending.</summary>
-        public bool IsInvoking()
-        {
-            return s_invokes.Exists(i => ReferenceEquals(i.Target, this));
-        }
-
-        /// <summary>Logs the message (as Debug.Log).</summary>
-        public static void print(object message)
-        {
-            Debug.Log(message);
         }
 
         internal static void RunInvokes()
@@ -117,15 +92,7 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                if (timer.Repeat > 0f)
-                {
-                    timer.Time += timer.Repeat;
-                    timer.Frame = Engine.FrameCount;
-                }
-                else
-                {
-                    s_invokes.Remove(timer);
-                }
+                s_invokes.Remove(timer);
                 MethodInfo method = Engine.FindMethod(timer.Target.GetType(), timer.Method, 0);
                 if (method == null)
                 {

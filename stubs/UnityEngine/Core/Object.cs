@@ -6,11 +6,8 @@ namespace UnityEngine
     /// <summary>Base of every engine object. A destroyed object compares equal to null, as in Unity.</summary>
     public class Object
     {
-        private static int s_nextId;
-
         internal bool m_destroyed;
         internal bool m_destroying;
-        private readonly int m_instanceId = ++s_nextId;
         private string m_name = string.Empty;
 
         /// <summary>The object's name (a component's is its GameObject's).</summary>
@@ -37,12 +34,6 @@ namespace UnityEngine
 
         /// <summary>Editor save/visibility flags (kept, not acted on).</summary>
         public HideFlags hideFlags { get; set; }
-
-        /// <summary>A number unique to this object.</summary>
-        public int GetInstanceID()
-        {
-            return m_instanceId;
-        }
 
         /// <summary>The name and the type, as Unity prints an object.</summary>
         public override string ToString()
@@ -148,23 +139,6 @@ namespace UnityEngine
         /// <summary>The first component (or GameObject) of the type on an active object, or null.</summary>
         public static Object FindObjectOfType(Type type)
         {
-            Object[] all = FindObjectsOfType(type);
-            return all.Length > 0 ? all[0] : null;
-        }
-
-        /// <summary>Every component (or GameObject) of the type on active objects.</summary>
-        public static T[] FindObjectsOfType<T>() where T : Object
-        {
-            Object[] all = FindObjectsOfType(typeof(T));
-            T[] result = new T[all.Length];
-            Array.Copy(all, result, all.Length);
-            return result;
-        }
-
-        /// <summary>Every component (or GameObject) of the type on active objects.</summary>
-        public static Object[] FindObjectsOfType(Type type)
-        {
-            System.Collections.Generic.List<Object> found = new System.Collections.Generic.List<Object>();
             foreach (GameObject go in Engine.Objects.ToArray())
             {
                 if (go == null || !go.activeInHierarchy)
@@ -173,17 +147,17 @@ namespace UnityEngine
                 }
                 if (type.IsInstanceOfType(go))
                 {
-                    found.Add(go);
+                    return go;
                 }
                 foreach (Component c in go.m_components)
                 {
                     if (type.IsInstanceOfType(c) && c != null)
                     {
-                        found.Add(c);
+                        return c;
                     }
                 }
             }
-            return found.ToArray();
+            return null;
         }
     }
 }

@@ -7,7 +7,6 @@ namespace UnityEngine
         private static float s_time;
         private static float s_deltaTime;
         private static float s_unscaledTime;
-        private static float s_unscaledDeltaTime;
         private static float s_timeScale = 1f;
 
         /// <summary>Scaled game time at the start of this frame.</summary>
@@ -20,18 +19,6 @@ namespace UnityEngine
         public static float deltaTime
         {
             get { return s_deltaTime; }
-        }
-
-        /// <summary>Unscaled game time.</summary>
-        public static float unscaledTime
-        {
-            get { return s_unscaledTime; }
-        }
-
-        /// <summary>Unscaled seconds of the last frame.</summary>
-        public static float unscaledDeltaTime
-        {
-            get { return s_unscaledDeltaTime; }
         }
 
         /// <summary>Seconds since start (simulated: the unscaled frame time).</summary>
@@ -47,15 +34,8 @@ namespace UnityEngine
             set { s_timeScale = value; }
         }
 
-        /// <summary>Frames run so far.</summary>
-        public static int frameCount
-        {
-            get { return Engine.FrameCount; }
-        }
-
         internal static void Advance(float step)
         {
-            s_unscaledDeltaTime = step;
             s_unscaledTime += step;
             s_deltaTime = step * s_timeScale;
             s_time += s_deltaTime;
@@ -66,7 +46,6 @@ namespace UnityEngine
             s_time = 0f;
             s_deltaTime = 0f;
             s_unscaledTime = 0f;
-            s_unscaledDeltaTime = 0f;
             s_timeScale = 1f;
         }
     }

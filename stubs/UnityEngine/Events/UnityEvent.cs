@@ -58,12 +58,6 @@ namespace UnityEngine.Events
             m_persistent[index].State = state;
         }
 
-        /// <summary>Removes every runtime listener (persistent ones stay, as in Unity).</summary>
-        public void RemoveAllListeners()
-        {
-            m_runtime.Clear();
-        }
-
         /// <summary>Adds a runtime listener.</summary>
         protected void AddCall(Delegate call)
         {

@@ -97,9 +97,6 @@ namespace UnityEngine
     /// <summary>One finger on the screen.</summary>
     public struct Touch
     {
-        /// <summary>Which finger (stable while it touches).</summary>
-        public int fingerId { get; set; }
-
         /// <summary>Where, in pixels.</summary>
         public Vector2 position { get; set; }
 

@@ -49,12 +49,6 @@ namespace UnityEngine
             get { return new Color(0f, 0f, 0f, 1f); }
         }
 
-        /// <summary>Fully transparent black.</summary>
-        public static Color clear
-        {
-            get { return new Color(0f, 0f, 0f, 0f); }
-        }
-
         /// <summary>Interpolates from a to b, t clamped to [0, 1].</summary>
         public static Color Lerp(Color a, Color b, float t)
         {

@@ -12,9 +12,6 @@ namespace UnityEngine
         /// <summary>Degrees to radians factor.</summary>
         public const float Deg2Rad = PI / 180f;
 
-        /// <summary>Radians to degrees factor.</summary>
-        public const float Rad2Deg = 180f / PI;
-
         /// <summary>Smallest positive float.</summary>
         public static readonly float Epsilon = float.Epsilon;
 

@@ -34,32 +34,6 @@ namespace UnityEngine
             get { return new Quaternion(0f, 0f, 0f, 1f); }
         }
 
-        /// <summary>The rotation as Euler angles in degrees, each in [0, 360).</summary>
-        public Vector3 eulerAngles
-        {
-            get
-            {
-                float sinX = 2f * (w * x - y * z);
-                float ex;
-                float ey;
-                float ez;
-                if (Math.Abs(sinX) >= 0.99999f)
-                {
-                    ex = sinX > 0f ? Mathf.PI / 2f : -Mathf.PI / 2f;
-                    ey = (float)Math.Atan2(-2f * (x * z - w * y), 1f - 2f * (y * y + z * z));
-                    ez = 0f;
-                }
-                else
-                {
-                    ex = (float)Math.Asin(sinX);
-                    ey = (float)Math.Atan2(2f * (x * z + w * y), 1f - 2f * (x * x + y * y));
-                    ez = (float)Math.Atan2(2f * (x * y + w * z), 1f - 2f * (x * x + z * z));
-                }
-                return new Vector3(Wrap(ex * Mathf.Rad2Deg), Wrap(ey * Mathf.Rad2Deg), Wrap(ez * Mathf.Rad2Deg));
-            }
-            set { this = Euler(value); }
-        }
-
         /// <summary>Rotation of z degrees about z, then x about x, then y about y.</summary>
         public static Quaternion Euler(float x, float y, float z)
         {
@@ -127,14 +101,5 @@ namespace UnityEngine
             return string.Format("({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w);
         }
 
-        private static float Wrap(float degrees)
-        {
-            degrees %= 360f;
-            if (degrees < 0f)
-            {
-                degrees += 360f;
-            }
-            return degrees >= 359.9995f ? 0f : degrees;
-        }
     }
 }

@@ -46,13 +46,6 @@ namespace UnityEngine.UI
             }
         }
 
-        /// <summary>The horizontal scroll position.</summary>
-        public float horizontalNormalizedPosition
-        {
-            get { return m_normalizedPosition.x; }
-            set { normalizedPosition = new Vector2(value, m_normalizedPosition.y); }
-        }
-
         /// <summary>The vertical scroll position.</summary>
         public float verticalNormalizedPosition
         {

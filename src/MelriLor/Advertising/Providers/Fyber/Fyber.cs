@@ -15,12 +15,15 @@ namespace MelriLor.Advertising.Providers.Fyber
         private const string StatusCloseAborted  = "CLOSE_ABORTED";
         private const string StatusError         = "ERROR";
 
+        /// <summary>The app's id at Fyber.</summary>
         public string AppId;
+        /// <summary>The app's security token at Fyber.</summary>
         public string SecurityToken;
 
         private FyberPlatform m_platform = null;
         private FyberVideo    m_video    = null;
 
+        /// <summary>Whether test ads are asked for (debug builds).</summary>
         public bool TestAds { get; set; }
 
         /// <summary>
@@ -46,7 +49,7 @@ namespace MelriLor.Advertising.Providers.Fyber
             FyberEventListener.VideoStatusChangedEvent   -= VideoStatusChangedEvent;
         }
 
-        public void Initialise()
+        private void Initialise()
         {
             TestAds = Debug.isDebugBuild;
 
@@ -57,20 +60,24 @@ namespace MelriLor.Advertising.Providers.Fyber
             m_platform.EnableLogging(TestAds);
         }
 
+        /// <summary>The SDK's version, or null before the first session.</summary>
         public override string GetVersion()
         {
             return m_platform != null ? m_platform.GetVersion() : null;
         }
 
+        /// <summary>Fyber shows no banners: null.</summary>
         public override Banner GetBanner(Banner.AdPosition position)
         {
             return null;
         }
 
+        /// <summary>Fyber shows no interstitials: nothing to cache.</summary>
         public override void CacheInterstitial()
         {
         }
 
+        /// <summary>Fyber shows no interstitials: null.</summary>
         public override Interstitial GetInterstitial()
         {
             return null;
@@ -101,18 +108,6 @@ namespace MelriLor.Advertising.Providers.Fyber
         public override Video GetVideo()
         {
             return m_video;
-        }
-
-        public override string ToString()
-        {
-            if (m_platform != null)
-            {
-                return string.Format("[ Fyber ] \n{0} \nVersion: {1}", m_platform.ToString(), GetVersion());
-            }
-            else
-            {
-                return string.Format("[ Fyber ] Platform not initialised.");
-            }
         }
 
         private void VideoRequestFinishedEvent(bool available)
