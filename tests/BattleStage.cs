@@ -151,9 +151,8 @@ namespace Game.Tests
             hud.SwitcherooManager = Add<SwitcherooManager>(hudObject, "Switcheroo");
             hud.SwitcherooManager.Container = hud.SwitcherooManager.transform;
 
-            // Element chart.
-            ElementManager elements = Add<ElementManager>(Root, "Elements");
-            elements.gameObject.AddComponent<BuffList>();
+            // Element chart, beside the EffectFactory: it reads the global buff list (reverse elements) there.
+            ElementManager elements = gc.AddComponent<ElementManager>();
             elements.ElementalChartAnimator = elements.gameObject.AddComponent<Animator>();
             elements.ElementalStaticChartAnim = Add<ElementClashStaticAnim>(elements.gameObject, "Static");
             elements.ElementalStaticChartAnim.gameObject.AddComponent<Animation>();

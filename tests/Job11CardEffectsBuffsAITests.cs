@@ -18,7 +18,24 @@ namespace Game.Tests
         /// </summary>
         private static BattleStage CityWithDeck(bool ownCity, params int[] cards)
         {
+            return Battle(null, null, ownCity, cards);
+        }
+
+        /// <summary>
+        /// As CityWithDeck; attack (when given) is the player's monster deck, unshuffled.
+        /// </summary>
+        private static BattleStage Battle(int[] attack, System.Action<BattleStage> adjust, bool ownCity, params int[] cards)
+        {
             Assert.True(Harness.Boot());
+            if (attack != null)
+            {
+                PlayerProfile.AttackCards.Deck.Clear();
+                foreach (int card in attack)
+                {
+                    PlayerProfile.AttackCards.Deck.AddCard(card);
+                }
+                PlayerSettings.Instance.Config.IgnoreFirstShuffleAttack = true;
+            }
             Random.seed = 11;
             PlayerSettings.Instance.Config.FightOwnDefenseDeck = ownCity;
             ProfileCardList deck = PlayerProfile.DefenseCards.Deck;
@@ -33,7 +50,26 @@ namespace Game.Tests
             config.AIMaxRandomChance = 0f;
             AICondition condition = new AICondition { FunctionName = "PlaySkill", Points = 100 };
             config.AIConfigurations = new[] { new AIConfiguration { BaseChance = 1f, MaxChance = 1f, Conditions = new[] { condition } } };
-            return BattleStage.Build();
+            return BattleStage.Build(adjust);
+        }
+
+        /// <summary>The player's choices: the hand card with the given id, one a turn.</summary>
+        private static System.Action<BattleStage> Plays(params int[] ids)
+        {
+            int turn = 0;
+            return s => s.Context.AttackDeck.ChooseCard(s.Context.AttackDeck.Hand.Find(c => Id(c) == ids[turn++]));
+        }
+
+        /// <summary>Plays up to the end of the current turn.</summary>
+        private static void EndOfTurn(BattleStage stage, System.Action<BattleStage> choose)
+        {
+            Assert.True(stage.Play(() => stage.Controller.CurrentState == BattleController.State.EndTurn, choose));
+            Assert.True(stage.Play(() => stage.Controller.CurrentState != BattleController.State.EndTurn, choose));
+        }
+
+        private static HealthComponent Health(Component side)
+        {
+            return side.GetComponent<HealthComponent>();
         }
 
         private static int Id(GameObject card)
@@ -101,6 +137,114 @@ namespace Game.Tests
             Assert.Equal(24, Id(stage.Context.DefenseDeck.CurrentCard));
             Assert.True(order.IndexOf(BattleController.State.CityAttack) < order.IndexOf(BattleController.State.MonsterStartInteraction));
             Assert.True(stage.Controller.TurnController.IsCityFirst);
+        }
+
+        [Fact]
+        public void SaviourBlocksOneHitWithoutTheElementalAdvantage()
+        {
+            // Banner Fortress (23, red) plays Saviour. Fire Bolt (19, red: x1, green poison) is blocked with
+            // its poison; Wave Jab (2, blue: x1.5) gets through.
+            foreach (int card in new[] { 19, 2 })
+            {
+                BattleStage stage = Battle(new[] { card, 0, 1, 3, 4, 5, 6, 7, 8, 9, 10, 11 }, null, true, 23, 0, 1, 2, 4, 5, 6, 7, 8, 9, 10, 11);
+                HealthComponent city = Health(stage.Context.City);
+                BuffList buffs = stage.Context.City.GetComponent<BuffList>();
+                Assert.True(stage.Play(() => stage.Controller.CurrentState == BattleController.State.MonsterAttack, Plays(card)));
+                Assert.NotNull(buffs.Get<SaviourBuff>());
+                BattleEffect hit = stage.Context.AttackDeck.CurrentCard.GetComponent<EffectContainer>().PlaySkill;
+                Assert.True(stage.Play(() => stage.Controller.CurrentState == BattleController.State.CityAttack, Plays(card)));
+
+                bool blocked = card == 19;
+                Assert.Equal(blocked, hit.Saviour);
+                Assert.Equal(blocked ? 1f : 1.5f, hit.ElementalMultiplier);
+                Assert.True(hit.CalculatedDamage > 0 || blocked);
+                Assert.Equal(blocked ? city.MaxHealth : city.MaxHealth - hit.CalculatedDamage, city.CurrentHealth);
+                Assert.Null(buffs.Get<PoisonBuff>());
+                // Used up by the block; otherwise gone at the turn's end.
+                Assert.Equal(blocked, buffs.Get<SaviourBuff>() == null);
+                EndOfTurn(stage, Plays(card));
+                Assert.Null(buffs.Get<SaviourBuff>());
+            }
+        }
+
+        [Fact]
+        public void DrainHealsTheUserAndDrainThiefStealsIt()
+        {
+            // Own city, so the monster hits first. Turn 1: the city's Drain (Tide Fence, 20: half the damage)
+            // heals it after Fire Jab's hit. Turn 2: its Drain Thief (Bloom Wall, 21) steals Spark Tide's Drain (20).
+            BattleStage stage = Battle(new[] { 0, 20, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10 }, null, true, 20, 0, 1, 21, 3, 4, 5, 6, 7, 8, 9, 10);
+            HealthComponent city = Health(stage.Context.City);
+            HealthComponent monster = Health(stage.Context.Monster);
+            System.Action<BattleStage> choose = Plays(0, 20);
+
+            Assert.True(stage.Play(() => stage.Controller.CurrentState == BattleController.State.CityAttack, choose));
+            int monsterHit = stage.Context.AttackDeck.CurrentCard.GetComponent<EffectContainer>().PlaySkill.CalculatedDamage;
+            BattleEffect drain = stage.Context.DefenseDeck.CurrentCard.GetComponent<EffectContainer>().PlaySkill;
+            EndOfTurn(stage, choose);
+            Assert.True(monsterHit > 0);
+            Assert.Equal(monster.MaxHealth - drain.CalculatedDamage, monster.CurrentHealth);
+            Assert.Equal(city.MaxHealth - monsterHit + Mathf.RoundToInt(drain.CalculatedDamage * 0.5f), city.CurrentHealth);
+
+            int cityHealth = city.CurrentHealth;
+            int monsterHealth = monster.CurrentHealth;
+            Assert.True(stage.Play(() => stage.Controller.CurrentState == BattleController.State.MonsterAttack, choose));
+            Assert.Equal(21, Id(stage.Context.DefenseDeck.CurrentCard));
+            DrainThiefBuff thief = stage.Context.City.GetComponent<BuffList>().Get<DrainThiefBuff>();
+            BattleEffect stolen = stage.Context.AttackDeck.CurrentCard.GetComponent<EffectContainer>().PlaySkill;
+            int cityHit = stage.Context.DefenseDeck.CurrentCard.GetComponent<EffectContainer>().PlaySkill.CalculatedDamage;
+            EndOfTurn(stage, choose);
+            Assert.True(stolen.DrainThief);
+            Assert.Equal(0, stolen.CalculatedDamage);
+            Assert.True(thief.StolenDamage > 0);
+            // The stolen heal, up to full health.
+            Assert.True(city.CurrentHealth > cityHealth);
+            Assert.Equal(Mathf.Min(city.MaxHealth, cityHealth + Mathf.RoundToInt(thief.StolenDamage * 0.5f)), city.CurrentHealth);
+            Assert.Equal(monsterHealth - cityHit, monster.CurrentHealth);
+            Assert.Null(stage.Context.City.GetComponent<BuffList>().Get<DrainThiefBuff>());
+        }
+
+        [Fact]
+        public void PoisonBlockerStopsPoisonAndProvokeLastsOneTurn()
+        {
+            // Turn 1: Wave Gem (25) blocks poison, so Ember Tower's (18) blue poison stays off the monster.
+            // Turn 2: Rally Tower (22) provokes the monster for that turn.
+            BattleStage stage = Battle(new[] { 25, 0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10 }, null, false, 18, 0, 1, 22, 3, 4, 5, 6, 7, 8, 9, 10);
+            HealthComponent monster = Health(stage.Context.Monster);
+            BuffList buffs = stage.Context.Monster.GetComponent<BuffList>();
+            System.Action<BattleStage> choose = Plays(25, 0);
+
+            Assert.True(stage.Play(() => stage.Controller.CurrentState == BattleController.State.MonsterStartInteraction, choose));
+            int hit = stage.Context.DefenseDeck.CurrentCard.GetComponent<EffectContainer>().PlaySkill.CalculatedDamage;
+            Assert.True(hit > 0);
+            Assert.Equal(monster.MaxHealth - hit, monster.CurrentHealth);
+            Assert.Null(buffs.Get<PoisonBuff>());
+            Assert.Equal(0, stage.Context.Monster.GetComponentInChildren<MonsterAttackLocator>().PoisonLocator.childCount);
+            EndOfTurn(stage, choose);
+            Assert.Null(buffs.Get<PoisonBlockerBuff>());
+            Assert.Equal(monster.MaxHealth - hit, monster.CurrentHealth);
+
+            Assert.True(stage.Play(() => stage.Controller.CurrentState == BattleController.State.MonsterStartInteraction, choose));
+            Assert.Equal(22, Id(stage.Context.DefenseDeck.CurrentCard));
+            ProvokeBuff provoke = buffs.Get<ProvokeBuff>();
+            Assert.Same(stage.Context.City.GetComponent<TargetableComponent>(), provoke.Context.User);
+            EndOfTurn(stage, choose);
+            Assert.Null(buffs.Get<ProvokeBuff>());
+        }
+
+        [Fact]
+        public void ReverseElementsSwapsTheAdvantageWhileInHand()
+        {
+            // Mirror Wall (17, blue) reverses the chart while in the city's hand: Fire Jab (0, red) on blue
+            // gets 1.5 instead of 0.5, and the blue card 0.5 instead of 1.5; played, it stops.
+            BattleStage stage = Battle(new[] { 0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11 }, null, false, 17, 0, 1, 3, 4, 5, 6, 7, 8, 9, 10, 11);
+            BuffList global = stage.Context.EffectFactory.GetComponent<BuffList>();
+            Assert.True(stage.Play(() => stage.Controller.CurrentState == BattleController.State.CityAttack, Plays(0)));
+            Assert.NotNull(global.Get<ReverseElementsBuff>());
+            Assert.Equal(1.5f, stage.Context.AttackDeck.CurrentCard.GetComponent<EffectContainer>().PlaySkill.ElementalMultiplier);
+            Assert.Equal(0.5f, stage.Context.DefenseDeck.CurrentCard.GetComponent<EffectContainer>().PlaySkill.ElementalMultiplier);
+            EndOfTurn(stage, Plays(0));
+            Assert.Null(global.Get<ReverseElementsBuff>());
+            Assert.False(stage.Context.ElementManager.AreElementsReversed);
         }
     }
 }
