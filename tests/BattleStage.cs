@@ -23,6 +23,7 @@ namespace Game.Tests
         public Func<InteractionComponent, bool> Tap = i => true;
 
         private readonly HashSet<string> m_raised = new HashSet<string>();
+        private readonly HashSet<object> m_handled = new HashSet<object>();
         private readonly Dictionary<string, int> m_health = new Dictionary<string, int>();
         private BattleController.State m_lastState;
 
@@ -246,6 +247,9 @@ namespace Game.Tests
             attack.HUD = attack.gameObject.AddComponent<Animator>();
             GameDefenseDeck defense = Deck<GameDefenseDeck, DefenseDeckAnimations, DefenseCardPopulator>("DefenseDeck");
             defense.AI = defense.gameObject.AddComponent<GameDefenseDeckAI>();
+            attack.HandSkillLibrary = defense.HandSkillLibrary = HandSkillEffects();
+            hud.SwitcherooManager.SwitcherooBlockedTemplate = Effect("Battle/SwitcherooBlocked");
+            Add<Text>(hud.SwitcherooManager.SwitcherooBlockedTemplate, "Text");
 
             // The timelines as the scene holds them: each step calls on, and the called code (or
             // the animation it starts) moves the timeline on.
@@ -267,6 +271,46 @@ namespace Game.Tests
             {
                 h.OnFinished.AddPersistentListener(manager.AdvanceCurrentTimeline);
             }
+        }
+
+        /// <summary>A plain effect prefab with an Animator, registered under the path.</summary>
+        private static GameObject Effect(string path)
+        {
+            GameObject e = Engine.NewPrefab(path.Substring(path.LastIndexOf('/') + 1));
+            e.AddComponent<Animator>();
+            Resources.Register(path, e);
+            return e;
+        }
+
+        /// <summary>
+        /// The decks' hand skill library: combust (tick, explosion, dead card), element change and
+        /// switcheroo effect prefabs, with the components the code looks for.
+        /// </summary>
+        private BaseResourceCollectionLibrary HandSkillEffects()
+        {
+            Effect("Battle/CombustTicked");
+            Effect("Battle/CombustExplode");
+            Effect("Battle/CombustDead");
+            Effect("Battle/ElementChange").AddComponent<ElementChangeEffectAnimEvents>();
+            GameObject swap = Effect("Battle/Switcheroo");
+            SwitcherooPositionAnimation position = swap.AddComponent<SwitcherooPositionAnimation>();
+            position.Container = Child(swap, "Container");
+            position.DamageValue = Add<Text>(position.Container, "Damage");
+            position.Motion = new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f));
+            position.Duration = 0.1f;
+            position.OffsetMagnitude = 10f;
+            swap.AddComponent<SwitcherooDamageAnimation>().Duration = 0.1f;
+
+            GameObject library = Child(Root, "HandSkillEffects");
+            library.tag = "EffectLibrary";
+            ResourceArrayLibrary skills = library.AddComponent<ResourceArrayLibrary>();
+            skills.NamedResources = new[]
+            {
+                new NamedResourceCollection { Name = "Combust", Resources = new[] { Res("Battle/CombustTicked"), Res("Battle/CombustExplode"), Res("Battle/CombustDead") } },
+                new NamedResourceCollection { Name = "ElementChange", Resources = new[] { Res("Battle/ElementChange") } },
+                new NamedResourceCollection { Name = "switcheroo", Resources = new[] { Res("Battle/Switcheroo") } },
+            };
+            return skills;
         }
 
         private static void Step(EventTimeline timeline, params UnityAction[] calls)
@@ -350,6 +394,8 @@ namespace Game.Tests
             effects.Attaboys = card.AddComponent<CardAttaboys>();
             effects.Attaboys.DamageText = Add<Text>(card, "Attaboy");
             effects.Attaboys.Animator = effects.HandSkillIcon;
+            effects.SwitcherooLocator = Add<SwitcherooLocator>(card, "Switcheroo");
+            effects.SwitcherooLocator.DamageText = Add<Text>(effects.SwitcherooLocator.gameObject, "Damage").gameObject;
             card.AddComponent<UITweenTransform>().animCurve = new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f));
             card.AddComponent<VisualContent>().Node = Child(card, "Visual");
             return card;
@@ -398,6 +444,15 @@ namespace Game.Tests
             }
         }
 
+        /// <summary>Raises an object's event once for the object's life.</summary>
+        private void OnceFor(object source, Action action)
+        {
+            if (m_handled.Add(source))
+            {
+                action();
+            }
+        }
+
         /// <summary>True while the controller waits on the signal.</summary>
         private bool Waiting(string name)
         {
@@ -421,6 +476,20 @@ namespace Game.Tests
                     if (Waiting("OnHUDIntroAnimationFinished"))
                     {
                         Once("hud", c.OnHUDIntroAnimationFinished);
+                    }
+                    break;
+                case BattleController.State.MonsterActivateHandSkills:
+                    HandSkillEvents(Context.AttackDeck);
+                    break;
+                case BattleController.State.CityActivateHandSkills:
+                    HandSkillEvents(Context.DefenseDeck);
+                    break;
+                case BattleController.State.MonsterActivatePlaySkills:
+                case BattleController.State.CityActivatePlaySkills:
+                    // The switcheroo's animation starts its flight and its damage count.
+                    foreach (SwitcherooPositionAnimation p in Context.HUD.SwitcherooManager.Container.GetComponentsInChildren<SwitcherooPositionAnimation>())
+                    {
+                        OnceFor(p, () => { p.StartAnimation(); p.GetComponent<SwitcherooDamageAnimation>().StartAnimation(); });
                     }
                     break;
                 case BattleController.State.MonsterSelectAction:
@@ -508,6 +577,27 @@ namespace Game.Tests
                 case BattleController.State.GameOverLose:
                     Once("over", c.OnGameOverAnimationFinish);
                     break;
+            }
+        }
+
+        /// <summary>
+        /// The hand skill phase's animation events: an element change effect swaps the card's image,
+        /// then ends; a card's combust explosion ends (its deck waits on it).
+        /// </summary>
+        private void HandSkillEvents(GameDeck deck)
+        {
+            foreach (ElementChangeEffectAnimEvents e in deck.GetComponentsInChildren<ElementChangeEffectAnimEvents>())
+            {
+                OnceFor(e, () => { e.OnEffectImageSwap(); e.OnEffectFinished(e.gameObject); });
+            }
+            SignalWatcher.Signal signal;
+            foreach (GameObject card in deck.Hand)
+            {
+                if (card.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("gamecard_combust_explode")
+                    && deck.SignalWatcher.Signals.TryGetValue("OnHandSkillActivated", out signal) && signal.NumSignals < signal.MaxNumSignals)
+                {
+                    OnceFor(card, card.GetComponent<CardAnimEvents>().Deck.OnHandSkillActivated);
+                }
             }
         }
 

@@ -30,7 +30,7 @@ namespace Game.Tests
             Assert.Equal(PlaySkillType.PoisonRed, defense[16].PlaySkill.Type);
             Assert.True(attack[27].IsLimitedEdition);
             Assert.Equal(1.5f, db.GetData<ElementalData>()[Element.Red, Element.Green]);
-            Assert.Equal(HandSkillTarget.OpposingDeck, db.GetData<HandSkillData>()[HandSkillType.Combust].Target);
+            Assert.Equal(HandSkillTarget.Self, db.GetData<HandSkillData>()[HandSkillType.Combust].Target);
             Assert.Equal(5, db.GetData<GachaChanceData>().GetRandomCardPack(CardPackType.BasicPack).TotalNumCards);
             Assert.Equal(120, db.GetData<PlayerLevelData>().Health(2));
             Assert.Equal(CreditsEntry.EntryType.Version, db.GetData<CreditsData>()[4].Type);

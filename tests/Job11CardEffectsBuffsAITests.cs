@@ -57,7 +57,11 @@ namespace Game.Tests
         private static System.Action<BattleStage> Plays(params int[] ids)
         {
             int turn = 0;
-            return s => s.Context.AttackDeck.ChooseCard(s.Context.AttackDeck.Hand.Find(c => Id(c) == ids[turn++]));
+            return s =>
+            {
+                int id = ids[turn++];
+                s.Context.AttackDeck.ChooseCard(s.Context.AttackDeck.Hand.Find(c => Id(c) == id));
+            };
         }
 
         /// <summary>Plays up to the end of the current turn.</summary>
@@ -245,6 +249,125 @@ namespace Game.Tests
             EndOfTurn(stage, Plays(0));
             Assert.Null(global.Get<ReverseElementsBuff>());
             Assert.False(stage.Context.ElementManager.AreElementsReversed);
+        }
+    
+
+        /// <summary>Plays up to the monster's choice of the next turn.</summary>
+        private static void NextChoice(BattleStage stage, System.Action<BattleStage> choose)
+        {
+            Assert.True(stage.Play(() => stage.Controller.CurrentState == BattleController.State.MonsterSelectAction, choose));
+        }
+
+        [Fact]
+        public void CriticalHitMultipliesTheDamage()
+        {
+            // A base chance of 100 (times the sides' critical buffs) makes every hit critical: x the side's critical damage.
+            BattleStage stage = Battle(new[] { 0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11 },
+                s => s.Root.GetComponentInChildren<CriticalHitManager>(true).CriticalHitBaseChance = 100f, true, 0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11);
+            HealthComponent city = Health(stage.Context.City);
+            Assert.True(stage.Play(() => stage.Controller.CurrentState == BattleController.State.MonsterAttack, Plays(0)));
+            BattleEffect hit = stage.Context.AttackDeck.CurrentCard.GetComponent<EffectContainer>().PlaySkill;
+            float raw = hit.RawCalculatedDamage;
+            Assert.True(stage.Play(() => stage.Controller.CurrentState == BattleController.State.CityAttack, Plays(0)));
+
+            float critical = stage.Context.Monster.GetComponent<TargetableComponent>().CriticalHitMultiplier;
+            Assert.True(critical > 1f);
+            Assert.True(hit.CriticalHit);
+            Assert.Equal(raw * critical, hit.RawCalculatedDamage, 3);
+            Assert.Equal(city.MaxHealth - hit.CalculatedDamage, city.CurrentHealth);
+        }
+
+        [Fact]
+        public void CombustGrowsEachTurnInHandThenExplodes()
+        {
+            // Spark Bomb (16: 10 damage, "2,1.5", up to 3 turns) stays in hand: x1 after the first tick, x1.5
+            // after the next, then it explodes and leaves the hand at the turn's end (seed 2: a countdown of 3).
+            BattleStage stage = Battle(new[] { 16, 0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10 }, s => Random.seed = 2, true, 0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11);
+            GameAttackDeck deck = stage.Context.AttackDeck;
+            System.Action<BattleStage> choose = Plays(0, 1, 2, 3);
+            NextChoice(stage, choose);
+            GameObject bomb = deck.Hand.Find(c => Id(c) == 16);
+            CombustEffect combust = (CombustEffect)bomb.GetComponent<EffectContainer>().HandSkill;
+            BattleEffect hit = bomb.GetComponent<EffectContainer>().PlaySkill;
+            Assert.Equal(3, combust.InitialNumTurns);
+            Assert.Equal(2, combust.Countdown);
+            Assert.Equal(10, hit.CalculatedDamage);
+
+            EndOfTurn(stage, choose);
+            NextChoice(stage, choose);
+            Assert.Equal(1, combust.Countdown);
+            Assert.Equal(1.5f, combust.Multiplier);
+            Assert.Equal(15, hit.CalculatedDamage);
+            Assert.Equal("+5", bomb.GetComponent<CardEffectAnimations>().Attaboys.DamageText.text);
+
+            EndOfTurn(stage, choose);
+            NextChoice(stage, choose);
+            Assert.True(combust.Combusted);
+            Assert.Same(bomb, combust.CombustedCard);
+            Assert.NotNull(bomb.transform.Find("CombustExplode(Clone)"));
+            Assert.NotNull(bomb.transform.Find("CombustDead(Clone)"));
+            EndOfTurn(stage, choose);
+            Assert.DoesNotContain(bomb, deck.Hand);
+            Assert.Contains(bomb, deck.Trash);
+        }
+
+        [Fact]
+        public void ElementChangeRerollsTheElementFromTheSecondTurn()
+        {
+            // Spark Prism (28, yellow) keeps its element on its first turn in hand, then takes another each turn.
+            BattleStage stage = Battle(new[] { 28, 0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10 }, null, true, 0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11);
+            System.Action<BattleStage> choose = Plays(0, 1, 2);
+            NextChoice(stage, choose);
+            CardPopulator prism = stage.Context.AttackDeck.Hand.Find(c => Id(c) == 28).GetComponent<CardPopulator>();
+            Assert.Equal(Data.Element.Yellow, prism.CardElement);
+            Data.Element last = prism.CardElement;
+            for (int turn = 2; turn <= 3; turn++)
+            {
+                EndOfTurn(stage, choose);
+                NextChoice(stage, choose);
+                Assert.NotEqual(last, prism.CardElement);
+                Assert.NotEqual(Data.Element.None, prism.CardElement);
+                Assert.Equal(prism.Card.Damage, prism.GetComponent<EffectContainer>().PlaySkill.CalculatedDamage);
+                last = prism.CardElement;
+            }
+            // The effect's animation ended and was removed.
+            Assert.Empty(stage.Context.AttackDeck.GetComponentsInChildren<ElementChangeEffectAnimEvents>());
+        }
+
+        [Fact]
+        public void SwitcherooSwapsTheTwoCardsDamage()
+        {
+            // Fire Charge (27: Switcheroo) against the city's Vine Fence (3): each card takes the other's damage
+            // through a SwitcherooBuff on its side, until the monster's hit lands.
+            BattleStage stage = Battle(new[] { 27, 0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10 }, null, true, 3, 0, 1, 2, 4, 5, 6, 7, 8, 9, 10, 11);
+            System.Action<BattleStage> choose = Plays(27);
+            Assert.True(stage.Play(() => stage.Controller.CurrentState == BattleController.State.MonsterActivatePlaySkills, choose));
+            BattleEffect monsterCard = stage.Context.AttackDeck.CurrentCard.GetComponent<EffectContainer>().PlaySkill;
+            BattleEffect cityCard = stage.Context.DefenseDeck.CurrentCard.GetComponent<EffectContainer>().PlaySkill;
+            int mine = monsterCard.CalculatedDamage;
+            int theirs = cityCard.CalculatedDamage;
+            float rawMine = monsterCard.RawCalculatedDamage;
+            float rawTheirs = cityCard.RawCalculatedDamage;
+            Assert.NotEqual(mine, theirs);
+            Assert.True(stage.Play(() => stage.Controller.CurrentState == BattleController.State.StartBattle, choose));
+
+            SwitcherooEffect swap = (SwitcherooEffect)monsterCard.Effect;
+            Assert.Equal(mine, swap.ThisDamage);
+            Assert.Equal(theirs, swap.OtherDamage);
+            // The swapped damage, then the element comparison's factor (red on green x1.5, green on red x0.5).
+            Assert.Equal(1.5f, monsterCard.ElementalMultiplier);
+            Assert.Equal(theirs * 1.5f, monsterCard.RawCalculatedDamage, 3);
+            Assert.Equal(mine * 0.5f, cityCard.RawCalculatedDamage, 3);
+            BuffList monsterBuffs = stage.Context.Monster.GetComponent<BuffList>();
+            BuffList cityBuffs = stage.Context.City.GetComponent<BuffList>();
+            Assert.Equal(theirs / rawMine, monsterBuffs.Get<SwitcherooBuff>().Multiplier, 3);
+            Assert.Equal(mine / rawTheirs, cityBuffs.Get<SwitcherooBuff>().Multiplier, 3);
+            // Each card's count ran to the damage it takes.
+            Assert.Equal(theirs.ToString("N0"), stage.Context.AttackDeck.CurrentCard.GetComponent<CardEffectAnimations>().SwitcherooLocator.DamageText.GetComponent<UnityEngine.UI.Text>().text);
+
+            Assert.True(stage.Play(() => stage.Controller.CurrentState == BattleController.State.CityAttack, choose));
+            Assert.Null(monsterBuffs.Get<SwitcherooBuff>());
+            Assert.Null(cityBuffs.Get<SwitcherooBuff>());
         }
     }
 }
