@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Both clear methods are empty, so calling ClearNewCards changes nothing.
+/// Clears the new flags of the player's attack and defence cards.
 /// </summary>
 public class ClearNewCardsTrigger : MonoBehaviour
 {
@@ -13,9 +13,11 @@ public class ClearNewCardsTrigger : MonoBehaviour
 
 	public void ClearNewAttackCards()
 	{
+		Profile.PlayerProfile.AttackCards.NewCards.ClearAll();
 	}
 	
 	public void ClearNewDefenseCards()
 	{
+		Profile.PlayerProfile.DefenseCards.NewCards.ClearAll();
 	}
 }

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using System.Text;
 
 /// <summary>
 /// Battle overview panel; its text is rebuilt only through Refresh.
@@ -28,6 +29,13 @@ public class DebugBattleController : DebugTriggerListener
 	
 	protected override void Refresh()
 	{
+		var str = new StringBuilder();
+		str.AppendLine(Title);
+		if (ShowContent)
+		{
+			str.AppendFormat("State: {0}\nAction: {1}\n", Controller.CurrentState, Controller.SelectedAction);
+		}
+		GetComponent<Text>().text = str.ToString();
 	}
 	
 	public void SetContentEnabled(bool enabled)

@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.IO;
+using System.Text;
 
 /// <summary>
 /// Signal panel for one deck, refreshed when the debug menu opens.
@@ -26,6 +27,13 @@ public class DebugBattleDeckSignals : DebugTriggerListener
 
 	protected override void Refresh()
 	{
+		var str = new StringBuilder();
+		str.AppendLine(Title);
+		if (ShowContent)
+		{
+			new DebugSignalWatcher(GameDeck.SignalWatcher).ToString(str);
+		}
+		GetComponent<Text>().text = ParseStackTrace(str.ToString());
 	}
 
 	/// <summary>

@@ -20,18 +20,32 @@ public class DebugMemory : MonoBehaviour
 		EndLogging();
 	}
 	
+	/// <summary>
+	/// Writes each loaded object of the type with its size in bytes, then the type's total.
+	/// </summary>
 	private void PrintMemoryForType<T>(string name) where T: UnityEngine.Object
 	{
+		int total = 0;
+		foreach (var obj in Resources.FindObjectsOfTypeAll<T>())
+		{
+			int size = Profiler.GetRuntimeMemorySize(obj);
+			total += size;
+			Writer.WriteLine("{0} {1}: {2}", name, obj.name, size);
+		}
+		Writer.WriteLine("{0} total: {1}", name, total);
 	}
 	
 	private StreamWriter Writer { get; set; }
 
 	private void StartLogging()
 	{
+		Writer = new StreamWriter(Path.Combine(Application.persistentDataPath, OutputFile));
 	}
 	
 	private void EndLogging()
 	{
+		Writer.Close();
+		Writer = null;
 	}
 	
 	private void Log(string log)

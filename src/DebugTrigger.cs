@@ -28,12 +28,30 @@ public class DebugTrigger : MonoBehaviour
 		Enabled = false;
 	}
 
+	/// <summary>
+	/// Toggles the menu once each time the number of touching fingers reaches Threshold.
+	/// </summary>
 	private void Update()
 	{
+		int numFingers = GetNumFingers();
+		if(numFingers != NumFingers && numFingers == Threshold)
+		{
+			Enabled = !Enabled;
+			gameObject.SetVisible(Enabled);
+			RefreshAll();
+		}
+		NumFingers = numFingers;
 	}
 
+	/// <summary>
+	/// Tells the panels whether the menu is open; they refresh when it is.
+	/// </summary>
 	public void RefreshAll()
 	{
+		if(OnDebugMenuEnabled != null)
+		{
+			OnDebugMenuEnabled(Enabled);
+		}
 	}
 
 	private int GetNumFingers()

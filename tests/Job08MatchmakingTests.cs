@@ -105,6 +105,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void EnteringMatchmakingClearsNewCardFlags()
+        {
+            BootWithScreens();
+            DebugProfile debug = new GameObject("DebugOptions").AddComponent<DebugProfile>();
+            debug.UnlockAttackCards();
+            debug.UnlockDefenseCards();
+            Assert.True(PlayerProfile.AttackCards.NewCards.HasNewCards && PlayerProfile.DefenseCards.NewCards.HasNewCards);
+
+            m_enter.OnClick();
+
+            Assert.False(PlayerProfile.AttackCards.NewCards.HasNewCards);
+            Assert.False(PlayerProfile.DefenseCards.NewCards.HasNewCards);
+        }
+
+        [Fact]
         public void NotEnoughEnergyOpensEnergyStore()
         {
             BootWithScreens();

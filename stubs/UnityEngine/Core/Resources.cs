@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Resources (engine not present): assets registered in code first, then files under RootPath (JSON ScriptableObjects, .wav as AudioClip, other files as TextAsset).
+// Stand-in for UnityEngine.Resources (engine not present): assets registered in code first, then files under RootPath (JSON ScriptableObjects, .wav as AudioClip, other files as TextAsset); the loaded ones are listed by type.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -97,6 +97,23 @@ namespace UnityEngine
                     {
                         found.Add(asset);
                     }
+                }
+            }
+            return found.ToArray();
+        }
+
+        /// <summary>Every loaded object of type T that is not destroyed: the assets registered or loaded here (scene objects are not searched).</summary>
+        public static T[] FindObjectsOfTypeAll<T>() where T : Object
+        {
+            List<Object> assets = new List<Object>(s_registered.Values);
+            assets.AddRange(s_loaded.Values);
+            List<T> found = new List<T>();
+            foreach (Object asset in assets)
+            {
+                T t = asset as T;
+                if (t != null)
+                {
+                    found.Add(t);
                 }
             }
             return found.ToArray();
