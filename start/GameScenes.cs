@@ -112,6 +112,7 @@ namespace Start
             config.ConfigAS = ScriptableObject.CreateInstance<RemoteConfigAS>();
             // The daily cards the prefab links, used until the payload's EventData replaces them.
             config.DailyCardData = Resources.Load<DailyCardResource>("Data/DailyCardData");
+            config.LTEBannerData = Resources.Load<LTEBannerData>("Data/LTEBannerData");
 
             go.AddComponent<TemporaryRewards>();
             go.AddComponent<AnalyticsManager>();

@@ -11,35 +11,48 @@ namespace Game.Tests
     [Collection("Engine")]
     public class Job10InteractionsMegazoneTests
     {
-        /// <summary>Registers a copy of every shipped interaction asset at another difficulty, as the Interactions folder holds them.</summary>
-        private static void RegisterDifficulty(Difficulty difficulty)
+        /// <summary>A tapping mini-game as the Battle scene's template holds it (art blank; the bar's target at full width).</summary>
+        private static GameObject TappingTemplate()
         {
-            foreach (InteractionParams shipped in Resources.LoadAll<InteractionParams>("Data/Interactions"))
-            {
-                if (shipped.Difficulty == Difficulty.Easy)
-                {
-                    InteractionParams copy = ScriptableObject.CreateInstance<InteractionParams>();
-                    copy.Data = shipped.Data;
-                    copy.Difficulty = difficulty;
-                    Resources.Register("Data/Interactions/" + shipped.Data.Type + difficulty, copy);
-                }
-            }
+            GameObject t = Engine.NewPrefab("Tapping");
+            Tapping game = t.AddComponent<Tapping>();
+            game.Player = Start.GameScenes.Child(t, "Player");
+            game.TappingTimerTemplate = Start.GameScenes.Child(t, "TimerTemplate");
+            game.TimerBarScaler = Start.GameScenes.Child(t, "TimerBar");
+            game.FeedbackLocator = t.transform;
+            game.InstructionsText = Start.GameScenes.Child(t, "Instructions");
+            game.Target = Start.GameScenes.Child(t, "Target").AddComponent<TappingTarget>();
+            game.Target.Interaction = game;
+            game.AnimEvents = t.AddComponent<InteractionAnimEvents>();
+            game.AnimEvents.Parent = t;
+            game.AnimEvents.Interaction = game;
+            return t;
         }
 
-        private static BattleStage ToInteraction(System.Func<InteractionComponent, bool> tap, Difficulty initial)
+        /// <summary>Boots and plays to the first mini-game (tapping: the real tapping game on the hand's tapping card).</summary>
+        private static BattleStage ToInteraction(System.Func<InteractionComponent, bool> tap, Difficulty initial, bool tapping = false)
         {
             Assert.True(Harness.Boot());
             Random.seed = 10;
-            RegisterDifficulty(Difficulty.Medium);
-            BattleStage stage = BattleStage.Build(s => s.Interactions.DifficultyManager.InitialDifficulty = initial);
+            BattleStage stage = BattleStage.Build(s =>
+            {
+                s.Interactions.DifficultyManager.InitialDifficulty = initial;
+                s.Interactions.TappingTemplate = tapping ? TappingTemplate() : s.Interactions.TappingTemplate;
+            });
             stage.Tap = tap;
-            Assert.True(stage.Play(() => stage.Controller.CurrentState == BattleController.State.MonsterStartInteraction, Job09BattleTests.FirstCard));
+            System.Action<BattleStage> choose = s => s.Context.AttackDeck.ChooseCard(s.Context.AttackDeck.Hand.Find(c => !tapping || Kind(c) == InteractionType.Tapping));
+            Assert.True(stage.Play(() => stage.Controller.CurrentState == BattleController.State.MonsterStartInteraction, choose));
             return stage;
+        }
+
+        private static InteractionType Kind(GameObject card)
+        {
+            return (InteractionType)((AttackCard)card.GetComponent<CardPopulator>().Card).InteractionID;
         }
 
         private static InteractionType CardType(BattleStage stage)
         {
-            return (InteractionType)((AttackCard)stage.Context.AttackDeck.CurrentCard.GetComponent<CardPopulator>().Card).InteractionID;
+            return Kind(stage.Context.AttackDeck.CurrentCard);
         }
 
         [Fact]
@@ -62,14 +75,23 @@ namespace Game.Tests
             Assert.Equal(points, stage.Megazone.MegazonePointsBar.CurrentValue);
             Assert.False(stage.Megazone.MegazoneButton.AllowTap);
             Assert.Empty(stage.Interactions.InteractionObjects);
-            // The next interaction of that kind is one step harder.
-            Assert.Equal(Difficulty.Medium, stage.Interactions.DifficultyManager.GetInteractionParams(CardType(stage)).Difficulty);
+            // The next interaction of that kind is one step harder: the shipped Medium asset, shorter than Easy.
+            InteractionParams next = stage.Interactions.DifficultyManager.GetInteractionParams(CardType(stage));
+            Assert.Equal(Difficulty.Medium, next.Difficulty);
+            Assert.True(next.Data.Time < stage.Interactions.DifficultyManager.GetInteractionParams(CardType(stage), Difficulty.Easy).Data.Time);
+
+            // A few more good turns fill the bar before the battle ends.
+            Assert.True(stage.Play(() => stage.Megazone.MegazoneButton.AllowTap || Job09BattleTests.Over(stage), Job09BattleTests.FirstCard, 4000));
+            Assert.False(Job09BattleTests.Over(stage));
+            Assert.Equal(stage.Megazone.MaxMegazonePoints, stage.Megazone.CurrentMegazonePoints);
         }
 
         [Fact]
         public void MissedInteractionGivesTheLowestBoostAndNoPoints()
         {
-            BattleStage stage = ToInteraction(i => false, Difficulty.Medium);
+            // The player's tapping card: its bar starts empty and drains, so untouched it scores nothing.
+            BattleStage stage = ToInteraction(i => false, Difficulty.Medium, true);
+            Assert.Equal(InteractionType.Tapping, CardType(stage));
             BattleEffect effect = stage.Context.AttackDeck.CurrentCard.GetComponent<EffectContainer>().PlaySkill;
             float before = effect.RawCalculatedDamage;
 
@@ -87,9 +109,6 @@ namespace Game.Tests
         public void DifficultyStepsStayBetweenEasyAndVeryHard()
         {
             Harness.Fresh();
-            RegisterDifficulty(Difficulty.Medium);
-            RegisterDifficulty(Difficulty.Hard);
-            RegisterDifficulty(Difficulty.VeryHard);
             GameObject go = new GameObject("Difficulty");
             go.SetActive(false);
             DifficultyManager difficulty = go.AddComponent<DifficultyManager>();
@@ -108,9 +127,14 @@ namespace Game.Tests
                 difficulty.UpdateDifficulty(InteractionType.Tapping, 0.99f);
             }
             Assert.Equal(Difficulty.Easy, difficulty.GetInteractionParams(InteractionType.Tapping).Difficulty);
-            // A level with no assets falls back to Easy.
-            difficulty.UpdateDifficulty(InteractionType.Tapping, 1f);
-            Assert.Equal(Difficulty.Easy, difficulty.GetInteractionParams(InteractionType.Tapping, Difficulty.Provoke).Difficulty);
+            // Every kind ships each level the steps reach and the provoked one.
+            foreach (InteractionType kind in System.Enum.GetValues(typeof(InteractionType)))
+            {
+                foreach (Difficulty level in System.Enum.GetValues(typeof(Difficulty)))
+                {
+                    Assert.Equal(level, difficulty.GetInteractionParams(kind, level).Difficulty);
+                }
+            }
         }
 
         [Fact]

@@ -120,6 +120,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void CityAIChoosesByTheServedConfigurations()
+        {
+            Assert.True(Harness.Boot());
+            Assert.NotEmpty(RemoteConfigManager.Instance.ConfigGame.AIConfigurations);
+            Random.seed = 11;
+            BattleStage stage = BattleStage.Build();
+            GameDefenseDeck city = stage.Context.DefenseDeck;
+
+            Assert.True(stage.Play(() => stage.Controller.CurrentState == BattleController.State.CityAttack, Job09BattleTests.FirstCard));
+
+            // The hand was weighed (no random pick) and the best-weighted card is played.
+            Assert.Equal(3, city.AI.AIWeightings.Count);
+            Assert.Same(city.AI.AIWeightings[0].Card, city.CurrentCard);
+            Assert.NotEmpty(city.AI.AIWeightings[0].SuccessfulConditions);
+        }
+
+        [Fact]
         public void HasteLetsTheSecondSideAttackFirst()
         {
             // Crown Fence (24) plays Haste; against its own city the monster (equal health) moves first.

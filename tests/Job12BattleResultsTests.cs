@@ -87,6 +87,8 @@ namespace Game.Tests
             int xp = 140 + 5 * TemporaryRewards.Instance.BattlePerfectInteractions;
             Assert.Equal(xp, monster.Exp);
             Assert.Equal(tokens + monster.GatchaChance, PlayerProfile.Tokens.Current);
+            // A win pays more tokens than a loss (Monsters.tsv: 40 + 5 a stat level, against Token_ForLoss 20).
+            Assert.True(monster.GatchaChance > (int)RemoteConfigManager.Instance.ConfigGame.Token_ForLoss);
             Assert.Equal("+" + xp.ToString("N0") + " XP", results.ExperienceReward.text);
             Assert.True(results.WinContainer.activeSelf);
             Assert.True(results.GetComponent<Animator>().IsTriggerSet("results.enter"));

@@ -102,16 +102,26 @@ namespace Game.Tests
             Assert.StartsWith(1550.ToString("N0"), Rows(leaderboards.LeaderboardsPopulator, "Score")[2]);
             Assert.Equal(6, LeaderboardsCache.Instance.LatestUserScore.Rank);
 
-            // The league follows the player's strength (the served config's leagues: 0, 1500, 3000 up); the last takes everything above its top.
+            // The league follows the player's strength (PlayerLevels: 100 at level 1, +20 a level; the served leagues from 0, 140, 200 up);
+            // the last takes everything above its top.
             League league;
-            Assert.True(Leagues.GetLeague(2000, out league));
-            Assert.Equal(2, league.LeagueIndex);
+            Assert.True(Leagues.GetLeague(PlayerProfile.Level.Health, out league));
+            Assert.Equal(1, league.LeagueIndex);
             Assert.True(Leagues.GetLeague(200000, out league));
             Assert.Equal(3, league.LeagueIndex);
             Assert.False(Leagues.GetLeague(-1, out league));
             Assert.Equal(1, league.LeagueIndex);
-            int health = PlayerProfile.Level.Health;
-            Assert.Equal(health >= 3000 ? 3 : health >= 1500 ? 2 : 1, PlayerProfile.PCubed.ResetCurrentLeague());
+            // Twenty city levels are two milestones: player level 3, strength 140, the second league.
+            while (PlayerProfile.City.Level < 20)
+            {
+                PlayerProfile.City.LevelUp(new LevelUpData(0, PlayerProfile.City.Level, PlayerProfile.City.Health));
+            }
+            Assert.Equal(140, PlayerProfile.Level.Health);
+            Assert.Equal(2, PlayerProfile.PCubed.ResetCurrentLeague());
+            // League names are translated (the served ones and the start's local ones).
+            Data.StringTableData strings = Data.Database.Instance.GetData<Data.StringTableData>();
+            Assert.Equal("Silver", strings.Translate(Leagues.GetLeagueName(PlayerProfile.PCubed.CurrentLeague)));
+            Assert.Equal(new[] { "Bronze", "Silver" }, GameScenes.LocalConfigGame().Leagues.Select(l => strings.Translate(l.Name)));
         }
 
         private static int[] CachedRanks()

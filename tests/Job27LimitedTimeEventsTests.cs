@@ -25,6 +25,20 @@ namespace Game.Tests
             return GameScenes.Child(SceneParts.UI.Scenes.gameObject, name, false).AddComponent<T>();
         }
 
+        /// <summary>The inbox's sale banner as the scene holds it (its title text returned).</summary>
+        private static SalesBannerPopulator InboxBanner(out Text title)
+        {
+            SalesBannerPopulator inboxBanner = Screen<SalesBannerPopulator>("InboxBanner");
+            inboxBanner.Container = GameScenes.Child(inboxBanner.gameObject, "Container");
+            inboxBanner.NoSaleGap = GameScenes.Child(inboxBanner.gameObject, "NoSaleGap");
+            inboxBanner.SalesBanner = SceneParts.Add<UISalesBanner>(inboxBanner.gameObject, "SalesBanner");
+            title = SceneParts.Add<Text>(inboxBanner.gameObject, "Title");
+            GameScenes.Set(inboxBanner.SalesBanner, "m_textTitle", title);
+            GameScenes.Set(inboxBanner.SalesBanner, "m_image", SceneParts.Add<Image>(inboxBanner.gameObject, "Image"));
+            inboxBanner.gameObject.SetActive(true);
+            return inboxBanner;
+        }
+
         [Fact]
         public void LimitedTimeEventsSales()
         {
@@ -38,14 +52,8 @@ namespace Game.Tests
             GameScenes.Set(banner, "m_timerText", timer);
             GameScenes.Set(banner, "m_bannerType", ShowSaleBanner.BannerType.CardSale);
             banner.gameObject.SetActive(true);
-            SalesBannerPopulator inboxBanner = Screen<SalesBannerPopulator>("InboxBanner");
-            inboxBanner.Container = GameScenes.Child(inboxBanner.gameObject, "Container");
-            inboxBanner.NoSaleGap = GameScenes.Child(inboxBanner.gameObject, "NoSaleGap");
-            inboxBanner.SalesBanner = SceneParts.Add<UISalesBanner>(inboxBanner.gameObject, "SalesBanner");
-            Text title = SceneParts.Add<Text>(inboxBanner.gameObject, "Title");
-            GameScenes.Set(inboxBanner.SalesBanner, "m_textTitle", title);
-            GameScenes.Set(inboxBanner.SalesBanner, "m_image", SceneParts.Add<Image>(inboxBanner.gameObject, "Image"));
-            inboxBanner.gameObject.SetActive(true);
+            Text title;
+            SalesBannerPopulator inboxBanner = InboxBanner(out title);
             Engine.RunFrame();
             // The daily card tab opens first; the player taps the packs tab.
             Assert.True(store.DailyPackNode.activeSelf);
@@ -82,11 +90,18 @@ namespace Game.Tests
             Assert.True(Harness.Boot());
             PlayerProfile.MonsterArray[0].Unlock();
             int max = PlayerProfile.Energy.Max;
+            Text title;
+            SalesBannerPopulator inboxBanner = InboxBanner(out title);
 
             Post(Inbox.PCubedMessageType.PCubedEventAnnouncement, "event", "Halloween", "{\"Energy_BaseMaxEnergy\": 300, \"NoSuchField\": 1}");
             Harness.PassMinutes(5.5f);
             Assert.Equal("Halloween", LTEManager.Instance.LTEventName);
             Assert.Equal(300, PlayerProfile.Energy.Max);
+            // The inbox banner shows the event in the shipped default banner's colours; the league keeps its name.
+            Assert.True(inboxBanner.Container.activeSelf);
+            Assert.Equal("ID_SALE_TITLE", title.text);
+            Assert.Equal(Color.white, title.color);
+            Assert.Equal("ID_LEAGUE_BRONZE", Leagues.GetLeagueName(1));
 
             // A gated screen refreshes the services: the payload's config object is loaded anew, the override stays.
             Harness.PassMinutes(5.5f);
@@ -98,6 +113,29 @@ namespace Game.Tests
             Harness.ServerClockForward(TimeSpan.FromDays(2));
             Assert.Null(LTEManager.Instance.LTEventName);
             Assert.Equal(max, PlayerProfile.Energy.Max);
+            Assert.False(inboxBanner.Container.activeSelf);
+            Assert.Equal("ID_LEAGUE_BRONZE", Leagues.GetLeagueName(1));
+        }
+
+        [Fact]
+        public void IAPSaleSellsThePackAtItsSalePriceWhileItRuns()
+        {
+            IAPProductPurchase purchase = Job34IAPTests.BootWithStore();
+            CardStoreScreen.CompleteNUF();
+            IAPProductPopulator pack = purchase.GetComponent<IAPProductPopulator>();
+            Assert.Equal(4.99f.ToString("C"), pack.NonSalePriceText.text);
+
+            // The served catalogue holds the pack's sale entry; the sale names its store id.
+            Post(Inbox.PCubedMessageType.PCubedSaleAnnouncement, "sale", "{\"name\": \"Spring\", \"productIdentifiers\": [\"pc.small.sale\"]}", "");
+            Harness.PassMinutes(5.5f);
+            Assert.True(LTEManager.Instance.IsIAPSaleActive);
+            Assert.True(pack.SalesContainer.activeSelf);
+            Assert.Equal(2.99f.ToString("C"), pack.SaleDiscountedPriceText.text);
+            Assert.Equal(4.99f.ToString("C"), pack.SaleRegularPriceText.text);
+
+            Harness.ServerClockForward(TimeSpan.FromDays(2));
+            Assert.False(pack.SalesContainer.activeSelf);
+            Assert.True(pack.NonSalesContainer.activeSelf);
         }
 
         [Fact]

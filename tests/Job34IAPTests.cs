@@ -18,7 +18,7 @@ namespace Game.Tests
         private const string StoreId = "pc.small";
 
         /// <summary>The boot, then the shipped pack's button.</summary>
-        private static IAPProductPurchase BootWithStore()
+        internal static IAPProductPurchase BootWithStore()
         {
             Assert.True(Harness.Boot());
 
