@@ -12,7 +12,7 @@ namespace Start
     /// Does the engine's part: builds in code what the scenes and the Application/PersistentObjects prefab
     /// hold for the boot, registers them, and runs the frame loop. The game's own classes do the rest.
     /// </summary>
-    public static class GameScenes
+    public static partial class GameScenes
     {
         /// <summary>The Resources path of the persistent objects prefab.</summary>
         public const string PersistentObjectsPath = "Application/PersistentObjects";
@@ -171,8 +171,8 @@ namespace Start
             game.name = "RemoteConfigGame";
             game.Leagues = new[]
             {
-                new League { LeagueIndex = 1, Name = "ID_LEAGUE_1", MinAwe = 0, MaxAwe = 999 },
-                new League { LeagueIndex = 2, Name = "ID_LEAGUE_2", MinAwe = 1000, MaxAwe = 100000, IsTopTier = true },
+                new League { LeagueIndex = 1, Name = "ID_LEAGUE_1", MinAwe = 0, MaxAwe = 139 },
+                new League { LeagueIndex = 2, Name = "ID_LEAGUE_2", MinAwe = 140, MaxAwe = 100000, IsTopTier = true },
             };
             return game;
         }
@@ -222,18 +222,7 @@ namespace Start
             Child(root, "LoadingBootstrap", true).AddComponent<LoadingBootstrap>();
 
             // The objects PopupHandler and InputShield find by tag.
-            GameObject error = Child(ui.PopupsOverFrame.gameObject, "ErrorPopup", true);
-            error.tag = "ErrorPopup";
-            error.AddComponent<Text>();
-            error.AddComponent<Animator>();
-            ErrorMessage popup = error.AddComponent<ErrorMessage>();
-            popup.ErrorText = TextChild(error, "ErrorText");
-            popup.HeaderText = TextChild(error, "HeaderText");
-            popup.LoadingSpinner = Child(error, "LoadingSpinner", true);
-            popup.LoadingSpinner.AddComponent<Animator>();
-            popup.CloseButton = Child(error, "CloseButton", true);
-            popup.GraphicsObject = Child(error, "Graphics", false);
-            popup.PCubedID = Child(error, "PCubedID", true);
+            ErrorPopup(ui.PopupsOverFrame.gameObject);
             GameObject shield = Child(root, "InputShield", true);
             shield.tag = "InputShield";
             shield.AddComponent<Image>().enabled = false;
@@ -249,16 +238,27 @@ namespace Start
             go.SetActive(true);
         }
 
-        /// <summary>The Battle level as far as the boot goes: an empty battle root (the battle itself needs its art and is not built here).</summary>
-        public static void BuildBattle()
+        /// <summary>The object tagged ErrorPopup that PopupHandler shows errors on (the MainMenu and Battle levels each hold one).</summary>
+        private static void ErrorPopup(GameObject parent)
         {
-            new GameObject("Battle");
+            GameObject error = Child(parent, "ErrorPopup", true);
+            error.tag = "ErrorPopup";
+            error.AddComponent<Text>();
+            error.AddComponent<Animator>();
+            ErrorMessage popup = error.AddComponent<ErrorMessage>();
+            popup.ErrorText = TextChild(error, "ErrorText");
+            popup.HeaderText = TextChild(error, "HeaderText");
+            popup.LoadingSpinner = Child(error, "LoadingSpinner", true);
+            popup.LoadingSpinner.AddComponent<Animator>();
+            popup.CloseButton = Child(error, "CloseButton", true);
+            popup.GraphicsObject = Child(error, "Graphics", false);
+            popup.PCubedID = Child(error, "PCubedID", true);
         }
 
         /// <summary>A child object of parent, active or not, as a scene holds it.</summary>
         public static GameObject Child(GameObject parent, string name, bool active = true)
         {
-            GameObject go = new GameObject(name);
+            GameObject go = new GameObject(name, typeof(RectTransform));
             go.transform.SetParent(parent.transform, false);
             go.SetActive(active);
             return go;

@@ -21,53 +21,58 @@ namespace Game.Tests
             return s.Controller.CurrentState == BattleController.State.GameOverWin || s.Controller.CurrentState == BattleController.State.GameOverLose;
         }
 
+        /// <summary>The player's taps: each mini-game at its perfect moment (the tapping game tapped every frame).</summary>
+        internal static bool Perfect(InteractionComponent i)
+        {
+            return i is Tapping || i.CalculateAccuracy() >= 1f;
+        }
+
+        /// <summary>Plays the picked match to its end and leaves the results with their done button; returns whether it was won.</summary>
+        private static bool PlayToMainMenu(BattleStage stage)
+        {
+            Assert.True(stage.Play(() => Over(stage), FirstCard, 4000));
+            bool won = stage.Controller.CurrentState == BattleController.State.GameOverWin;
+            BattleResults results = stage.Root.GetComponentInChildren<BattleResults>();
+            Assert.True(stage.Play(() => results.GetComponent<Animator>().IsTriggerSet("nextbuttonin"), FirstCard));
+            Assert.Equal(won, results.WinContainer.activeSelf);
+            // The loser's health is spent.
+            Assert.Equal(0, (won ? (Component)stage.Context.City : stage.Context.Monster).GetComponent<HealthComponent>().CurrentHealth);
+            // No card is lost or doubled by the dealing, discarding and reshuffling.
+            GameAttackDeck deck = stage.Context.AttackDeck;
+            Assert.Equal(12, deck.Deck.Count + deck.Hand.Count + deck.Trash.Count);
+            results.GetComponentInChildren<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.True(Engine.RunUntil(() => Application.loadedLevelName == "MainMenu", 300));
+            Engine.RunFrame();
+            Assert.Null(GameObject.Find("Battle"));
+            return won;
+        }
+
         [Fact]
         public void Battle()
         {
             Assert.True(Harness.Boot());
+            int tokens = PlayerProfile.Tokens.Current;
+
+            // Against a copy of its own city, the monster tapping perfectly wins.
+            BattleStage.PickOpponent(PlayerProfile.City.Health);
             Random.seed = 9;
-            BattleStage stage = BattleStage.Build();
-            int wins = 0;
-            int losses = 0;
-            stage.Controller.OnGameOverWinEvent += () => wins++;
-            stage.Controller.OnGameOverLoseEvent += () => losses++;
-            HealthComponent city = stage.Context.City.GetComponent<HealthComponent>();
-            HealthComponent monster = stage.Context.Monster.GetComponent<HealthComponent>();
-
-            // The scene entered without a match fights the default city of 2000; the monster (100)
-            // moves second and is worn down turn by turn.
-            Assert.True(stage.Play(() => losses > 0, FirstCard, 4000));
-
-            Assert.Equal(BattleController.State.GameOverLose, stage.Controller.CurrentState);
-            Assert.Equal(0, wins);
-            Assert.Equal(0, monster.CurrentHealth);
-            Assert.InRange(city.CurrentHealth, 1, 1999);
-            Assert.Equal("0", monster.GetComponent<HealthAnimationComponent>().HealthText.text);
-            Assert.True(TemporaryRewards.Instance.BattleTurnCount > 3);
-            Assert.False(MatchResults.Instance.WonLastMatch);
-            // No card is lost or doubled by the dealing, discarding and reshuffling.
-            Assert.Equal(12, stage.Context.AttackDeck.Deck.Count + stage.Context.AttackDeck.Hand.Count + stage.Context.AttackDeck.Trash.Count);
-        }
-
-        [Fact]
-        public void BattleWonAgainstOwnCityWithPerfectTaps()
-        {
-            Assert.True(Harness.Boot());
-            Random.seed = 9;
-            PlayerSettings.Instance.Config.FightOwnDefenseDeck = true;
-            BattleStage stage = BattleStage.Build();
-            stage.Tap = i => i.CalculateAccuracy() >= 1f;
+            BattleStage stage = BattleStage.Enter();
+            stage.Tap = Perfect;
             HealthComponent city = stage.Context.City.GetComponent<HealthComponent>();
             Assert.Equal(PlayerProfile.City.Health, city.MaxHealth);
+            Assert.True(PlayToMainMenu(stage));
+            Assert.True(MatchResults.Instance.WonLastMatch);
+            Assert.True(PlayerProfile.Tokens.Current > tokens);
 
-            Assert.True(stage.Play(() => Over(stage) && MatchResults.Instance.WonLastMatch, FirstCard, 4000));
-
-            Assert.Equal(BattleController.State.GameOverWin, stage.Controller.CurrentState);
-            Assert.Equal(0, city.CurrentHealth);
-            Assert.True(stage.Context.Monster.GetComponent<HealthComponent>().CurrentHealth > 0);
-            // Nothing after the game over pulls the battle back into play.
-            stage.Controller.SetCurrentState(BattleController.State.StartTurn);
-            Assert.Equal(BattleController.State.GameOverWin, stage.Controller.CurrentState);
+            // Against a city of 5000 the monster never tapping is worn down turn by turn.
+            int xp = PlayerProfile.Monster.Exp;
+            BattleStage.PickOpponent(5000);
+            stage = BattleStage.Enter();
+            stage.Tap = i => false;
+            Assert.False(PlayToMainMenu(stage));
+            Assert.True(TemporaryRewards.Instance.BattleTurnCount > 3);
+            Assert.False(MatchResults.Instance.WonLastMatch);
+            Assert.True(PlayerProfile.Monster.Exp > xp);
         }
 
         [Fact]
@@ -80,7 +85,7 @@ namespace Game.Tests
                 deck.RemoveCardAt(deck.Count - 1);
             }
 
-            BattleStage stage = BattleStage.Build();
+            BattleStage stage = BattleStage.Enter();
 
             Assert.Equal(12, stage.Context.DefenseDeck.Deck.Count);
             Assert.Equal(3, PlayerProfile.DefenseCards.Deck.Count);

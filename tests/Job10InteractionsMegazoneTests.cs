@@ -11,34 +11,12 @@ namespace Game.Tests
     [Collection("Engine")]
     public class Job10InteractionsMegazoneTests
     {
-        /// <summary>A tapping mini-game as the Battle scene's template holds it (art blank; the bar's target at full width).</summary>
-        private static GameObject TappingTemplate()
-        {
-            GameObject t = Engine.NewPrefab("Tapping");
-            Tapping game = t.AddComponent<Tapping>();
-            game.Player = Start.GameScenes.Child(t, "Player");
-            game.TappingTimerTemplate = Start.GameScenes.Child(t, "TimerTemplate");
-            game.TimerBarScaler = Start.GameScenes.Child(t, "TimerBar");
-            game.FeedbackLocator = t.transform;
-            game.InstructionsText = Start.GameScenes.Child(t, "Instructions");
-            game.Target = Start.GameScenes.Child(t, "Target").AddComponent<TappingTarget>();
-            game.Target.Interaction = game;
-            game.AnimEvents = t.AddComponent<InteractionAnimEvents>();
-            game.AnimEvents.Parent = t;
-            game.AnimEvents.Interaction = game;
-            return t;
-        }
-
-        /// <summary>Boots and plays to the first mini-game (tapping: the real tapping game on the hand's tapping card).</summary>
+        /// <summary>Boots and plays to the first mini-game (tapping: the hand's tapping card's).</summary>
         private static BattleStage ToInteraction(System.Func<InteractionComponent, bool> tap, Difficulty initial, bool tapping = false)
         {
             Assert.True(Harness.Boot());
             Random.seed = 10;
-            BattleStage stage = BattleStage.Build(s =>
-            {
-                s.Interactions.DifficultyManager.InitialDifficulty = initial;
-                s.Interactions.TappingTemplate = tapping ? TappingTemplate() : s.Interactions.TappingTemplate;
-            });
+            BattleStage stage = BattleStage.Enter(root => root.GetComponentInChildren<DifficultyManager>(true).InitialDifficulty = initial);
             stage.Tap = tap;
             System.Action<BattleStage> choose = s => s.Context.AttackDeck.ChooseCard(s.Context.AttackDeck.Hand.Find(c => !tapping || Kind(c) == InteractionType.Tapping));
             Assert.True(stage.Play(() => stage.Controller.CurrentState == BattleController.State.MonsterStartInteraction, choose));
@@ -58,7 +36,7 @@ namespace Game.Tests
         [Fact]
         public void InteractionsMegazone()
         {
-            BattleStage stage = ToInteraction(i => i.CalculateAccuracy() >= 1f, Difficulty.Easy);
+            BattleStage stage = ToInteraction(Job09BattleTests.Perfect, Difficulty.Easy);
             BattleEffect effect = stage.Context.AttackDeck.CurrentCard.GetComponent<EffectContainer>().PlaySkill;
             float before = effect.RawCalculatedDamage;
 
@@ -142,12 +120,10 @@ namespace Game.Tests
         {
             Assert.True(Harness.Boot());
             Random.seed = 10;
-            BattleStage stage = BattleStage.Build();
-            stage.Tap = i => i.CalculateAccuracy() >= 1f;
+            BattleStage stage = BattleStage.Enter();
+            stage.Tap = Job09BattleTests.Perfect;
             MegazonePointManager megazone = stage.Megazone;
-            GameObject button = new GameObject("MegazoneButton");
-            MegazoneButtonTrigger trigger = button.AddComponent<MegazoneButtonTrigger>();
-            trigger.MegazonePointManager = megazone;
+            UnityEngine.Events.UnityEvent tap = megazone.MegazoneButton.OnTapped;
 
             // A charge past the maximum stops at it; once the bar is there the button unlocks.
             megazone.IncreaseMegazonePoints(megazone.MaxMegazonePoints + 50, megazone.OnNonInteractionPointsFinished);
@@ -157,13 +133,13 @@ namespace Game.Tests
             Assert.True(megazone.Animator.IsTriggerSet("Activate1"));
 
             // The player taps the button on its turn (a tap outside the selection is ignored).
-            trigger.OnClick();
+            tap.Invoke();
             Assert.Equal(0, TemporaryRewards.Instance.BattleMegazonesUsed);
             HealthComponent city = stage.Context.City.GetComponent<HealthComponent>();
             int cityBefore = city.CurrentHealth;
             Assert.True(stage.Play(() => stage.Controller.CurrentState == BattleController.State.MonsterSelectAction, Job09BattleTests.FirstCard));
-            trigger.OnClick();
-            megazone.OnMegazoneTapAnimation();
+            tap.Invoke();
+            Engine.RunFrame();
             Assert.Equal(BattleController.MonsterAction.Megazone, stage.Controller.SelectedAction);
             Assert.Equal(1, TemporaryRewards.Instance.BattleMegazonesUsed);
             Assert.Equal(0, megazone.CurrentMegazonePoints);

@@ -24,7 +24,7 @@ namespace Game.Tests
         /// <summary>
         /// As CityWithDeck; attack (when given) is the player's monster deck, unshuffled.
         /// </summary>
-        private static BattleStage Battle(int[] attack, System.Action<BattleStage> adjust, bool ownCity, params int[] cards)
+        private static BattleStage Battle(int[] attack, System.Action<GameObject> adjust, bool ownCity, params int[] cards)
         {
             Assert.True(Harness.Boot());
             if (attack != null)
@@ -50,7 +50,7 @@ namespace Game.Tests
             config.AIMaxRandomChance = 0f;
             AICondition condition = new AICondition { FunctionName = "PlaySkill", Points = 100 };
             config.AIConfigurations = new[] { new AIConfiguration { BaseChance = 1f, MaxChance = 1f, Conditions = new[] { condition } } };
-            return BattleStage.Build(adjust);
+            return BattleStage.Enter(adjust);
         }
 
         /// <summary>The player's choices: the hand card with the given id, one a turn.</summary>
@@ -125,7 +125,7 @@ namespace Game.Tests
             Assert.True(Harness.Boot());
             Assert.NotEmpty(RemoteConfigManager.Instance.ConfigGame.AIConfigurations);
             Random.seed = 11;
-            BattleStage stage = BattleStage.Build();
+            BattleStage stage = BattleStage.Enter();
             GameDefenseDeck city = stage.Context.DefenseDeck;
 
             Assert.True(stage.Play(() => stage.Controller.CurrentState == BattleController.State.CityAttack, Job09BattleTests.FirstCard));
@@ -280,7 +280,7 @@ namespace Game.Tests
         {
             // A base chance of 100 (times the sides' critical buffs) makes every hit critical: x the side's critical damage.
             BattleStage stage = Battle(new[] { 0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11 },
-                s => s.Root.GetComponentInChildren<CriticalHitManager>(true).CriticalHitBaseChance = 100f, true, 0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11);
+                root => root.GetComponentInChildren<CriticalHitManager>(true).CriticalHitBaseChance = 100f, true, 0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11);
             HealthComponent city = Health(stage.Context.City);
             Assert.True(stage.Play(() => stage.Controller.CurrentState == BattleController.State.MonsterAttack, Plays(0)));
             BattleEffect hit = stage.Context.AttackDeck.CurrentCard.GetComponent<EffectContainer>().PlaySkill;
@@ -299,7 +299,7 @@ namespace Game.Tests
         {
             // Spark Bomb (16: 10 damage, "2,1.5", up to 3 turns) stays in hand: x1 after the first tick, x1.5
             // after the next, then it explodes and leaves the hand at the turn's end (seed 2: a countdown of 3).
-            BattleStage stage = Battle(new[] { 16, 0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10 }, s => Random.seed = 2, true, 0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11);
+            BattleStage stage = Battle(new[] { 16, 0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10 }, root => Random.seed = 2, true, 0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11);
             GameAttackDeck deck = stage.Context.AttackDeck;
             System.Action<BattleStage> choose = Plays(0, 1, 2, 3);
             NextChoice(stage, choose);

@@ -39,23 +39,10 @@ namespace Game.Tests
             return new MonsterGraphics { UIPrefab = "Monsters/" + name, RondelPortrait = sprite, RondelPortraitLoss = sprite };
         }
 
-        /// <summary>A MonsterLevelUpRondel as the feeding and results screens hold it.</summary>
+        /// <summary>A MonsterLevelUpRondel as the feeding and monster screens hold it.</summary>
         internal static MonsterLevelUpRondel Rondel(GameObject parent)
         {
-            GameObject go = new GameObject("Rondel");
-            go.SetActive(false);
-            go.transform.SetParent(parent.transform, false);
-            MonsterLevelUpRondel rondel = go.AddComponent<MonsterLevelUpRondel>();
-            rondel.Rondel = new GameObject("Radial").AddComponent<AnimatedRadialValue>();
-            rondel.Level = new GameObject("Level").AddComponent<AnimatedTextValue>();
-            rondel.Exp = new GameObject("Exp").AddComponent<UnityEngine.UI.Text>();
-            rondel.RondelAnimator = go.AddComponent<Animator>();
-            rondel.MonsterWinImage = new GameObject("Win").AddComponent<UnityEngine.UI.RawImage>();
-            rondel.MonsterLoseImage = new GameObject("Lose").AddComponent<UnityEngine.UI.Image>();
-            rondel.MonsterGraphicsLibrary = Graphics();
-            rondel.ExpBoostLocator = new GameObject("ExpBoost").transform;
-            go.SetActive(true);
-            return rondel;
+            return Start.GameScenes.Rondel(parent, Graphics());
         }
 
         [Fact]

@@ -175,9 +175,9 @@ namespace Game.Tests
             Assert.True(Harness.Boot());
             Resources.Register("Sky/Gold", new Texture2D(1, 1));
             EnvironmentManager environment = null;
-            BattleStage stage = BattleStage.Build(s =>
+            BattleStage stage = BattleStage.Enter(root =>
             {
-                GameObject go = GameScenes.Child(s.Root, "Environment");
+                GameObject go = GameScenes.Child(root, "Environment");
                 environment = go.AddComponent<EnvironmentManager>();
                 environment.Sky = SceneParts.Add<MeshRenderer>(go, "Sky");
                 foreach (string field in new[] { "CommonSky", "UncommonSky", "RareSky", "SuperRareSky", "CommonBuildingBillboard", "UncommonBuildingBillboard", "RareBuildingBillboard", "SuperRareBuildingBillboard" })
@@ -191,7 +191,7 @@ namespace Game.Tests
             Engine.RunFrames(3);
 
             // The battle's defence deck (four bronze, four silver, four gold cards) gives a gold sky and city.
-            Assert.Equal(12, stage.Context.DefenseDeck.Deck.Count);
+            Assert.Equal(12, stage.Context.DefenseDeck.Deck.Count + stage.Context.DefenseDeck.Hand.Count);
             Assert.Same(Resources.Load<Texture2D>("Sky/Gold"), environment.Sky.material.mainTexture);
             Assert.Equal(new[] { "GoldBase(Clone)", "GoldMiddle(Clone)", "GoldTop(Clone)" }, Blocks(environment.CityBuildings, 1).Take(3).ToArray());
         }

@@ -29,11 +29,10 @@ namespace Game.Tests
             };
         }
 
-        /// <summary>The battle scene's NUF controller and results screen, with the first battle's steps.</summary>
-        private static void Tutorial(BattleStage s, out NUFBattleFlowController nuf, out GameObject ok, out BattleResults results)
+        /// <summary>The battle scene's NUF controller with the first battle's steps.</summary>
+        private static void Tutorial(GameObject root, out NUFBattleFlowController nuf, out GameObject ok)
         {
-            nuf = s.Root.GetComponentInChildren<NUFBattleFlowController>(true);
-            nuf.DefenseDeckAI = nuf.gameObject.AddComponent<NUFDefenseDeckAI>();
+            nuf = root.GetComponentInChildren<NUFBattleFlowController>(true);
             ok = GameScenes.Child(nuf.Popup, "OK");
             ok.AddComponent<Button>();
             nuf.Definitions = new[]
@@ -41,7 +40,6 @@ namespace Game.Tests
                 new NUFBattleStepDefinition { NUFStep = Step.FirstBattle, Screen = nuf.transform, Actions = new[] { Action(State.MonsterSelectAction, "Pick a card", "OK"), Action(State.GameOverWin, null, null) } },
                 new NUFBattleStepDefinition { NUFStep = Step.FirstBattleResults, Screen = nuf.transform, Actions = new NUFBattleAction[0] },
             };
-            results = Job12BattleResultsTests.AddResults(s);
         }
 
         [Fact]
@@ -53,9 +51,9 @@ namespace Game.Tests
             ProfileMonster monster = PlayerProfile.Monster;
             NUFBattleFlowController nuf = null;
             GameObject ok = null;
-            BattleResults results = null;
-            BattleStage stage = BattleStage.Build(s => Tutorial(s, out nuf, out ok, out results));
-            stage.Tap = i => i.CalculateAccuracy() >= 1f;
+            BattleStage stage = BattleStage.Enter(root => Tutorial(root, out nuf, out ok));
+            stage.Tap = Job09BattleTests.Perfect;
+            BattleResults results = stage.Root.GetComponentInChildren<BattleResults>();
             NUFPopup popup = nuf.Popup.GetComponent<NUFPopup>();
             HealthComponent city = stage.Context.City.GetComponent<HealthComponent>();
 
@@ -87,7 +85,7 @@ namespace Game.Tests
         {
             Assert.True(Harness.Boot());
             Job28NUFFlowTests.AdvanceTo(step);
-            BattleStage stage = BattleStage.Build(s => s.Root.GetComponentInChildren<NUFBattleFlowController>(true).DefenseDeckAI = s.Root.AddComponent<NUFDefenseDeckAI>());
+            BattleStage stage = BattleStage.Enter();
             Assert.True(stage.Play(() => stage.Controller.CurrentState == State.MonsterSelectAction || stage.Controller.CurrentState == State.CitySelectAction, x => { }, 1000));
 
             Assert.Equal(State.MonsterSelectAction, stage.Controller.CurrentState);

@@ -63,7 +63,7 @@ namespace Game.Tests
         public void DebugMenuOpensOnFourTouchesWithItsPanelsAndPrintsMemory()
         {
             Assert.True(Harness.Boot());
-            BattleStage battle = BattleStage.Build();
+            BattleStage battle = BattleStage.Enter();
             Assert.True(battle.Play(() => battle.Controller.CurrentState == BattleController.State.MonsterSelectAction, s => { }));
             GameObject menu = new GameObject("DebugMenu");
             menu.SetActive(false);
