@@ -25,9 +25,9 @@ namespace Game.Tests
             go.tag = "UserStateConflictPopup";
             go.AddComponent<Animator>();
             m_popup = go.AddComponent<UserStateConflictPopup>();
-            m_popup.ServerTokens = SceneParts.Add<Text>(go, "ServerTokens");
-            m_popup.ServerCurrency = SceneParts.Add<Text>(go, "ServerCurrency");
-            m_popup.LocalTokens = SceneParts.Add<Text>(go, "LocalTokens");
+            m_popup.ServerTokens = GameScenes.Add<Text>(go, "ServerTokens");
+            m_popup.ServerCurrency = GameScenes.Add<Text>(go, "ServerCurrency");
+            m_popup.LocalTokens = GameScenes.Add<Text>(go, "LocalTokens");
             if (finishTutorial)
             {
                 // As a player who has finished the tutorial (no events seen).

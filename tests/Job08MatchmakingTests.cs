@@ -26,16 +26,16 @@ namespace Game.Tests
             hub.AddComponent<ClearNewCardsTrigger>();
             GameObject button = GameScenes.Child(hub, "EnterMatchmaking", false);
             m_enter = button.AddComponent<EnterMatchmakingIfEnergy>();
-            m_enter.EnergyCost = SceneParts.Add<Text>(button, "EnergyCost");
+            m_enter.EnergyCost = GameScenes.Add<Text>(button, "EnergyCost");
             m_enter.MultiplayerHub = hub;
             button.SetActive(true);
 
             GameObject template = Engine.NewPrefab("MatchmakingEntryTemplate");
             UIMatchMakingEntry entry = template.AddComponent<UIMatchMakingEntry>();
-            GameScenes.Set(entry, "m_nameLabel", SceneParts.Add<Text>(template, "Name"));
-            GameScenes.Set(entry, "m_rankLabel", SceneParts.Add<Text>(template, "Rank"));
-            GameScenes.Set(entry, "m_popPrize", SceneParts.Add<Text>(template, "Prize"));
-            GameScenes.Set(entry, "m_cityRarityImage", SceneParts.Add<Image>(template, "Rarity"));
+            GameScenes.Set(entry, "m_nameLabel", GameScenes.Add<Text>(template, "Name"));
+            GameScenes.Set(entry, "m_rankLabel", GameScenes.Add<Text>(template, "Rank"));
+            GameScenes.Set(entry, "m_popPrize", GameScenes.Add<Text>(template, "Prize"));
+            GameScenes.Set(entry, "m_cityRarityImage", GameScenes.Add<Image>(template, "Rarity"));
             GameScenes.Set(entry, "m_cityRaritySprites", new Sprite[4]);
 
             // The populator is on the entry list (it clears its children); the spinner and refresh button sit beside it.
@@ -48,7 +48,7 @@ namespace Game.Tests
             m_populator.LoadingSpinner = GameScenes.Child(screen, "Spinner", false);
             m_populator.LoadingSpinner.AddComponent<Animator>();
             m_populator.RefreshButton = GameScenes.Child(screen, "Refresh", false);
-            m_populator.RefreshCost = SceneParts.Add<Text>(screen, "RefreshCost");
+            m_populator.RefreshCost = GameScenes.Add<Text>(screen, "RefreshCost");
         }
 
         private static string PublicState(int cityLevel)

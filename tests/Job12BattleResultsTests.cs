@@ -2,9 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using MelriLor.PCubed;
 using Profile;
-using Start;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests

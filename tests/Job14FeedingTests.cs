@@ -31,13 +31,13 @@ namespace Game.Tests
             lib.GreenElement = new CardGraphicsLibrary.RarityImages();
             pop.CardGraphicsLibrary = lib;
             pop.IsUICard = true;
-            pop.FlavourImage = SceneParts.Add<Image>(card, "Flavour");
-            pop.RarityImage = SceneParts.Add<Image>(card, "Rarity");
-            pop.ElementImage = SceneParts.Add<Image>(card, "Element");
+            pop.FlavourImage = GameScenes.Add<Image>(card, "Flavour");
+            pop.RarityImage = GameScenes.Add<Image>(card, "Rarity");
+            pop.ElementImage = GameScenes.Add<Image>(card, "Element");
             pop.NewImage = GameScenes.Child(card, "New");
             pop.NewImage.SetActive(false);
-            pop.NameText = SceneParts.Add<Text>(card, "Name");
-            pop.DamageText = SceneParts.Add<Text>(card, "Damage");
+            pop.NameText = GameScenes.Add<Text>(card, "Name");
+            pop.DamageText = GameScenes.Add<Text>(card, "Damage");
             pop.CardSkillImage = SkillIcon(card, "PlaySkill");
             pop.HandSkillImage = SkillIcon(card, "HandSkill");
             UIProfileCard ui = card.AddComponent<UIProfileCard>();
@@ -59,9 +59,9 @@ namespace Game.Tests
 
         private static Image SkillIcon(GameObject card, string name)
         {
-            VisualContent content = SceneParts.Add<VisualContent>(card, name);
+            VisualContent content = GameScenes.Add<VisualContent>(card, name);
             content.Node = GameScenes.Child(content.gameObject, "Node");
-            return SceneParts.Add<Image>(content.Node, "Icon");
+            return GameScenes.Add<Image>(content.Node, "Icon");
         }
 
         /// <summary>Gives a CardContainer its grid and card prefabs.</summary>
@@ -106,7 +106,7 @@ namespace Game.Tests
             feeding.LevelupController = levelUp.AddComponent<FeedingLevelupController>();
             feeding.LevelupController.LevelUpRondel = feeding.MonsterRondel;
             levelUp.SetActive(true);
-            feeding.MilestoneCarrot = SceneParts.Add<Text>(screen, "Carrot");
+            feeding.MilestoneCarrot = GameScenes.Add<Text>(screen, "Carrot");
             feeding.ButtonTrigger = screen.AddComponent<ButtonTrigger>();
             feeding.ExpBoostTemplate = Engine.NewPrefab("ExpBoost");
             screen.SetActive(true);

@@ -21,12 +21,12 @@ namespace Game.Tests
             MonsterStatsPopulator hub = screen.AddComponent<MonsterStatsPopulator>();
             hub.MonsterGraphicsLibrary = Job13MonsterLevelUpTests.Graphics();
             hub.LevelUpRondel = Job13MonsterLevelUpTests.Rondel(screen);
-            hub.MonsterDisplay = SceneParts.Add<ResourceAsyncLoader>(screen, "MonsterDisplay");
+            hub.MonsterDisplay = GameScenes.Add<ResourceAsyncLoader>(screen, "MonsterDisplay");
             hub.MonsterDisplay.AutoReplace = true;
             hub.StatDisplays = new Animator[9];
             for (int i = 0; i < hub.StatDisplays.Length; i++)
             {
-                hub.StatDisplays[i] = SceneParts.Add<Animator>(screen, "Stat" + i);
+                hub.StatDisplays[i] = GameScenes.Add<Animator>(screen, "Stat" + i);
             }
             hub.StatIconLibrary = ScriptableObject.CreateInstance<StatIconLibrary>();
             MonsterStatsLibrary stats = new MonsterStatsLibrary();
@@ -38,7 +38,7 @@ namespace Game.Tests
             hub.MonsterButtons = new ButtonSelectMonster[PlayerProfile.NumMonsters];
             for (int i = 0; i < hub.MonsterButtons.Length; i++)
             {
-                ButtonSelectMonster tab = SceneParts.Add<ButtonSelectMonster>(screen, "Monster" + i);
+                ButtonSelectMonster tab = GameScenes.Add<ButtonSelectMonster>(screen, "Monster" + i);
                 tab.MonsterID = i;
                 tab.MonsterStats = hub;
                 tab.DarkTab = GameScenes.Child(tab.gameObject, "Dark");
@@ -48,8 +48,8 @@ namespace Game.Tests
             GameObject locked = GameScenes.Child(screen, "LockedButton");
             hub.LockedButton = locked.AddComponent<ButtonBuyMonster>();
             locked.AddComponent<ButtonTrigger>();
-            hub.LockedButton.PriceText = SceneParts.Add<Text>(locked, "Price");
-            hub.LockedButton.MonsterAnimTrigger = SceneParts.Add<MonsterAnimationTrigger>(locked, "Model");
+            hub.LockedButton.PriceText = GameScenes.Add<Text>(locked, "Price");
+            hub.LockedButton.MonsterAnimTrigger = GameScenes.Add<MonsterAnimationTrigger>(locked, "Model");
             hub.LockedButton.MonsterAnimTrigger.gameObject.AddComponent<Animator>();
             hub.LockedButton.TriggerName = "unlock";
             hub.LockedButton.UnlockVFX = GameScenes.Child(locked, "VFX");

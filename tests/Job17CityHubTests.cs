@@ -46,12 +46,12 @@ namespace Game.Tests
             city.CitySignageData.CommonSignage = city.CitySignageData.UncommonSignage = city.CitySignageData.RareSignage = city.CitySignageData.SuperRareSignage = new CitySignageResource[0];
             for (int b = 0; b < 2; b++)
             {
-                CityBuildingLocator building = SceneParts.Add<CityBuildingLocator>(city.gameObject, "Building" + b);
+                CityBuildingLocator building = GameScenes.Add<CityBuildingLocator>(city.gameObject, "Building" + b);
                 building.MinStoreyHeight = 3;
                 building.MaxStoreyHeight = 4;
                 for (int s = 0; s < 3; s++)
                 {
-                    SceneParts.Add<CityStoreyLocator>(building.gameObject, "Storey" + s).EnableSignage = false;
+                    GameScenes.Add<CityStoreyLocator>(building.gameObject, "Storey" + s).EnableSignage = false;
                 }
                 city.RarityOrder.Add(building);
             }
@@ -66,13 +66,13 @@ namespace Game.Tests
             city = cityObject.AddComponent<AsyncCityBuilder>();
             Fill(city);
             city.Jumbotron = Jumbotron(city);
-            city.CityBackgroundImage = SceneParts.Add<CityBackgroundImage>(hub, "Background");
+            city.CityBackgroundImage = GameScenes.Add<CityBackgroundImage>(hub, "Background");
             city.CityBackgroundImage.RareBackground = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
             city.CityBackgroundImage.SuperRareBackground = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
 
-            CityStatsPopulator stats = SceneParts.Add<CityStatsPopulator>(hub, "Stats");
+            CityStatsPopulator stats = GameScenes.Add<CityStatsPopulator>(hub, "Stats");
             stats.CityBuilder = city;
-            stats.Name = SceneParts.Add<Text>(stats.gameObject, "Name");
+            stats.Name = GameScenes.Add<Text>(stats.gameObject, "Name");
             stats.Health = Display(stats, "Health");
             stats.CriticalDamage = Display(stats, "CriticalDamage");
             stats.CriticalChance = Display(stats, "CriticalChance");
@@ -83,10 +83,10 @@ namespace Game.Tests
             GameObject rondel = GameScenes.Child(hub, "CityRondel");
             stats.CityRondel = rondel.AddComponent<CityLevelUpRondel>();
             stats.CityRondel.Rondel = rondel.AddComponent<AnimatedRadialValue>();
-            stats.CityRondel.Level = SceneParts.Add<AnimatedTextValue>(rondel, "Level");
-            stats.CityRondel.Exp = SceneParts.Add<Text>(rondel, "Exp");
+            stats.CityRondel.Level = GameScenes.Add<AnimatedTextValue>(rondel, "Level");
+            stats.CityRondel.Exp = GameScenes.Add<Text>(rondel, "Exp");
             stats.CityRondel.RondelAnimator = rondel.AddComponent<Animator>();
-            stats.CityRondel.Portrait = SceneParts.Add<Image>(rondel, "Portrait");
+            stats.CityRondel.Portrait = GameScenes.Add<Image>(rondel, "Portrait");
             stats.CityRondel.MonsterGraphicsLibrary = Job13MonsterLevelUpTests.Graphics();
             stats.CityRondel.ExpBoostLocator = GameScenes.Child(rondel, "ExpBoost").transform;
             hub.SetActive(true);
@@ -95,7 +95,7 @@ namespace Game.Tests
 
         private static Jumbotron Jumbotron(CityBuildingManager city)
         {
-            Jumbotron jumbotron = SceneParts.Add<Jumbotron>(city.gameObject, "Jumbotron");
+            Jumbotron jumbotron = GameScenes.Add<Jumbotron>(city.gameObject, "Jumbotron");
             jumbotron.Building = city.RarityOrder[1];
             jumbotron.Mesh = jumbotron.gameObject.AddComponent<MeshRenderer>();
             jumbotron.CommonJumbotron = new ResourcesObject { ResourcePath = "City/Jumbotron/Bronze" };
@@ -179,12 +179,12 @@ namespace Game.Tests
             {
                 GameObject go = GameScenes.Child(root, "Environment");
                 environment = go.AddComponent<EnvironmentManager>();
-                environment.Sky = SceneParts.Add<MeshRenderer>(go, "Sky");
+                environment.Sky = GameScenes.Add<MeshRenderer>(go, "Sky");
                 foreach (string field in new[] { "CommonSky", "UncommonSky", "RareSky", "SuperRareSky", "CommonBuildingBillboard", "UncommonBuildingBillboard", "RareBuildingBillboard", "SuperRareBuildingBillboard" })
                 {
                     GameScenes.Set(environment, field, new ResourcesObject { ResourcePath = field == "RareSky" ? "Sky/Gold" : "Sky/None" });
                 }
-                environment.CityBuildings = SceneParts.Add<CityBuildingManager>(go, "City");
+                environment.CityBuildings = GameScenes.Add<CityBuildingManager>(go, "City");
                 Fill(environment.CityBuildings);
                 environment.Jumbotron = Jumbotron(environment.CityBuildings);
             });

@@ -41,9 +41,9 @@ namespace Game.Tests
         {
             GameObject template = Engine.NewPrefab("BattleReportTemplate");
             UIBattleReportEntry entry = template.AddComponent<UIBattleReportEntry>();
-            entry.MonsterHead = SceneParts.Add<Image>(template, "Head");
-            GameScenes.Set(entry, "m_textOpponentName", SceneParts.Add<Text>(template, "Name"));
-            GameScenes.Set(entry, "m_textXP", SceneParts.Add<Text>(template, "XP"));
+            entry.MonsterHead = GameScenes.Add<Image>(template, "Head");
+            GameScenes.Set(entry, "m_textOpponentName", GameScenes.Add<Text>(template, "Name"));
+            GameScenes.Set(entry, "m_textXP", GameScenes.Add<Text>(template, "XP"));
             return template;
         }
 
@@ -57,8 +57,8 @@ namespace Game.Tests
             populator.LoadingSpinner = GameScenes.Child(screen, "Spinner", false);
             populator.LoadingSpinner.AddComponent<Animator>();
             populator.ButtonCollectAll = GameScenes.Child(screen, "CollectAll", false);
-            populator.TotalXPText = SceneParts.Add<Text>(screen, "TotalXP");
-            populator.WinsLossesText = SceneParts.Add<Text>(screen, "WinsLosses");
+            populator.TotalXPText = GameScenes.Add<Text>(screen, "TotalXP");
+            populator.WinsLossesText = GameScenes.Add<Text>(screen, "WinsLosses");
             populator.BattleReportTemplateWin = EntryTemplate();
             populator.BattleReportTemplateLoss = EntryTemplate();
             MonsterGraphicsLibrary art = ScriptableObject.CreateInstance<MonsterGraphicsLibrary>();

@@ -49,8 +49,8 @@ namespace Game.Tests
         {
             GameObject template = Engine.NewPrefab(name);
             UIInboxEntry entry = template.AddComponent<UIInboxEntry>();
-            GameScenes.Set(entry, "m_titleText", SceneParts.Add<Text>(template, "Title"));
-            GameScenes.Set(entry, "m_buttonText", SceneParts.Add<Text>(template, "Button"));
+            GameScenes.Set(entry, "m_titleText", GameScenes.Add<Text>(template, "Title"));
+            GameScenes.Set(entry, "m_buttonText", GameScenes.Add<Text>(template, "Button"));
             return template;
         }
 
@@ -58,7 +58,7 @@ namespace Game.Tests
         private static InboxPopulator Screen()
         {
             GameObject screen = GameScenes.Child(SceneParts.UI.Scenes.gameObject, "Inbox", false);
-            InboxPopulator populator = SceneParts.Add<InboxPopulator>(screen, "List");
+            InboxPopulator populator = GameScenes.Add<InboxPopulator>(screen, "List");
             populator.LoadingSpinner = GameScenes.Child(screen, "Spinner", false);
             populator.LoadingSpinner.AddComponent<Animator>();
             populator.NoMessagesText = GameScenes.Child(screen, "NoMessages", false);

@@ -22,15 +22,15 @@ namespace Game.Tests
             TournamentPrizes prizes = go.AddComponent<TournamentPrizes>();
             foreach (string text in new[] { "m_textTrophyRank", "m_textDivider", "m_textTier", "m_cardCount", "m_chanceOfText" })
             {
-                GameScenes.Set(prizes, text, SceneParts.Add<Text>(go, text));
+                GameScenes.Set(prizes, text, GameScenes.Add<Text>(go, text));
             }
             foreach (string text in new[] { "m_textPremiumCurrency", "m_textTokens", "m_textEnergy", "m_textCurrencyOnlyPC", "m_textCurrencyOnlyTokens", "m_textCurrencyOnlyEnergy" })
             {
-                GameScenes.Set(prizes, text, SceneParts.Add<Text>(GameScenes.Child(go, text + "Row"), text));
+                GameScenes.Set(prizes, text, GameScenes.Add<Text>(GameScenes.Child(go, text + "Row"), text));
             }
             foreach (string image in new[] { "m_prizeTierImage", "m_tierRibbonLeft", "m_tierRibbonRight", "m_ribbonLeft", "m_ribbonRight", "m_border" })
             {
-                GameScenes.Set(prizes, image, SceneParts.Add<Image>(go, image));
+                GameScenes.Set(prizes, image, GameScenes.Add<Image>(go, image));
             }
             foreach (string node in new[] { "m_chanceOfDiamond", "m_chanceOfGold", "m_chanceOfSilver", "m_chanceOfBronze", "m_CardsLayoutGroup", "m_Card1", "m_Card2",
                 "m_cardRewardLayoutGroup", "m_currencyOnlyRewardGroup", "m_gachaCardPack", "m_gachaMaskGroup" })

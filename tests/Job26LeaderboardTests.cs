@@ -51,7 +51,7 @@ namespace Game.Tests
             GameScenes.Set(entry, "m_score", Label(template, "Score").GetComponent<Text>());
             foreach (string image in new[] { "m_backgroundImage", "m_borderImage" })
             {
-                GameScenes.Set(entry, image, SceneParts.Add<Image>(template, image));
+                GameScenes.Set(entry, image, GameScenes.Add<Image>(template, image));
             }
             foreach (string node in new[] { "m_stripes01", "m_stripes02", "m_gleam", "m_particles" })
             {

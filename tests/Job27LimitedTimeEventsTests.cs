@@ -31,10 +31,10 @@ namespace Game.Tests
             SalesBannerPopulator inboxBanner = Screen<SalesBannerPopulator>("InboxBanner");
             inboxBanner.Container = GameScenes.Child(inboxBanner.gameObject, "Container");
             inboxBanner.NoSaleGap = GameScenes.Child(inboxBanner.gameObject, "NoSaleGap");
-            inboxBanner.SalesBanner = SceneParts.Add<UISalesBanner>(inboxBanner.gameObject, "SalesBanner");
-            title = SceneParts.Add<Text>(inboxBanner.gameObject, "Title");
+            inboxBanner.SalesBanner = GameScenes.Add<UISalesBanner>(inboxBanner.gameObject, "SalesBanner");
+            title = GameScenes.Add<Text>(inboxBanner.gameObject, "Title");
             GameScenes.Set(inboxBanner.SalesBanner, "m_textTitle", title);
-            GameScenes.Set(inboxBanner.SalesBanner, "m_image", SceneParts.Add<Image>(inboxBanner.gameObject, "Image"));
+            GameScenes.Set(inboxBanner.SalesBanner, "m_image", GameScenes.Add<Image>(inboxBanner.gameObject, "Image"));
             inboxBanner.gameObject.SetActive(true);
             return inboxBanner;
         }
@@ -47,7 +47,7 @@ namespace Game.Tests
             CardStore store = CardStoreScreen.Open();
             ShowSaleBanner banner = Screen<ShowSaleBanner>("CardSaleBanner");
             GameObject bannerArt = GameScenes.Child(banner.gameObject, "Banner");
-            Text timer = SceneParts.Add<Text>(banner.gameObject, "Timer");
+            Text timer = GameScenes.Add<Text>(banner.gameObject, "Timer");
             GameScenes.Set(banner, "m_banner", bannerArt);
             GameScenes.Set(banner, "m_timerText", timer);
             GameScenes.Set(banner, "m_bannerType", ShowSaleBanner.BannerType.CardSale);

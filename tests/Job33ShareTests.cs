@@ -23,13 +23,13 @@ namespace Game.Tests
             GameObject share = GameScenes.Child(SceneParts.UI.PopupsOverFrame.gameObject, "Share", false);
             SocialShare social = share.AddComponent<SocialShare>();
             social.Flash = GameScenes.Child(share, "Flash", false);
-            social.ScreenShotZone = SceneParts.Add<RectTransform>(share, "Zone");
+            social.ScreenShotZone = GameScenes.Add<RectTransform>(share, "Zone");
             social.ScreenShotZone.sizeDelta = new Vector2(40, 30);
             SocialSharePopulator populator = share.AddComponent<SocialSharePopulator>();
             populator.CardShareRoot = GameScenes.Child(share, "Card");
             populator.LeaderboardShareRoot = GameScenes.Child(share, "Leaderboard");
             populator.LevelShareRoot = GameScenes.Child(share, "Level");
-            populator.Title = SceneParts.Add<Text>(populator.LevelShareRoot, "Title");
+            populator.Title = GameScenes.Add<Text>(populator.LevelShareRoot, "Title");
             populator.LevelShareMonsterFaces = new[] { GameScenes.Child(populator.LevelShareRoot, "Face0"), GameScenes.Child(populator.LevelShareRoot, "Face1") };
             return social;
         }

@@ -22,7 +22,7 @@ namespace Game.Tests
             RateGameUpsell rate = popup.AddComponent<RateGameUpsell>();
             foreach (string field in new[] { "m_rateGameTitle", "m_textBody01", "m_textBody02", "m_buttonText" })
             {
-                GameScenes.Set(rate, field, SceneParts.Add<Text>(popup, field));
+                GameScenes.Set(rate, field, GameScenes.Add<Text>(popup, field));
             }
             Text title = popup.transform.Find("m_rateGameTitle").GetComponent<Text>();
 
@@ -94,7 +94,7 @@ namespace Game.Tests
             GameObject prefab = Engine.NewPrefab(name);
             if (text)
             {
-                SceneParts.Add<Text>(prefab, "Text");
+                GameScenes.Add<Text>(prefab, "Text");
             }
             return prefab;
         }

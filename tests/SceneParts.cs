@@ -40,12 +40,6 @@ namespace Game.Tests
             return GameObject.FindGameObjectWithTag("InputShield").GetComponent<Image>();
         }
 
-        /// <summary>A child holding a component of type T.</summary>
-        public static T Add<T>(GameObject parent, string name) where T : Component
-        {
-            return GameScenes.Child(parent, name).AddComponent<T>();
-        }
-
         /// <summary>Gives each empty public GameObject, Text and Image field of the component a child of its own, named after the field.</summary>
         public static void Wire(Component c)
         {
