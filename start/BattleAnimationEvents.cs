@@ -18,10 +18,18 @@ namespace Start
         private readonly Dictionary<string, int> m_health = new Dictionary<string, int>();
         private readonly Dictionary<Animator, int> m_triggersSeen = new Dictionary<Animator, int>();
         private BattleController.State m_lastState;
+        private GameContext m_context;
+        private BattleResults m_results;
+
+        private void Start()
+        {
+            m_context = GameContext.Instance;
+            m_results = GetComponentInChildren<BattleResults>(true);
+        }
 
         private void FixedUpdate()
         {
-            GameContext context = GameContext.Instance;
+            GameContext context = m_context;
             BattleController c = context.Controller;
             BattleController.State state = c.CurrentState;
             if (state != m_lastState)
@@ -34,7 +42,7 @@ namespace Start
             switch (state)
             {
                 case BattleController.State.Intro:
-                    if (Waiting(c, "OnHUDIntroAnimationFinished"))
+                    if (Waiting(c.SignalWatcher, "OnHUDIntroAnimationFinished"))
                     {
                         Once("hud", c.OnHUDIntroAnimationFinished);
                     }
@@ -54,29 +62,29 @@ namespace Start
                     }
                     break;
                 case BattleController.State.MonsterSelectAction:
-                    if (Waiting(c, "OnAttackCardSelected"))
+                    if (Waiting(c.SignalWatcher, "OnAttackCardSelected"))
                     {
                         Once("selected", c.OnAttackCardSelectedAnimationFinished);
                     }
                     break;
                 case BattleController.State.CitySelectAction:
-                    if (Waiting(c, "OnDefenseCardSelected"))
+                    if (Waiting(c.SignalWatcher, "OnDefenseCardSelected"))
                     {
                         Once("selected", c.OnDefenseCardSelectedAnimationFinished);
                     }
                     break;
                 case BattleController.State.StartBattle:
-                    if (Waiting(c, "OnElementalComparisonFinished"))
+                    if (Waiting(c.SignalWatcher, "OnElementalComparisonFinished"))
                     {
                         Once("clash", context.ElementManager.ElementalStaticChartAnim.ElementClashAnimEvents.OnElementClashReset);
                     }
-                    if (Waiting(c, "OnHUDOutAnimationFinished"))
+                    if (Waiting(c.SignalWatcher, "OnHUDOutAnimationFinished"))
                     {
                         Once("hudout", () => { c.OnHUDOutAnimationFinished(); c.OnHUDOutAnimationFinished(); });
                     }
                     break;
                 case BattleController.State.MonsterAttack:
-                    if (Waiting(c, "MonsterAttackFlow"))
+                    if (Waiting(c.SignalWatcher, "MonsterAttackFlow"))
                     {
                         // The swing's end moves the timeline on, then the swing and its effect end.
                         Once("execute", () =>
@@ -86,7 +94,7 @@ namespace Start
                             c.OnMonsterAttackEffectFinished();
                         });
                     }
-                    if (Waiting(c, "MonsterMegazoneFlow"))
+                    if (Waiting(c.SignalWatcher, "MonsterMegazoneFlow"))
                     {
                         Once("execute", () => { c.OnMonsterMegazoneAnimationFinished(); c.OnMegazoneEffectFinished(); });
                     }
@@ -106,13 +114,13 @@ namespace Start
                     }
                     break;
                 case BattleController.State.CityAttack:
-                    if (Waiting(c, "CityAttackFlow"))
+                    if (Waiting(c.SignalWatcher, "CityAttackFlow"))
                     {
                         Once("execute", () => { c.OnMonsterHitExecuteAnimationFinished(); c.OnCityAttackEffectFinished(); });
                     }
                     break;
                 case BattleController.State.DeactivateHandSkills:
-                    if (Waiting(c, "OnDiscardAnimationFinished"))
+                    if (Waiting(c.SignalWatcher, "OnDiscardAnimationFinished"))
                     {
                         // The discard animation plays only on a deck with a chosen card.
                         Once("discard", () =>
@@ -124,7 +132,7 @@ namespace Start
                             }
                         });
                     }
-                    if (Waiting(c, "OnHUDInAnimationFinished"))
+                    if (Waiting(c.SignalWatcher, "OnHUDInAnimationFinished"))
                     {
                         Once("hudin", () => { c.OnHUDInAnimationFinished(); c.OnHUDInAnimationFinished(); });
                     }
@@ -150,7 +158,7 @@ namespace Start
                     context.MegazonePointManager.OnMegazoneTapAnimation();
                 }
             }
-            BattleResults results = GetComponentInChildren<BattleResults>(true);
+            BattleResults results = m_results;
             foreach (string trigger in NewTriggers(results.GetComponent<Animator>()))
             {
                 switch (trigger)
@@ -206,11 +214,11 @@ namespace Start
             }
         }
 
-        /// <summary>True while the controller waits on the signal.</summary>
-        private static bool Waiting(BattleController controller, string name)
+        /// <summary>True while the watcher (the controller's or a deck's) waits on the signal.</summary>
+        private static bool Waiting(SignalWatcher watcher, string name)
         {
             SignalWatcher.Signal signal;
-            return controller.SignalWatcher.Signals.TryGetValue(name, out signal) && signal.NumSignals < signal.MaxNumSignals;
+            return watcher.Signals.TryGetValue(name, out signal) && signal.NumSignals < signal.MaxNumSignals;
         }
 
         /// <summary>
@@ -223,11 +231,10 @@ namespace Start
             {
                 OnceFor(e, () => { e.OnEffectImageSwap(); e.OnEffectFinished(e.gameObject); });
             }
-            SignalWatcher.Signal signal;
             foreach (GameObject card in deck.Hand)
             {
                 if (card.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("gamecard_combust_explode")
-                    && deck.SignalWatcher.Signals.TryGetValue("OnHandSkillActivated", out signal) && signal.NumSignals < signal.MaxNumSignals)
+                    && Waiting(deck.SignalWatcher, "OnHandSkillActivated"))
                 {
                     OnceFor(card, card.GetComponent<CardAnimEvents>().Deck.OnHandSkillActivated);
                 }
