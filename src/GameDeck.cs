@@ -133,6 +133,16 @@ public abstract class GameDeck : MonoBehaviour
 
 	protected virtual void OnCardDealt(GameObject card)
 	{
+		// A card dealt later catches up with the hand skills already active on the other cards.
+		foreach (GameObject other in GetAllOtherCards(card))
+		{
+			HandSkillEffect skill = other.GetComponent<EffectContainer>().HandSkill;
+			if (skill != null && skill.IsActive)
+			{
+				skill.RefreshMultipliers();
+				skill.ActivateCatchups(this, card);
+			}
+		}
 	}
 
 	IEnumerator DealNewCard(List<CardLocator> locators)

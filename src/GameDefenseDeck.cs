@@ -62,6 +62,7 @@ public class GameDefenseDeck : GameDeck
     /// </summary>
     protected override void OnCardDealt(GameObject card)
     {
+        base.OnCardDealt(card);
         DefenseCardPopulator populator = card.GetComponent<DefenseCardPopulator>();
         if(populator.Card.HandSkill.Type == Data.HandSkillType.Stealth)
         {

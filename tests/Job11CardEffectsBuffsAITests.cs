@@ -276,6 +276,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ACardDealtLaterCatchesUpWithAnActiveHandSkill()
+        {
+            // Vine Ember (18, green, x1.5 to green cards) is active from turn 1. Fire Jab (0, red) is dealt
+            // at turn 2 and stays at 10; Vine Jab (3, green) is dealt at turn 3 and gets 15.
+            BattleStage stage = Battle(new[] { 18, 20, 1, 0, 3, 2, 4, 5, 6, 8, 9, 10 }, null, true, 0, 1, 2, 4, 5, 6, 7, 8, 9, 10, 11, 12);
+            GameAttackDeck deck = stage.Context.AttackDeck;
+            System.Action<BattleStage> choose = Plays(20, 0);
+            EndOfTurn(stage, choose);
+            NextChoice(stage, choose);
+            Assert.Equal(10, deck.Hand.Find(c => Id(c) == 0).GetComponent<EffectContainer>().PlaySkill.CalculatedDamage);
+
+            EndOfTurn(stage, choose);
+            NextChoice(stage, choose);
+            GameObject jab = deck.Hand.Find(c => Id(c) == 3);
+            Assert.Equal(15, jab.GetComponent<EffectContainer>().PlaySkill.CalculatedDamage);
+            Assert.Equal("15", jab.GetComponent<CardPopulator>().DamageText.text);
+        }
+
+        [Fact]
         public void CriticalHitMultipliesTheDamage()
         {
             // A base chance of 100 (times the sides' critical buffs) makes every hit critical: x the side's critical damage.
