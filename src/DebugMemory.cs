@@ -14,8 +14,7 @@ public class DebugMemory : MonoBehaviour
 		PrintMemoryForType<Texture>("Texture");
 		PrintMemoryForType<Material>("Material");
 		PrintMemoryForType<Mesh>("Mesh");
-		// Animation clips are logged under the label "Mesh".
-		PrintMemoryForType<AnimationClip>("Mesh");
+		PrintMemoryForType<AnimationClip>("AnimationClip");
 
 		EndLogging();
 	}

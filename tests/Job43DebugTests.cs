@@ -99,7 +99,7 @@ namespace Game.Tests
             Engine.RunFrame();
             Assert.False(node.activeSelf);
 
-            // The loaded assets: a 4x4 texture, a material, a two-vertex mesh and a clip (listed under "Mesh").
+            // The loaded assets: a 4x4 texture, a material, a two-vertex mesh and a clip.
             Object[] assets = { new Texture2D(4, 4), new Material((Shader)null), new Mesh { vertices = new Vector3[2] }, new AnimationClip() };
             foreach (Object asset in assets)
             {
@@ -108,7 +108,7 @@ namespace Game.Tests
             }
             new GameObject("Memory").AddComponent<DebugMemory>().PrintMemory();
             string memory = System.IO.File.ReadAllText(System.IO.Path.Combine(Application.persistentDataPath, "memory.txt"));
-            Assert.Equal("Texture Asset: 64,Texture total: 64,Material Asset: 0,Material total: 0,Mesh Asset: 24,Mesh total: 24,Mesh Asset: 0,Mesh total: 0,",
+            Assert.Equal("Texture Asset: 64,Texture total: 64,Material Asset: 0,Material total: 0,Mesh Asset: 24,Mesh total: 24,AnimationClip Asset: 0,AnimationClip total: 0,",
                 memory.Replace(System.Environment.NewLine, ","));
         }
 
