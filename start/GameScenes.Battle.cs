@@ -183,6 +183,7 @@ namespace Start
 
             // Monster.
             GameObject monster = Child(root, "Monster");
+            monster.tag = "EffectLibrary";
             monster.SetActive(false);
             GameMonster gm = monster.AddComponent<GameMonster>();
             monster.AddComponent<MonsterAttackAnimation>();
@@ -211,6 +212,7 @@ namespace Start
             // City, with the turret locator its attack animation looks up.
             Child(root, "TurretLocator").tag = "TurretLocator";
             GameObject city = Child(root, "City");
+            city.tag = "EffectLibrary";
             city.SetActive(false);
             GameCity gcity = city.AddComponent<GameCity>();
             gcity.CityAnimator = city.AddComponent<Animator>();

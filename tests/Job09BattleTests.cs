@@ -52,6 +52,9 @@ namespace Game.Tests
         {
             Assert.True(Harness.Boot());
             int tokens = PlayerProfile.Tokens.Current;
+            // Every effect library is tagged, so the loading screen waits for its effects.
+            int untagged = 0;
+            Engine.LogMessage += (type, text) => untagged += text.Contains("needs an \"EffectLibrary\" tag") ? 1 : 0;
 
             // Against a copy of its own city, the monster tapping perfectly wins.
             BattleStage.PickOpponent(PlayerProfile.City.Health);
@@ -63,6 +66,7 @@ namespace Game.Tests
             Assert.True(PlayToMainMenu(stage));
             Assert.True(MatchResults.Instance.WonLastMatch);
             Assert.True(PlayerProfile.Tokens.Current > tokens);
+            Assert.Equal(0, untagged);
 
             // Against a city of 5000 the monster never tapping is worn down turn by turn.
             int xp = PlayerProfile.Monster.Exp;
