@@ -24,13 +24,13 @@ public class AnimatedAnchorValue : AnimatedValue
 				trans.anchorMax = trans.anchorMax.SetY(normalisedValue);
 				break;
 			case UnityEngine.UI.Slider.Direction.TopToBottom:
-				trans.anchorMax = trans.anchorMin.SetY(normalisedValue);
+				trans.anchorMin = trans.anchorMin.SetY(1.0f - normalisedValue);
 				break;
 			case UnityEngine.UI.Slider.Direction.LeftToRight:
 				trans.anchorMax = trans.anchorMax.SetX(normalisedValue);
 				break;
 			case UnityEngine.UI.Slider.Direction.RightToLeft:
-				trans.anchorMax = trans.anchorMin.SetX(normalisedValue);
+				trans.anchorMin = trans.anchorMin.SetX(1.0f - normalisedValue);
 				break;
 		}
 	}
