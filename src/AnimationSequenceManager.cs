@@ -35,6 +35,14 @@ public class AnimationSequence
         set;
     }
 
+    /// <summary>
+    /// True when the last step is current and finished, so the sequence ends on this update.
+    /// </summary>
+    public bool IsOnFinishedLastStep
+    {
+        get { return CurrentEvent >= 0 && CurrentEvent == Events.Count - 1 && Events[CurrentEvent].IsFinished; }
+    }
+
 
     public bool Update(float deltaTime)
     {
@@ -622,6 +630,12 @@ public class AnimationSequenceManager : MonoBehaviour
         set;
     }
 
+    private string UpdatingKey
+    {
+        get;
+        set;
+    }
+
     public Dictionary<string, bool> SignalListener
     {
         get;
@@ -668,7 +682,9 @@ public class AnimationSequenceManager : MonoBehaviour
             List<string> completed = new List<string>();
             foreach(var kvPair in Sequences)
             {
+                UpdatingKey = kvPair.Key;
                 bool isComplete = kvPair.Value.Update(Time.deltaTime);
+                UpdatingKey = null;
                 if(isComplete)
                 {
                     completed.Add(kvPair.Key);
@@ -692,9 +708,9 @@ public class AnimationSequenceManager : MonoBehaviour
 
     public AnimationSequence CreateSequence(string key)
     {
-        // A key already running returns that sequence; a key still waiting to be added is not
-        // checked, so creating it twice in one frame throws.
-        if(Sequences.ContainsKey(key))
+        // A key already running returns that sequence, unless it is ending in its own last step;
+        // a key still waiting to be added is not checked, so creating it twice in one frame throws.
+        if(Sequences.ContainsKey(key) && !(key == UpdatingKey && Sequences[key].IsOnFinishedLastStep))
         {
             return Sequences[key];
         }
