@@ -120,12 +120,13 @@ namespace Audio
                     // volume of 1.
                     channel.Source.volume = clip.Volume * Volume * audio.Volume;
                     // Multiplying by the time scale slows or speeds audio with game time, so at
-                    // 0.5 a pitch of 1 plays at 0.5.
-                    channel.Source.pitch = clip.Pitch * Pitch * audio.Pitch * Time.timeScale;
+                    // 0.5 a pitch of 1 plays at 0.5. A stopped time scale plays at normal speed.
+                    float timeScale = Time.timeScale > 0f ? Time.timeScale : 1f;
+                    channel.Source.pitch = clip.Pitch * Pitch * audio.Pitch * timeScale;
                     channel.Source.loop = clip.Loop;
                     // The delay is divided by the same scale, so a 1 second delay at time scale
-                    // 0.5 waits 2 seconds. A time scale of 0 divides by zero here.
-                    channel.Source.PlayDelayed(clip.Delay / Time.timeScale);
+                    // 0.5 waits 2 seconds.
+                    channel.Source.PlayDelayed(clip.Delay / timeScale);
 
                     audio.AddChannelClipPair(channel, clip);
                 }
