@@ -282,7 +282,7 @@ namespace Audio
             }
             // Likewise for fade out
             else if (Event.DoFadeOut && EndTime > 0 && PlayTime > EndTime - m_fadeOutLength
-                && ((Event.Loop && m_isStopping) || (!Event.Loop && !m_isStopping)))
+                && (!Event.Loop || m_isStopping))
             {
                 // The curve is evaluated from 0 at the start of the fade. With an end at 5 and a 2
                 // second fade, time 4 reads the curve at 1.
@@ -346,9 +346,8 @@ namespace Audio
         {
             foreach (ChannelClipPair pair in m_playingClips)
             {
-                // This returns rather than continuing, so one stolen channel stops updates for
-                // every pair after it.
-                if (pair.Channel.Event != this) return;
+                // A stolen channel is skipped, and the pairs after it still update.
+                if (pair.Channel.Event != this) continue;
 
                 pair.Channel.PlayTime = PlayTime;
                 if (m_volIsDirty)
