@@ -110,7 +110,10 @@ public class BattleEffect
         {
             // Uses the multipliers cached at the time they were applied, since a buff's current
             // value may have changed since.
-            m_calculatedDamage /= buff.Multiplier;
+            if(buff.Multiplier != 0f)
+            {
+                m_calculatedDamage /= buff.Multiplier;
+            }
         }
         BuffMultipliers.Clear();
 
