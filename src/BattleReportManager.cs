@@ -42,7 +42,7 @@ public class BattleReportManager : PersistentObjectComponent<BattleReportManager
             if (a.GameMessage != null && b.GameMessage != null)
                 return a.GameMessage.ExpiryTime.CompareTo(b.GameMessage.ExpiryTime);
             else
-                if (a.GameMessage == null) return -1;
+                if (a.GameMessage == null) return b.GameMessage == null ? 0 : -1;
                 else if (b.GameMessage == null) return 1;
             return 0;
         });
