@@ -28,8 +28,8 @@ public static class CardEncodingHelper {
 			UnityEngine.Debug.LogError("This card ID " + cardString + " does not have 2 characters!");
 		}
 		// A character outside the table counts as -1.
-		result = Array.IndexOf(characters, cardString[0]) * characters.Length;
-		result += Array.IndexOf(characters, cardString[1]);
+		result = Array.IndexOf(characters, cardString.PadRight(2)[0]) * characters.Length;
+		result += Array.IndexOf(characters, cardString.PadRight(2)[1]);
 		return result;
 	}
 
@@ -42,10 +42,10 @@ public static class CardEncodingHelper {
 			if(encodedCard.Length != 2) {
 				UnityEngine.Debug.LogError(string.Format("Card ID {0} does not have 2 characters!", cardIDs[i]));
 			} else {
-				resultingString += encodedCard;
-				if(i != cardIDs.Count -1) {
+				if(resultingString.Length != 0) {
 					resultingString += ",";
 				}
+				resultingString += encodedCard;
 			}
 		}
 
