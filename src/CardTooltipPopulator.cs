@@ -224,8 +224,8 @@ public class CardTooltipPopulator : MonoBehaviour {
             }
             else
             {
-                // PlaySkillTitle is not null-checked on this path, unlike the other uses.
-                PlaySkillTitle.text = StealthedString;
+                // PlaySkillTitle is optional here, as on the other paths.
+                if (this.PlaySkillTitle != null) PlaySkillTitle.text = StealthedString;
                 PlaySkillText.text = StealthedString;
                 PlaySkillImage.enabled = false;
             }
