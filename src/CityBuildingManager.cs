@@ -214,7 +214,7 @@ public class CityBuildingManager : MonoBehaviour
             // find these locators afterwards.
             foreach(var locator in storey.GetComponentsInChildren<SignLocator>())
             {
-                GameObject.Destroy(locator);
+                GameObject.DestroyImmediate(locator);
             }
         }
     }
