@@ -37,8 +37,9 @@ public class CityRarityImage : MonoBehaviour {
 			//check for corrupt public user state
 			if (cardId >= numCardDefinitions)
 			{
-				// Only logged; the lookup below still runs with the same id.
+				// Logged and skipped; the lookup below does not run for this id.
 				ErrorTypes.LogError(ErrorType.PublicUserStateInvalidCard, new object[]{cardId});
+				continue;
 			}
 			
 			int cardRarity = (int)definitions[cardId].Rarity;
