@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace Data
 {
@@ -24,7 +25,7 @@ namespace Data
                 if (HasTitleRow)
                 {
                     // A blank header line leaves ColumnHeaders null.
-                    string headerRow = split[0].Replace('\r', ' ');
+                    string headerRow = split[0].Replace("\r", "");
 
                     if (headerRow.Trim().Length != 0)
                     {
@@ -150,9 +151,9 @@ namespace Data
         public float GetFloat()
         {
             double result = 0;
-            // Parsed as double and then narrowed. Parsing uses the current culture's decimal
+            // Parsed as double and then narrowed. Parsing uses the invariant culture's decimal
             // separator.
-            Double.TryParse(GetString(), out result);
+            Double.TryParse(GetString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out result);
             return (float)result;
         }
 
