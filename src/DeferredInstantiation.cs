@@ -25,8 +25,10 @@ public class DeferredInstantiation : MonoBehaviour
     {
         if(Resources.Count > 0)
         {
-            // A callback that queues more here changes the list during the foreach, which throws.
-            foreach (InstantiationParameters parameters in Resources)
+            // Callbacks that queue more here add to a fresh list, which runs in the next FixedUpdate.
+            List<InstantiationParameters> pending = Resources;
+            Resources = new List<InstantiationParameters>();
+            foreach (InstantiationParameters parameters in pending)
             {
                 GameObject effect = GameResourcesObject.Instantiate(parameters.Resource, parameters.Locator);
                 if (parameters.OnCreatedEvent != null)
@@ -35,7 +37,7 @@ public class DeferredInstantiation : MonoBehaviour
                 }
             }
             
-            Resources.Clear();
+            pending.Clear();
         }
     }
 
