@@ -58,6 +58,12 @@ public class EnergyRequestPopulator : MonoBehaviour
         this.PopulateFriend();
     }
 
+    void OnDestroy()
+    {
+        m_energyStore.OnRefreshState -= OnEnergyStoreRefreshed;
+        m_userService.FriendsUpdated -= OnUserFriendsUpdated;
+    }
+
     public void ShowLoadingSpinner()
     {
         LoadingSpinner.SetActive(true);
