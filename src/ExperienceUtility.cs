@@ -230,8 +230,8 @@ public static class ExperienceUtility
         
         baseGain += PersistentObjectComponent<TemporaryRewards>.Instance.BattlePerfectInteractions * (int)PersistentObjectComponent<RemoteConfigManager>.Instance.ConfigGame.Exp_Perfects;
 
-        // Positive when turns exceed the limit; only then is the bonus added.
-        int turnsUnderLimit = PersistentObjectComponent<TemporaryRewards>.Instance.BattleTurnCount - (int)PersistentObjectComponent<RemoteConfigManager>.Instance.ConfigGame.Exp_TurnLimit;
+        // Positive when turns are under the limit; only then is the bonus added.
+        int turnsUnderLimit = (int)PersistentObjectComponent<RemoteConfigManager>.Instance.ConfigGame.Exp_TurnLimit - PersistentObjectComponent<TemporaryRewards>.Instance.BattleTurnCount;
         if(turnsUnderLimit > 0)
         {
             baseGain += turnsUnderLimit * (int)PersistentObjectComponent<RemoteConfigManager>.Instance.ConfigGame.Exp_TurnsUnderLimit;
