@@ -29,7 +29,7 @@ public class FeedingCardContainer : CardContainer
 	private int m_defensePage;
 	/// <summary>
 	/// Cleared when a gold or diamond card asks for confirmation, so the confirmed second call to
-	/// FeedCard goes straight through; CancelFeedCard sets it back.
+	/// FeedCard goes straight through; CancelFeedCard or the feed itself (ConfirmFeedCard) sets it back.
 	/// </summary>
 	private bool m_allowConfirmation;
 
@@ -233,6 +233,8 @@ public class FeedingCardContainer : CardContainer
 
 	public void ConfirmFeedCard()
 	{
+		m_allowConfirmation = true;
+
 		//figure out what card
 		UIProfileCard cardDraggedOver = Draggable.CurrentDraggable.GetComponent<UIProfileCard>();
 		if (!cardDraggedOver)
