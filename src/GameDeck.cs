@@ -780,7 +780,7 @@ public abstract class GameDeck : MonoBehaviour
 			BattleEffect effect = container.PlaySkill;
 			switch (effect.Effect.EffectDefinition.Type)
 			{
-				// Only the ExperienceBoost case returns without calling the controller directly.
+				// Only the ExperienceBoost case with an animation defers the controller call.
 				// For any other skill or no chosen card, it is notified immediately.
 				case PlaySkillType.ExperienceBoost:
 					// Since activateExperienceBoost() assumes no skills exist before its
@@ -794,6 +794,10 @@ public abstract class GameDeck : MonoBehaviour
 						attaboyAnimEvents.OnAnimationFinishedCallback = delegate(){
 							GameContext.Instance.Controller.OnExperienceBoostAnimationFinished(this);	
 						};
+					}
+					else
+					{
+						GameContext.Instance.Controller.OnExperienceBoostAnimationFinished(this);
 					}
 					return;
 			}
