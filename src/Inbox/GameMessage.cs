@@ -941,6 +941,7 @@ public class GameMessageMulti : GameMessage
 			}
 		}
 		ExpiryTime = ExpiryTime / 1000;
+		m_hasExpiry = true;
 
         // Multi messages are stamped with the current version so they pass the version checks in
         // Validate.
