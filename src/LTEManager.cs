@@ -149,8 +149,13 @@ public class LTEManager : PersistentObjectComponent<LTEManager>
                         }
                         else if ( IAPSaleMessage.ExpiryTime < message.ExpiryTime )
                         {
+                            GameMessage previousSaleMessage = IAPSaleMessage;
                             IAPSaleMessage = message;                        // New IAP candidate, has a better expiry
                             ProcessIAPSaleMessage();
+                            if ( IAPSaleMessage == null )
+                            {
+                                IAPSaleMessage = previousSaleMessage;        // Candidate was incomplete, keep the running sale
+                            }
                         }
                     }
                 }
@@ -223,13 +228,16 @@ public class LTEManager : PersistentObjectComponent<LTEManager>
                 break;
             }
 
-            // Runs for every message that passed Validate, whether or not it took a slot.
-            AddConfigOverrides(message);
         }
 
         // Must run after the switch loop, because it compares previews against the final
         // LTEventName and active flags.
         ProcessEventPreviewMessages();
+        // Runs for every message that passed Validate and is still active, whether or not it took a slot.
+        foreach ( GameMessage message in ActiveLTMessages )
+        {
+            AddConfigOverrides(message);
+        }
         // ClearMessages has already nulled the banner, so the priority order picks it afresh for
         // this set.
         UpdateBannerMessage();
@@ -275,11 +283,11 @@ public class LTEManager : PersistentObjectComponent<LTEManager>
     {
         // If we already had configEntries, we clear them first
         RemoteConfigGame config = PersistentObjectComponent<RemoteConfigManager>.Instance.ConfigGame;
-        // Writes each override's PreviousValue back into the live config, in the order the
-        // overrides were applied.
-        foreach(ConfigOverride co in ConfigOverrides)
+        // Writes each override's PreviousValue back into the live config, in reverse of the order
+        // the overrides were applied.
+        for(int i = ConfigOverrides.Count - 1; i >= 0; i--)
         {
-            co.Info.SetValue(config, co.PreviousValue);
+            ConfigOverrides[i].Info.SetValue(config, ConfigOverrides[i].PreviousValue);
         }
         ConfigOverrides.Clear();
 
@@ -308,12 +316,22 @@ public class LTEManager : PersistentObjectComponent<LTEManager>
     {
         RemoteConfigGame config = PersistentObjectComponent<RemoteConfigManager>.Instance.ConfigGame;
         // Need to revert any config overrides from this message
-        List<ConfigOverride> removeOverrides = ConfigOverrides.RemoveIf(co => co.Message == message);
+        List<ConfigOverride> removeOverrides = ConfigOverrides.FindAll(co => co.Message == message);
         // Only this message's overrides are reverted; those of other messages stay applied.
         foreach(ConfigOverride co in removeOverrides)
         {
-            co.Info.SetValue(config, co.PreviousValue);
+            // A later override of the same field stays applied and takes over the value to restore.
+            int later = ConfigOverrides.FindIndex(ConfigOverrides.IndexOf(co) + 1, o => o.Info == co.Info);
+            if(later >= 0)
+            {
+                ConfigOverrides[later].PreviousValue = co.PreviousValue;
+            }
+            else
+            {
+                co.Info.SetValue(config, co.PreviousValue);
+            }
         }
+        ConfigOverrides.RemoveIf(co => co.Message == message);
 
         // Was it our IAP Sale?
         if(message == IAPSaleMessage)
