@@ -14,13 +14,13 @@ public class LeaderboardsPopulator : GenericPopulator
 	private void Awake()
 	{
 		LeaderboardsCache.OnCacheReady += PopulateEntries;
-		LeaderboardsCache.OnCacheFailure += HideLoadingSpinner;
+		LeaderboardsCache.OnCacheFailure += PopulateEntries;
 	}
 
 	private void OnDestroy()
 	{
 		LeaderboardsCache.OnCacheReady -= PopulateEntries;
-		LeaderboardsCache.OnCacheFailure -= HideLoadingSpinner;
+		LeaderboardsCache.OnCacheFailure -= PopulateEntries;
 	}
 
 	protected override void ShowLoadingSpinner()
@@ -30,8 +30,8 @@ public class LeaderboardsPopulator : GenericPopulator
 	}
 
 	/// <summary>
-	/// The ready event only clears and reports finished; rows are built later by Populate once both
-	/// populators finish.
+	/// The ready and failure events only clear and report finished; rows are built later by Populate
+	/// once both populators finish.
 	/// </summary>
 	protected override void PopulateEntries()
 	{
