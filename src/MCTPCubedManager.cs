@@ -170,6 +170,7 @@ public class MCTPCubedManager : PersistentObjectComponent<MCTPCubedManager>
 	private void OnBadSession(PCubed.Request r)
     {
         m_currentMachine = null;
+        LoggedIn = false;
         DoAutoLogin();
     }
 
