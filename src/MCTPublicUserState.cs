@@ -28,8 +28,8 @@ public class MCTPublicUserState
 	{
 		/// <summary>
 		/// These values are written as the first field of the packed string. version_1_0_1 writes 2
-		/// and version_1_0_2 writes 3. The static CurrentVersion picks which layout ToString and
-		/// Decode use.
+		/// and version_1_0_2 writes 3. The static CurrentVersion picks which layout ToString writes;
+		/// Decode follows the version read from the string.
 		/// </summary>
 		version_1_0_1 = 2,
 		version_1_0_2 = 3,
@@ -302,7 +302,7 @@ public class MCTPublicUserState
 
 	/// <summary>
 	/// Null or empty input leaves every field as it was and m_loaded false. The layout branch below
-	/// follows the static CurrentVersion, not the Version read from the string.
+	/// follows the Version read from the string, not the static CurrentVersion.
 	/// </summary>
 	public void Decode(string userStateString)
 	{
@@ -326,7 +326,7 @@ public class MCTPublicUserState
 		// A 1_0_1 string has no position 13, so TopTierCount decodes as -1 there.
 		TopTierCount = DecodeIntVariable(values, UserStateDataId.TopTierCount);
 
-		switch ((UserStateVersion)CurrentVersion)
+		switch ((UserStateVersion)Version)
 		{
 		case UserStateVersion.version_1_0_1:
 			// Card fields are indexed directly, not through DecodeIntVariable. A string with fewer
