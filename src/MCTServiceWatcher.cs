@@ -44,7 +44,10 @@ public class MCTServiceWatcher
 		if (m_pendingServices == 0)
 		{
 			// Fires every time the count is zero when checked, not just once.
-			OnServicesFinished();
+			if (OnServicesFinished != null)
+			{
+				OnServicesFinished();
+			}
 		}
 	}
 
