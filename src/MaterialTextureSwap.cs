@@ -22,8 +22,9 @@ public class MaterialTextureSwap : MonoBehaviour
     {
         if (Input.GetKeyDown(KeyCode.W))
         {
-            // Pressing W twice would record the swapped texture as the original.
-            OriginalTexture = Material.mainTexture;
+            // Only the first W records the original texture.
+            if (OriginalTexture == null)
+                OriginalTexture = Material.mainTexture;
             Material.mainTexture = Texture;
         }
 
