@@ -54,17 +54,21 @@ public static class NUFCardSortRuleUtilities
       {
         if (cards.Count > 0)
         {
-          // Only the front card is tried. If the Validator rejects it, the slot stays -1 and that
-          // card remains for the next slot.
-          if (events == null || events.Validator(cards[0]))
+          // Each remaining card is tried in order and the first the Validator accepts is taken.
+          // If none pass, the slot stays -1.
+          for (int c = 0; c < cards.Count; ++c)
           {
-            ordered[i] = cards[0];
-            if (events != null)
+            if (events == null || events.Validator(cards[c]))
             {
-              events.OnCardAdded(ordered, i);
-            }
+              ordered[i] = cards[c];
+              if (events != null)
+              {
+                events.OnCardAdded(ordered, i);
+              }
 
-            cards.RemoveAt(0);
+              cards.RemoveAt(c);
+              break;
+            }
           }
         }
       }
