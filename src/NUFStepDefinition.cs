@@ -266,6 +266,11 @@ public partial class NUFAction
 		CheckState<Draggable>(definition.Screen, ButtonState.Draggable);
 		CheckState<UnityEngine.UI.Toggle>(definition.Screen, ButtonState.Toggle);
 
+		if (definition.PointyFinger)
+		{
+			UnityEngine.Object.Destroy(definition.PointyFinger);
+		}
+
 		// Activate our pointy finger
 		if (CallToAction != null)
 		{
