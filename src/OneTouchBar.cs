@@ -77,7 +77,7 @@ public class OneTouchBar : InteractionComponent
 		if (Player.transform.localPosition.x > upperZoneBounds)
 		{
 			float diff = Mathf.Abs(Player.transform.localPosition.x - upperZoneBounds);
-			float maxDist = (Target.transform.localScale.x / Target.transform.localScale.z) * 4f * Interaction.InteractionParams.Data.ZoneLine;
+			float maxDist = (Target.transform.localScale.x / Target.transform.localScale.z) * 4f * (1f - Interaction.InteractionParams.Data.ZoneLine);
 			accuracy = 1f - (diff / maxDist);
 		}
 		
