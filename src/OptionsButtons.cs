@@ -52,10 +52,10 @@ public class OptionsButtons : MonoBehaviour
 
 	void OnMoreGamesLoaded(bool success)
 	{
-		// On a failed load the view is not shown and m_moreGames stays set, so further taps open
-		// nothing.
+		// On a failed load the view is not shown and is released, so a later tap can try again.
 		if(!success)
 		{
+			OnMoreGamesClosed();
 			return;
 		}
 
