@@ -103,8 +103,8 @@ public class PCPackStoreProduct : StoreProduct
 		var generic_list = definition as List<object>;
 		if (generic_list != null)
 		{
-			// Each element must be a boxed double. Any other type throws InvalidCastException.
-			return generic_list.ConvertAll<float>(delegate(object x) { return (float)(double)x; });
+			// Each element must be a boxed number, such as a double or a long.
+			return generic_list.ConvertAll<float>(delegate(object x) { return System.Convert.ToSingle(x); });
 		}
 		return null;
 	}
