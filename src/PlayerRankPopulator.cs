@@ -14,7 +14,7 @@ public class PlayerRankPopulator : MonoBehaviour
 
 	private void OnEnable()
 	{
-		// Shown only from a valid cache; otherwise every field is hidden.
+		// Shown only from a valid cache; otherwise every field is hidden until the cache is ready.
 		if (PersistentObjectComponent<LeaderboardsCache>.Instance.IsCacheValid())
 		{
 			PopulateEntries();
@@ -22,7 +22,14 @@ public class PlayerRankPopulator : MonoBehaviour
 		else
 		{
 			HideAll();
+			LeaderboardsCache.OnCacheReady -= PopulateEntries;
+			LeaderboardsCache.OnCacheReady += PopulateEntries;
 		}
+	}
+
+	private void OnDisable()
+	{
+		LeaderboardsCache.OnCacheReady -= PopulateEntries;
 	}
 
 	private void CacheFailure()
