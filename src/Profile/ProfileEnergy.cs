@@ -202,6 +202,7 @@ namespace Profile
 
         public override void LoadFromPrivateUserState(object state)
         {
+            CheckTimer();
             m_currentEnergy = Mathf.Clamp((int)(long)state, 0, m_maxAllowedEnergy);
             CheckTimer();
 
@@ -243,10 +244,16 @@ namespace Profile
             {
                 m_currentEnergy += 1;
                 m_lastRefill = now;
-                // While energy is at Max this loop does not run, so m_nextRefill can lag behind;
-                // Spend restarts the timer when leaving Max.
+                // While energy is at Max this loop does not run; the timer is kept current below,
+                // and Spend restarts it when leaving Max.
                 m_nextRefill = m_nextRefill.AddSeconds(SecondsBetweenRefills);
                 didChangeEnergy = true;
+            }
+
+            if (m_currentEnergy >= Max)
+            {
+                m_lastRefill = now;
+                m_nextRefill = m_lastRefill.AddSeconds(SecondsBetweenRefills);
             }
 
             if (didChangeEnergy || forceUpdate)
