@@ -203,8 +203,8 @@ public class ProfileCardList : IList<int>
 
     public bool IsOverfull
     {
-        // With the limit at -1 after Clear, any list that holds cards counts as overfull.
-        get { return (m_cards.Count > m_limit); }
+        // A limit of zero or less means no limit, so such a list is never overfull.
+        get { return (m_limit > 0 && m_cards.Count > m_limit); }
     }
 
     public void Clear()
