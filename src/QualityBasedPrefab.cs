@@ -15,6 +15,7 @@ public class QualityBasedPrefab : MonoBehaviour
     public void Instantiate()
     {
         GameObject newPrefab = GameObject.Instantiate(Resource.LoadAs<GameObject>());
+        newPrefab.hideFlags = HideFlags.DontSaveInEditor;
         newPrefab.transform.SetParent(this.transform, false);
     }
 }
