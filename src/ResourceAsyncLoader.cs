@@ -95,6 +95,7 @@ public class ResourceAsyncLoader : MonoBehaviour
         // rebuilt without loading.
         if(m_loadedResource == ResourcePath && AutoReplace && m_instanceObject == null && m_resourceObject)
         {
+            m_instanceCurrent = false;
             CreateObject();
             return;
         }
