@@ -200,28 +200,36 @@ public class RewardHandler : PersistentObjectComponent<RewardHandler>
             return;
         }
 
-        List< GameReward > rewards = null;
+        List< GameReward > rewards = new List<GameReward>();
 
         //Reward Message needs to call ClaimReward to gain access to the Data dictionary
         if( !message.IsTestMessage )
         {
-            // Each item replaces the rewards list, so only the last item's rewards are granted.
+            // The rewards of every item are collected into the rewards list.
             foreach( var rewardData in reward.Items )
             {
                 RewardInfo newRewardInfo = ParseRewardData( MelriLor.Core.JSON.Deserialise( rewardData.Data ) as IDictionary< string, object > );
 
-                rewards = GenerateRewardsFromPack( newRewardInfo );
+                List< GameReward > itemRewards = GenerateRewardsFromPack( newRewardInfo );
 
-                if( rewards == null )
+                if( itemRewards == null )
                 {
                     PopupHandler.ShowErrorMessage( ErrorType.InvalidRewardData );
                     return;
                 }
+
+                rewards.AddRange( itemRewards );
             }
         }
         else //This is the result of opening the leaderboard rewards
         {
             rewards = GenerateRewardsFromPack( message.TestData as RewardInfo );
+
+            if( rewards == null )
+            {
+                PopupHandler.ShowErrorMessage( ErrorType.InvalidRewardData );
+                return;
+            }
         }
 
         // A top-tier result increases the count and posts a local bragging message before the
