@@ -193,9 +193,12 @@ public class RewardTierManager : PersistentObjectComponent<RewardTierManager>
                 }
 
                 int league = 1;
-                // If "partition" is absent, TryGetTypedValue's out parameter decides the league,
-                // not the initial 1.
-                Helpers.TryGetTypedValue(tier, League, out league);
+                // If "partition" is absent, the league stays at the initial 1.
+                int partition;
+                if (Helpers.TryGetTypedValue(tier, League, out partition))
+                {
+                    league = partition;
+                }
                 RewardInfo tierRewards = RewardHandler.Instance.ParseRewardData(JSON.Deserialise(rewardsJson) as IDictionary<string, object>);
                 if (tierRewards != null)
                 {
@@ -225,8 +228,8 @@ public class RewardTierManager : PersistentObjectComponent<RewardTierManager>
             keyValuePair.Value[keyValuePair.Value.Count - 1].IsLastTier = true;
         }
 
-        // Readiness needs at least two leagues; a single league is logged as invalid.
-        if (AllLeagueRewards.Count > 1)
+        // Readiness needs at least one league; no leagues is logged as invalid.
+        if (AllLeagueRewards.Count > 0)
         {
             RewardTiersReady = true;
         }

@@ -86,7 +86,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AnnouncementWithOneLeagueIsNotReady()
+        public void AnnouncementWithOneLeagueIsReady()
         {
             Assert.True(Harness.Boot());
             RewardTierManager tiers = RewardTierManager.Instance;
@@ -101,7 +101,7 @@ namespace Game.Tests
 
             tiers.SetRewardTiers(one);
 
-            Assert.False(tiers.RewardTiersReady);
+            Assert.True(tiers.RewardTiersReady);
             Assert.Equal(0, tiers.GetRewardTierNumber(50));
         }
     }
