@@ -41,9 +41,12 @@ namespace Test
 			}
 
 			GameObject results = GameObject.Find(m_resultsScreen);
-			// Throws if the results screen is not present yet. FindResults then looks it up again
+			// The results screen may not be present yet. FindResults then looks it up again
 			// anyway.
-			m_rootController = results.GetComponent<Animator>();
+			if (results != null)
+			{
+				m_rootController = results.GetComponent<Animator>();
+			}
 
 			SetState(State.FindResults);
 		}
