@@ -301,8 +301,8 @@ public class TournamentPrizes : MonoBehaviour
 	}
 
     /// <summary>
-    /// Removes card populator components under the node, including inactive children, but leaves
-    /// the objects themselves.
+    /// Removes card populator components under the node, including inactive children, and the
+    /// card objects that hold them.
     /// </summary>
     void DestroyExistingCards(GameObject node)
     {
@@ -321,6 +321,12 @@ public class TournamentPrizes : MonoBehaviour
             if (defensePopulator != null)
             {
                 Destroy(defensePopulator);
+            }
+
+            if (transform.parent == node.transform &&
+                (transform.GetComponentInChildren<AttackCardPopulator>(true) != null || transform.GetComponentInChildren<DefenseCardPopulator>(true) != null))
+            {
+                Destroy(transform.gameObject);
             }
         }
     }
