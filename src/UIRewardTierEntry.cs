@@ -57,6 +57,7 @@ public class UIRewardTierEntry : MonoBehaviour
 
     public RewardListGameObjects[] RewardObjects;
     private System.Collections.Generic.Dictionary<RewardListType, RewardGameObjects> m_rewardObjects;
+    private System.Collections.Generic.List<GameObject> m_cardUIs = new System.Collections.Generic.List<GameObject>();
 
     /// <summary>
     /// The lookup is built once per instance. A duplicate RewardListType in RewardObjects
@@ -164,20 +165,29 @@ public class UIRewardTierEntry : MonoBehaviour
             SetRandomCardUI(gameObjects.ChanceOfDiamond, rewardTier.GameRewardPack.ChanceOfDiamond);
         }
 
+        foreach (GameObject oldCardUI in m_cardUIs)
+        {
+            if (oldCardUI != null)
+            {
+                Destroy(oldCardUI);
+            }
+        }
+        m_cardUIs.Clear();
+
         // At most two cards come back from GetBestXCards(2), so index 0 goes to BigCard1 and any
         // other to BigCard2.
         for (int i = 0; i < bestAttackCards.Count; i++)
         {
             GameObject cardUI = CardUtilities.CreateCardUIFromReward(bestAttackCards[i], AttackCardTemplate, DefenseCardTemplate);
             cardUI.transform.SetParent(i == 0 ? gameObjects.BigCard1.transform : gameObjects.BigCard2.transform, false);
+            m_cardUIs.Add(cardUI);
         }
 
         //Disable the second card if there is only 1 card to show
-        if (bestAttackCards.Count == 1)
+        if (bestAttackCards.Count > 0)
         {
-            // BigCard2 is never reactivated here, so a reused row that once showed one card keeps
-            // it hidden.
-            gameObjects.BigCard2.SetActive(false);
+            // BigCard2 is shown again when a reused row has two cards.
+            gameObjects.BigCard2.SetActive(bestAttackCards.Count > 1);
         }
 
         SetCurrency(gameObjects.TokensAmount, numTokens);
@@ -194,8 +204,8 @@ public class UIRewardTierEntry : MonoBehaviour
 
     private void SetCurrency(Text currencyText, int amount)
     {
-        // A zero amount hides the whole parent panel, while a non-zero amount sets text but does
-        // not reactivate a panel hidden earlier.
+        // A zero amount hides the whole parent panel, while a non-zero amount sets text and
+        // reactivates a panel hidden earlier.
         if (amount == 0)
         {
             //the parent is the panel so we set that inactive as well
@@ -204,6 +214,7 @@ public class UIRewardTierEntry : MonoBehaviour
         else
         {
             // Shown with a plus sign and grouping, for example "+1,500".
+            currencyText.transform.parent.gameObject.SetActive(true);
             currencyText.text = "+" + amount.ToString("N0");
         }
     }
