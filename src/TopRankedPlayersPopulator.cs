@@ -10,13 +10,13 @@ public class TopRankedPlayersPopulator : GenericPopulator
 	private void Awake()
 	{
 		TopRankedPlayersCache.OnCacheReady += PopulateEntries;
-		TopRankedPlayersCache.OnCacheFailure += HideLoadingSpinner;
+		TopRankedPlayersCache.OnCacheFailure += PopulateEntries;
 	}
 
 	private void OnDestroy()
 	{
 		TopRankedPlayersCache.OnCacheReady -= PopulateEntries;
-		TopRankedPlayersCache.OnCacheFailure -= HideLoadingSpinner;
+		TopRankedPlayersCache.OnCacheFailure -= PopulateEntries;
 	}
 
 	protected override void ShowLoadingSpinner()
@@ -26,8 +26,8 @@ public class TopRankedPlayersPopulator : GenericPopulator
 	}
 
 	/// <summary>
-	/// Only marks this populator finished; rows are built once LeaderboardsScreen sees both
-	/// populators finished.
+	/// Runs on the ready and failure events and only marks this populator finished; rows are built
+	/// once LeaderboardsScreen sees both populators finished.
 	/// </summary>
 	protected override void PopulateEntries()
 	{
