@@ -142,7 +142,8 @@ namespace Audio
         public void SetPlayingSample(AudioEvent.EventSample sample)
         {
             m_fStartTime = (float)AudioSettings.dspTime;
-            m_timeScale = Time.timeScale;
+            // A stopped time scale counts as normal speed, as in AudioEvent's Play.
+            m_timeScale = Time.timeScale > 0f ? Time.timeScale : 1f;
             EndTime = 0;
 
             m_sample = sample;
