@@ -1,4 +1,5 @@
 using Data;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -24,7 +25,7 @@ public class CombustEffect : HandSkillEffect
             {
                 Multipliers[index] = 1f;
                 float parsed;
-                if(float.TryParse(split[index], out parsed))
+                if(float.TryParse(split[index], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsed))
                 {
                     Multipliers[index] = parsed;
                 }
