@@ -405,5 +405,23 @@ namespace Game.Tests
             Assert.Null(monsterBuffs.Get<SwitcherooBuff>());
             Assert.Null(cityBuffs.Get<SwitcherooBuff>());
         }
+
+        /// <summary>
+        /// The player chooses Spark Prism (28: ExperienceBoost); the boost manager's skill library (the level's effect
+        /// library) has no "exp_boost" effect to show: the boost is counted and the turn goes on to the monster's attack.
+        /// </summary>
+        [Fact]
+        public void ExperienceBoostWithoutAnEffectLetsTheTurnGoOn()
+        {
+            System.Action<GameObject> library = root => root.GetComponentInChildren<ExperienceBoostManager>(true).SkillLibrary = root.GetComponentInChildren<GameAttackDeck>(true).HandSkillLibrary;
+            BattleStage stage = Battle(new[] { 28, 0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10 }, library, true, 0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11);
+            System.Action<BattleStage> choose = Plays(28, 0, 1);
+            Assert.True(stage.Play(() => stage.Context.AttackDeck.CurrentCard != null, choose));
+            Assert.Equal(28, Id(stage.Context.AttackDeck.CurrentCard));
+            Assert.True(stage.Context.ExperienceBoostManager.MonsterBoostPercentage > 1f);
+
+            bool attacked = stage.Play(() => stage.Controller.CurrentState == BattleController.State.MonsterAttack, choose, 600);
+            Assert.True(attacked, "The turn stalled after the ExperienceBoost card was chosen (state " + stage.Controller.CurrentState + ").");
+        }
     }
 }

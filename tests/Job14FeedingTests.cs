@@ -186,5 +186,33 @@ namespace Game.Tests
             Assert.Equal(1, feeding.MonsterRondel.ExpBoostLocator.childCount);
             Assert.NotNull(PersistentObjectComponent<TemporaryRewards>.Instance.MonsterLevelData);
         }
+
+        /// <summary>
+        /// With the tutorial done, the player drops a gold card (26), is asked and confirms (the popup's confirm button
+        /// calls ConfirmFeedCard) and it is fed; the next gold card dropped asks again.
+        /// </summary>
+        [Fact]
+        public void EachGoldCardAsksAgainAfterAConfirmedFeed()
+        {
+            Assert.True(Harness.Boot());
+            PlayerProfile.NUF.LoadFromPrivateUserState(0L);
+            PlayerProfile.AttackCards.Inventory.AddCard(26);
+            GameObject grid;
+            FeedingCardContainer feeding = Screen(out grid);
+            Animator ui = SceneParts.Flow;
+
+            GameObject first = CardScreens.Card(grid, 26, false);
+            DragOnto(feeding, first);
+            Assert.True(ui.IsTriggerSet("feeding_confirmation.enter"));
+            ui.ResetTrigger("feeding_confirmation.enter");
+            feeding.ConfirmFeedCard();
+            Assert.Equal(500, PlayerProfile.Monster.Exp);
+            Engine.RunFrame();
+
+            DragOnto(feeding, CardScreens.Card(grid, 26, false));
+            Assert.True(ui.IsTriggerSet("feeding_confirmation.enter"), "The second gold card was fed without asking.");
+            Assert.Contains(26, PlayerProfile.AttackCards.Inventory.Cards);
+            Assert.Equal(500, PlayerProfile.Monster.Exp);
+        }
     }
 }
