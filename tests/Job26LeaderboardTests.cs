@@ -74,6 +74,20 @@ namespace Game.Tests
             return populator;
         }
 
+        /// <summary>The leaderboards popup as the scene holds it, opened: its spinner shows while the lists load.</summary>
+        private static LeaderboardsScreen OpenScreen()
+        {
+            GameObject screen = GameScenes.Child(SceneParts.UI.Popups.gameObject, "Leaderboards", false);
+            LeaderboardsScreen leaderboards = screen.AddComponent<LeaderboardsScreen>();
+            leaderboards.LoadingSpinner = GameScenes.Child(screen, "Spinner", false);
+            leaderboards.LoadingSpinner.AddComponent<Animator>();
+            leaderboards.TopRankedPlayersPopulator = List<TopRankedPlayersPopulator>(screen, leaderboards);
+            leaderboards.LeaderboardsPopulator = List<LeaderboardsPopulator>(screen, leaderboards);
+            screen.SetActive(true);
+            Assert.True(leaderboards.LoadingSpinner.activeSelf);
+            return leaderboards;
+        }
+
         private static string[] Rows(Component list, string label)
         {
             return Enumerable.Range(0, list.transform.childCount).Select(i => list.transform.GetChild(i).Find(label).GetComponent<Text>().text).ToArray();
@@ -84,14 +98,7 @@ namespace Game.Tests
         {
             BootWithBoard(8, 1550);
 
-            GameObject screen = GameScenes.Child(SceneParts.UI.Popups.gameObject, "Leaderboards", false);
-            LeaderboardsScreen leaderboards = screen.AddComponent<LeaderboardsScreen>();
-            leaderboards.LoadingSpinner = GameScenes.Child(screen, "Spinner", false);
-            leaderboards.LoadingSpinner.AddComponent<Animator>();
-            leaderboards.TopRankedPlayersPopulator = List<TopRankedPlayersPopulator>(screen, leaderboards);
-            leaderboards.LeaderboardsPopulator = List<LeaderboardsPopulator>(screen, leaderboards);
-            screen.SetActive(true);
-            Assert.True(leaderboards.LoadingSpinner.activeSelf);
+            LeaderboardsScreen leaderboards = OpenScreen();
             Engine.RunFrames(10);
 
             Assert.False(leaderboards.LoadingSpinner.activeSelf);
@@ -122,6 +129,21 @@ namespace Game.Tests
             Data.StringTableData strings = Data.Database.Instance.GetData<Data.StringTableData>();
             Assert.Equal("Silver", strings.Translate(Leagues.GetLeagueName(PlayerProfile.PCubed.CurrentLeague)));
             Assert.Equal(new[] { "Bronze", "Silver" }, GameScenes.LocalConfigGame().Leagues.Select(l => strings.Translate(l.Name)));
+        }
+
+        /// <summary>The player opens the leaderboards while the server refuses their requests: the screen's spinner stops.</summary>
+        [Fact]
+        public void ScreenStopsItsSpinnerWhenTheServerRefusesTheLeaderboards()
+        {
+            BootWithBoard(8, 1550);
+            // The server now answers the player's requests with an error.
+            LocalServer.Current.SetBanned(PlayerProfile.PCubed.PCubedID, true);
+
+            LeaderboardsScreen leaderboards = OpenScreen();
+            Engine.RunFrames(10);
+
+            // Both lists report finished with the failure, so the screen's own spinner stops.
+            Assert.False(leaderboards.LoadingSpinner.activeSelf);
         }
 
         private static int[] CachedRanks()

@@ -14,10 +14,10 @@ namespace Game.Tests
     [Collection("Engine")]
     public class Job27LimitedTimeEventsTests
     {
-        /// <summary>An LTE message as the live-ops tool posts it to every player, lasting a day.</summary>
-        private static void Post(Inbox.PCubedMessageType type, string key, object value, string config)
+        /// <summary>An LTE message as the live-ops tool posts it to every player, lasting a day (or the given days).</summary>
+        private static void Post(Inbox.PCubedMessageType type, string key, object value, string config, int days = 1)
         {
-            LocalServer.Current.PostAppMessage(Harness.Message(type, "title", "ID_SALE_TITLE", "text", "ID_SALE_TEXT", "image_url", "", key, value, "config", config), 1);
+            LocalServer.Current.PostAppMessage(Harness.Message(type, "title", "ID_SALE_TITLE", "text", "ID_SALE_TEXT", "image_url", "", key, value, "config", config), days);
         }
 
         private static T Screen<T>(string name) where T : Component
@@ -136,6 +136,28 @@ namespace Game.Tests
             Harness.ServerClockForward(TimeSpan.FromDays(2));
             Assert.False(pack.SalesContainer.activeSelf);
             Assert.True(pack.NonSalesContainer.activeSelf);
+        }
+
+        /// <summary>The server runs two overlapping events that set the same price: each end leaves the right price in force.</summary>
+        [Fact]
+        public void TwoEventsOverridingOneTunableEachRestoreInTurn()
+        {
+            Assert.True(Harness.Boot());
+            // A one-day event and a three-day event both set the energy store price; the later one applies last.
+            Post(Inbox.PCubedMessageType.PCubedEventAnnouncement, "event", "Halloween", "{\"Energy_StorePCCost\": 250}", 1);
+            Post(Inbox.PCubedMessageType.PCubedEventAnnouncement, "event", "Winter", "{\"Energy_StorePCCost\": 300}", 3);
+            Harness.PassMinutes(5.5f);
+            Assert.Equal("Winter", LTEManager.Instance.LTEventName);
+            Assert.Equal(300, (int)RemoteConfigManager.Instance.ConfigGame.Energy_StorePCCost);
+
+            // The one-day event ends first: the running event's price stays.
+            Harness.ServerClockForward(TimeSpan.FromDays(2));
+            Assert.Equal(300, (int)RemoteConfigManager.Instance.ConfigGame.Energy_StorePCCost);
+
+            // Both have ended: the price is the served one again.
+            Harness.ServerClockForward(TimeSpan.FromDays(2));
+            Assert.Null(LTEManager.Instance.LTEventName);
+            Assert.Equal(500, (int)RemoteConfigManager.Instance.ConfigGame.Energy_StorePCCost);
         }
 
         [Fact]
