@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using MelriLor.PCubed;
 using Profile;
 using Start;
@@ -174,6 +175,28 @@ namespace Game.Tests
 
             Assert.Equal(currency, PlayerProfile.Currency.Current);
             Assert.Equal(energy + 20, PlayerProfile.Energy.Current);
+        }
+
+        /// <summary>
+        /// A rival's public state was written under version_1_0_2 (first field 3: the whole attack deck, then premium
+        /// currency, purchases and top-tier count) while the server's config says version_1_0_1; the player attacks it and
+        /// the chosen opponent's state is read by the version it carries.
+        /// </summary>
+        [Fact]
+        public void OpponentStateInOtherVersionDecodesByItsOwnVersion()
+        {
+            BootWithScreens();
+            Assert.Equal((int)MCTPublicUserState.UserStateVersion.version_1_0_1, MCTPublicUserState.CurrentVersion);
+            LocalServer.Current.AddUser("RIVAL", "3|7|64|1|1|1|1|1|1|aa,ab,ba|aa,ab|2A|5|0", PlayerProfile.Level.Health);
+
+            EnterMatchmaking();
+            Entry(0).AttackOpponent();
+            Assert.True(Engine.RunUntil(() => SceneParts.Flow.IsTriggerSet("matchmaking.exit_screen"), 600));
+
+            MCTPublicUserState opponent = CurrentMatch.Instance.OpponentUserState;
+            Assert.Equal(new List<int> { 0, 1, 52 }, opponent.AttackCardIDs);
+            Assert.Equal(42, opponent.PremiumCurrency);
+            Assert.Equal(5, opponent.TotalPurchases);
         }
     }
 }

@@ -20,6 +20,17 @@ namespace Game.Tests
             return config.Energy_BaseRefillTime - config.Energy_DecreaseRefillTimePerMonster * (PlayerProfile.NumOwnedMonsters - 1);
         }
 
+        /// <summary>The profile loads again with the bar saved at current and the last refill at last, as after the game was closed.</summary>
+        private static void LoadClosedSince(int current, DateTime last)
+        {
+            Dictionary<string, Value> stored = new Dictionary<string, Value>();
+            stored["C"] = current;
+            stored["LRefill"] = last;
+            stored["NRefill"] = last.AddSeconds(Interval());
+            KeyValueStorage.SetDictionary("Energy", stored);
+            PlayerProfile.Energy.Load();
+        }
+
         private static LocalNotification Scheduled()
         {
             return LocalNotifications.Instance.Scheduled.SingleOrDefault(n => n.ID == 1);
@@ -49,13 +60,7 @@ namespace Game.Tests
 
             // Closed for three intervals and a half: three units come back when the profile loads again.
             PlayerProfile.Save();
-            DateTime last = DateTime.UtcNow.AddSeconds(-3.5 * Interval());
-            Dictionary<string, Value> stored = new Dictionary<string, Value>();
-            stored["C"] = max - 10;
-            stored["LRefill"] = last;
-            stored["NRefill"] = last.AddSeconds(Interval());
-            KeyValueStorage.SetDictionary("Energy", stored);
-            energy.Load();
+            LoadClosedSince(max - 10, DateTime.UtcNow.AddSeconds(-3.5 * Interval()));
             Assert.Equal(max - 7, energy.Current);
             Assert.NotNull(Scheduled());
         }
@@ -72,13 +77,7 @@ namespace Game.Tests
             Assert.NotNull(Scheduled());
 
             // Away far longer than needed: the bar fills to Max only, and nothing is left to notify.
-            DateTime last = DateTime.UtcNow.AddHours(-10);
-            Dictionary<string, Value> stored = new Dictionary<string, Value>();
-            stored["C"] = max - 5;
-            stored["LRefill"] = last;
-            stored["NRefill"] = last.AddSeconds(Interval());
-            KeyValueStorage.SetDictionary("Energy", stored);
-            energy.Load();
+            LoadClosedSince(max - 5, DateTime.UtcNow.AddHours(-10));
             Assert.Equal(max, energy.Current);
             Assert.Null(Scheduled());
             Assert.Equal(0, LocalNotifications.Instance.BadgeNumber);
@@ -103,6 +102,29 @@ namespace Game.Tests
             Assert.True(energy.IsEmpty);
             Assert.False(energy.Spend(1));
             Assert.Equal(0, energy.Current);
+        }
+
+        /// <summary>
+        /// The bar sat full for hours while the game was closed; then the player owns a second monster, so Max grows. No
+        /// time has been spent below Max, so the bar does not jump to the new Max at once.
+        /// </summary>
+        [Fact]
+        public void MaxGrowingAfterHoursAtFullDoesNotRefillAtOnce()
+        {
+            Harness.Fresh();
+            PlayerProfile.MonsterArray[0].Unlock();
+            ProfileEnergy energy = PlayerProfile.Energy;
+            int max = energy.Max;
+            energy.FillToMax();
+
+            // Closed for ten hours with the bar full: it loads full, as it was.
+            LoadClosedSince(max, DateTime.UtcNow.AddHours(-10));
+            Assert.Equal(max, energy.Current);
+
+            PlayerProfile.MonsterArray[1].Unlock();
+
+            Assert.True(energy.Max > max);
+            Assert.Equal(max, energy.Current);
         }
     }
 }
