@@ -1,4 +1,8 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Text.Json.Nodes;
 using Inbox;
 using MelriLor.PCubed;
 using Profile;
@@ -103,6 +107,61 @@ namespace Game.Tests
 
             Assert.True(tiers.RewardTiersReady);
             Assert.Equal(0, tiers.GetRewardTierNumber(50));
+        }
+
+        /// <summary>
+        /// The server's first-place prize is two items, one of tokens and one of premium currency; the player tops the board when
+        /// the tournament ends and claims the prize, and both are granted.
+        /// </summary>
+        [Fact]
+        public void PrizeOfTwoItemsGrantsBoth()
+        {
+            Harness.Fresh();
+            // The server's files with league 1's first-place prize split into two items.
+            string shipped = Path.Combine(AppContext.BaseDirectory, "PCubed", "Server");
+            string server = Path.Combine(Application.persistentDataPath, "server-files");
+            foreach (string file in Directory.GetFiles(shipped, "*", SearchOption.AllDirectories))
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(server, Path.GetRelativePath(shipped, file))));
+                File.Copy(file, Path.Combine(server, Path.GetRelativePath(shipped, file)));
+            }
+            JsonNode settings = JsonNode.Parse(File.ReadAllText(Path.Combine(shipped, "settings.json")));
+            settings["RewardTiers"][0]["rewards"][0]["items"] = new JsonArray(new JsonObject { ["data"] = "{\"Currency\":\"t:100\"}" }, new JsonObject { ["data"] = "{\"Currency\":\"p:5\"}" });
+            File.WriteAllText(Path.Combine(server, "settings.json"), settings.ToJsonString());
+            GameScenes.Server.ServerFilesFolder = server;
+            Assert.True(GameScenes.Boot(3000));
+
+            LocalServer.Current.SetScore(LocalServer.Current.CurrentLeaderboardName, PlayerProfile.PCubed.PCubedID, 2000);
+            LocalServer.Current.EndTournament();
+            Harness.PassMinutes(6);
+            TournamentPrizes panel = PrizePanel();
+            int tokens = PlayerProfile.Tokens.Current;
+            int currency = PlayerProfile.Currency.Current;
+            InboxManager.Instance.GameMessages.First(m => m.Type == GameMessageType.LeaderboardReward).ApplyEffect();
+            panel.OnClaimPrizes();
+            Engine.RunFrames(5);
+
+            Assert.Equal(tokens + 100, PlayerProfile.Tokens.Current);
+            Assert.Equal(currency + 5, PlayerProfile.Currency.Current);
+        }
+
+        /// <summary>The server's announcement holds one tier without a "partition"; it is filed under league 1, so the league-1 player has it.</summary>
+        [Fact]
+        public void TierWithoutPartitionIsLeagueOne()
+        {
+            Assert.True(Harness.Boot());
+            RewardTierManager tiers = RewardTierManager.Instance;
+            var tier = new Dictionary<string, object>
+            {
+                { "min_rank", 1L }, { "max_rank", 10L },
+                { "rewards", new List<object> { new Dictionary<string, object> { { "items", new List<object> { new Dictionary<string, object> { { "data", "{\"Currency\":\"t:100\"}" } } } } } } },
+            };
+
+            tiers.SetRewardTiers(new List<object> { tier });
+
+            Assert.Equal(1, PlayerProfile.PCubed.CurrentLeague);
+            Assert.Single(tiers.CurrentLeagueRewards);
+            Assert.Equal(10, tiers.CurrentLeagueRewards[0].MaxRank);
         }
     }
 }
