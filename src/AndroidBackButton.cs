@@ -29,12 +29,12 @@ public class AndroidBackButton : MonoBehaviour
 		{
 			if (m_windowList.Count > 0)
 			{
-				AndroidBackButtonListener listby = m_windowList[m_windowList.Count-1];
+				AndroidBackButtonListener topListener = m_windowList[m_windowList.Count-1];
 				// The listener is removed only if it handled the press; a refused press keeps it
 				// on top.
-				if ((listby != null) && (listby.OnButtonPressed() == true))
+				if ((topListener != null) && (topListener.OnButtonPressed() == true))
 				{
-					m_windowList.Remove(listby);	
+					m_windowList.Remove(topListener);	
 				}
 			}
 			else

@@ -190,10 +190,10 @@ public class CityBuildingManager : MonoBehaviour
     protected virtual void CreateStorey(CityStoreyLocator storey, QualityBasedPrefabResource blockTemplate, Data.CardRarity rarity)
     {
         // A per-storey override for this rarity replaces the chosen block only if it is valid.
-        var cityStoreyRarity = storey.GetOverride(rarity);
-        if(cityStoreyRarity != null && cityStoreyRarity.IsValid())
+        var overriddenBlock = storey.GetOverride(rarity);
+        if(overriddenBlock != null && overriddenBlock.IsValid())
         {
-            blockTemplate = cityStoreyRarity;
+            blockTemplate = overriddenBlock;
         }
 
         // Create the object, setting the first sibling so that the locator

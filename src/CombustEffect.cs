@@ -179,11 +179,11 @@ public class CombustEffect : HandSkillEffect
 
     private void ResetCountdown()
     {
-        int max = 2; // minimum range for Random
+        int minTurns = 2; // minimum range for Random
         // Turns are never fewer than 2; a parameter of 5 gives a countdown between 2 and 5.
-        int initialNumTurns = Mathf.Max(max, Mathf.RoundToInt(EffectData.SkillParameter));
+        int initialNumTurns = Mathf.Max(minTurns, Mathf.RoundToInt(EffectData.SkillParameter));
         InitialNumTurns = initialNumTurns;
-        Countdown = UnityEngine.Random.Range(max, InitialNumTurns + 1); // Add + 1 as the range is exclusive
+        Countdown = UnityEngine.Random.Range(minTurns, InitialNumTurns + 1); // Add + 1 as the range is exclusive
     }
 
 

@@ -41,7 +41,7 @@ public class EncouragementPopulator : MonoBehaviour {
 
 	            // Holds the player's reward tier number, shown as-is, then turned into a 0-based
 	            // index into CurrentLeagueRewards.
-	            int nextRank =  RewardTierManager.Instance.GetRewardTierNumber(rank) ;
+	            int tierNumber =  RewardTierManager.Instance.GetRewardTierNumber(rank) ;
 
 	            if (EncourageNextTierText != null )
 	            {
@@ -50,19 +50,19 @@ public class EncouragementPopulator : MonoBehaviour {
 
 	            if(NextPrizeTierNumber != null)
 	            {
-	                NextPrizeTierNumber.GetComponent<Text>().text = nextRank.ToString("N0");
+	                NextPrizeTierNumber.GetComponent<Text>().text = tierNumber.ToString("N0");
 	            }
 
 	            if(RankMinMax != null)
 	            {
 	                // Minus one because our rewardtier refers to rank but our tier[] array is [0 based index]
-	                if(nextRank > 0)
+	                if(tierNumber > 0)
 	                {
-	                    nextRank--;
+	                    tierNumber--;
 	                }
 
 	                // E.g. tier 3 reads CurrentLeagueRewards[2]; tiers 0 and 1 both read index 0.
-	                RewardTier tier = RewardTierManager.Instance.CurrentLeagueRewards[nextRank];
+	                RewardTier tier = RewardTierManager.Instance.CurrentLeagueRewards[tierNumber];
 	                RankMinMax.text = tier.GetRanksString();
 	            }
 	        }

@@ -74,10 +74,10 @@ public class GameAttackDeck : GameDeck
 
 		foreach (var card in Deck)
 		{
-			var multipliable = card.GetComponent<EffectContainer>();
+			var container = card.GetComponent<EffectContainer>();
 
-			multipliable.PlaySkill = context.EffectFactory.CreatePlaySkillEffect(card, monsterObject, cityObject);
-			multipliable.HandSkill = context.EffectFactory.CreateHandSkillEffect(card, monsterObject, cityObject);
+			container.PlaySkill = context.EffectFactory.CreatePlaySkillEffect(card, monsterObject, cityObject);
+			container.HandSkill = context.EffectFactory.CreateHandSkillEffect(card, monsterObject, cityObject);
 		}
 	}
 

@@ -635,8 +635,8 @@ public abstract class GameDeck : MonoBehaviour
 		BattleEffect effect = container.PlaySkill;
 		var target = effect.Context.Target;
 		var animation = target.Health.Animator;
-		int health = effect.CalculatedDamage;
-		animation.StartDamageAnimation(health);
+		int damage = effect.CalculatedDamage;
+		animation.StartDamageAnimation(damage);
 
 		effect.Effect.DeactivateEffect(effect);
 

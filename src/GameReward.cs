@@ -101,13 +101,13 @@ public class GameReward : IComparable
         Type = typeIn;
         Amount = 1;
         CardID = cardID;
-        AttackCardData toCharacterSheetData = Database.Instance.GetData<AttackCardData>();
-        DefenseCardData controlCharacterSheetData = Database.Instance.GetData<DefenseCardData>();
+        AttackCardData attackCardData = Database.Instance.GetData<AttackCardData>();
+        DefenseCardData defenseCardData = Database.Instance.GetData<DefenseCardData>();
         // Looks the card up in the table that matches the type; an ID out of range leaves Card
         // null, for Validate to refuse.
         if (Type == RewardType.AttackCard)
-            Card = CardID >= 0 && CardID < toCharacterSheetData.Count ? toCharacterSheetData[CardID] : null;
+            Card = CardID >= 0 && CardID < attackCardData.Count ? attackCardData[CardID] : null;
         else
-            Card = CardID >= 0 && CardID < controlCharacterSheetData.Count ? controlCharacterSheetData[CardID] : null;
+            Card = CardID >= 0 && CardID < defenseCardData.Count ? defenseCardData[CardID] : null;
     }
 }

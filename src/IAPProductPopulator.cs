@@ -199,9 +199,9 @@ public class IAPProductPopulator : MonoBehaviour
     {
         decimal discountedPrice = product.PurchaseInformation.Pricing.GetPrice();
         decimal defaultPrice = product.DefaultPurchaseInformation.Pricing.GetPrice();
-        decimal bonus = (defaultPrice - discountedPrice) / defaultPrice;
+        decimal discount = (defaultPrice - discountedPrice) / defaultPrice;
 
-        return Mathf.RoundToInt((float)bonus * 100);
+        return Mathf.RoundToInt((float)discount * 100);
     }
 
 }

@@ -171,12 +171,12 @@ public class InboxPopulator : MonoBehaviour
 		
 		NoMessagesText.SetActive(!populateEntries);
 
-		GameObject m_counterIndicator = GameObject.FindGameObjectWithTag("UnreadMessageCounter");
+		GameObject counterIndicator = GameObject.FindGameObjectWithTag("UnreadMessageCounter");
 		
 		// make sure that we update the unread message counter
-		if( null != m_counterIndicator )
+		if( null != counterIndicator )
 		{
-			m_counterIndicator.GetComponent<ShowUnreadMessageCounter>().UpdateUnread();
+			counterIndicator.GetComponent<ShowUnreadMessageCounter>().UpdateUnread();
 		}
 	}
 }

@@ -70,8 +70,8 @@ public class Kontagent_Android : KontagentPlatform
 			AndroidJNIHelper.DeleteJNIArgArray(args, jniArgs3);
 
 			// Send version string.
-			string m_appVersion = MelriLor.Core.Parameters.AppVersion;
-			if (!string.IsNullOrEmpty(m_appVersion))
+			string appVersion = MelriLor.Core.Parameters.AppVersion;
+			if (!string.IsNullOrEmpty(appVersion))
 			{
 				using (AndroidJavaObject jsonMap = new AndroidJavaObject("java.util.HashMap"))
 				{
@@ -80,7 +80,7 @@ public class Kontagent_Android : KontagentPlatform
 					object[] keyValuePair = new object[2];
 
 					using (AndroidJavaObject jKey = new AndroidJavaObject("java.lang.String", "v_maj"))
-					using (AndroidJavaObject jValue = new AndroidJavaObject("java.lang.String", m_appVersion))
+					using (AndroidJavaObject jValue = new AndroidJavaObject("java.lang.String", appVersion))
 					{
 						keyValuePair[0] = jKey;
 						keyValuePair[1] = jValue;

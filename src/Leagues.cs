@@ -58,13 +58,13 @@ public static class Leagues
             if (leagueIndex == league.LeagueIndex) {
                 string outputName = league.Name;
 
-                string activeLeague = PersistentObjectComponent<LTEManager>.Instance.LTEventName;
-                if (!string.IsNullOrEmpty(activeLeague)) {
+                string activeEventName = PersistentObjectComponent<LTEManager>.Instance.LTEventName;
+                if (!string.IsNullOrEmpty(activeEventName)) {
                     // Throws KeyNotFound if the active event has no banner data entry.
-                    if (PersistentObjectComponent<RemoteConfigManager>.Instance.LTEBannerData[activeLeague].IsTournament) {
+                    if (PersistentObjectComponent<RemoteConfigManager>.Instance.LTEBannerData[activeEventName].IsTournament) {
                         // For tournament events the event name is added in upper case, e.g. "Gold"
                         // with event "spring" becomes "Gold_SPRING".
-                        outputName += "_" + activeLeague.ToUpper();
+                        outputName += "_" + activeEventName.ToUpper();
                     }
                 }
 

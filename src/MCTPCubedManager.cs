@@ -371,11 +371,11 @@ public class MCTPCubedManager : PersistentObjectComponent<MCTPCubedManager>
                 {
                     Debug.Log("Private User State Conflicted - show popup");
                     System.DateTime date = Utilities.TimeFromEpoc((long)serverData["TS"]);
-                    int attack = (int)((long)serverData["HP"]);
-                    int defence = (int)((long)serverData["PC"]);
-                    int trophies = (int)((long)serverData["TK"]);
+                    int serverHealth = (int)((long)serverData["HP"]);
+                    int serverCurrency = (int)((long)serverData["PC"]);
+                    int serverTokens = (int)((long)serverData["TK"]);
                     PopupHandler.HideLoadingPopup();
-                    PopupHandler.ShowUserStateConflictPopup(date, attack, defence, trophies);
+                    PopupHandler.ShowUserStateConflictPopup(date, serverHealth, serverCurrency, serverTokens);
                 }
                 break;
 

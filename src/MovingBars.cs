@@ -68,15 +68,15 @@ public class MovingBars : InteractionComponent
 		
 		float x = m_targetScale - Player.transform.localScale.x * m_targetScale;
 		float x2 = Player.transform.localScale.x * m_targetScale - m_targetScale;
-		float playerScale = Mathf.Lerp(x, x2, scale);
+		float playerX = Mathf.Lerp(x, x2, scale);
 		
 		float x3 = m_targetScale - ZoneA.transform.localScale.x * m_targetScale;
 		float x4 = ZoneA.transform.localScale.x * m_targetScale - m_targetScale;
 		// The zone uses 1 - scale, so it always moves against the player.
-		float zoneScale = Mathf.Lerp(x3, x4, 1f - scale);
+		float zoneX = Mathf.Lerp(x3, x4, 1f - scale);
 		
-		Player.transform.localPosition = new Vector3(playerScale, Target.transform.localPosition.y, Player.transform.localPosition.z);
-		ZoneA.transform.localPosition = new Vector3(zoneScale, Target.transform.localPosition.y, ZoneA.transform.localPosition.z);
+		Player.transform.localPosition = new Vector3(playerX, Target.transform.localPosition.y, Player.transform.localPosition.z);
+		ZoneA.transform.localPosition = new Vector3(zoneX, Target.transform.localPosition.y, ZoneA.transform.localPosition.z);
 		
 		// The reset comes after positioning, so the end position is drawn before the direction
 		// flips.

@@ -139,18 +139,18 @@ public class NUFProfileState {
       NUFCityCards cityCards = UnityEngine.Resources.Load<NUFCityCards>("Data/NUF/NUFCityCards");
       System.Collections.Generic.List<int> cards = NUFCardSortRuleUtilities.FindCards(cityCards.DefenseCards, new System.Collections.Generic.List<int>(cityCards.AvailableCards), false, events);
 
-      ProfileCardCollection profiles = Profile.PlayerProfile.DefenseCards;
+      ProfileCardCollection defenseCards = Profile.PlayerProfile.DefenseCards;
       // The deck is emptied, and the inventory below is replaced. It keeps only the chosen city
       // cards plus owned cards from the second pack.
-      profiles.Deck.Clear();
+      defenseCards.Deck.Clear();
 
       NUFCardPackDefinition definitions = UnityEngine.Resources.Load<NUFCardPackDefinition>("Data/NUF/NUFCardPackDefinitions");
-      foreach(int cardID in profiles.Inventory.CardArray) {
+      foreach(int cardID in defenseCards.Inventory.CardArray) {
          if(definitions.SecondCardPack.Contains(cardID)) {
             cards.Add(cardID);
          }
       }
-      profiles.Inventory.CardArray = cards.ToArray();
+      defenseCards.Inventory.CardArray = cards.ToArray();
    }
    
    /// <summary>

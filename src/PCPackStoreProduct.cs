@@ -98,9 +98,9 @@ public class PCPackStoreProduct : StoreProduct
 		return saved;
 	}
 
-	private List<float> GetUSDPrices(object definition)
+	private List<float> GetUSDPrices(object usdPrices)
 	{
-		var generic_list = definition as List<object>;
+		var generic_list = usdPrices as List<object>;
 		if (generic_list != null)
 		{
 			// Each element must be a boxed number, such as a double or a long.

@@ -37,9 +37,9 @@ public class RewardBannerPopulator : MonoBehaviour {
             // Every banner gets the same name, "rewardbanner_00", because the format argument is
             // the constant 0 and not entryIndex.
             reward.name = string.Format("rewardbanner_{0:00}", 0);
-            var eeData = reward.GetComponent<UIRewardBannerEntry>();
+            var bannerEntry = reward.GetComponent<UIRewardBannerEntry>();
 
-            eeData.Populate(currentLeagueRewards[entryIndex], entryIndex, 0);
+            bannerEntry.Populate(currentLeagueRewards[entryIndex], entryIndex, 0);
         }
     }
 }

@@ -439,15 +439,15 @@ public class RewardHandler : PersistentObjectComponent<RewardHandler>
         List<object> rewardsData;
         if( Helpers.TryGetTypedValue<List<object>>(rewardMessage.Data, DataRewardContent, out rewardsData) )
         {
-            foreach( var q in rewardsData )
+            foreach( var rewardContent in rewardsData )
             {
-                Dictionary< string, object > dict = q as Dictionary< string, object >;
+                Dictionary< string, object > dict = rewardContent as Dictionary< string, object >;
                 List< object > rewardsList;
                 Helpers.TryGetTypedValue< List < object > >( dict, DataItems, out rewardsList );
 
-                foreach( var w in rewardsList )
+                foreach( var item in rewardsList )
                 {
-                    Dictionary< string, object > packData = w as Dictionary< string, object >;
+                    Dictionary< string, object > packData = item as Dictionary< string, object >;
                     string data;
                     Helpers.TryGetTypedValue< string >( packData, DataData, out data );
 

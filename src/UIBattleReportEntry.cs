@@ -153,9 +153,9 @@ public class UIBattleReportEntry : MonoBehaviour
     /// Fills the list row. Each text field is optional and is skipped when it is not wired up in
     /// the prefab.
     /// </summary>
-    public void Populate(Data gameMessage, MonsterGraphicsLibrary monsterGraphicsLibrary)
+    public void Populate(Data reportData, MonsterGraphicsLibrary monsterGraphicsLibrary)
     {
-        m_data = gameMessage;
+        m_data = reportData;
         MonsterData monsters = Database.Instance.GetData<MonsterData>();
         MonsterName = monsters[m_data.MonsterID].Name;
         global::Data.StringTableData stringTable = Database.Instance.GetData<global::Data.StringTableData>();

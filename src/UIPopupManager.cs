@@ -20,11 +20,11 @@ public class UIPopupManager : MonoBehaviour
 	{	
 		UIPopupManager.Popups = new Dictionary<string, PopupOnTop>();
 
-		var UIRoot = GetComponent<UIRoot>();
+		var uiRoot = GetComponent<UIRoot>();
 		// Passing true includes inactive popups, which is needed since hidden popups are usually
 		// inactive.
-		var Popups = UIRoot.Popups.GetComponentsInChildren<PopupOnTop>(true);
-		foreach (var popup in Popups)
+		var popupComponents = uiRoot.Popups.GetComponentsInChildren<PopupOnTop>(true);
+		foreach (var popup in popupComponents)
 		{
 			// Later popups with the same name overwrite earlier ones instead of throwing.
 			UIPopupManager.Popups[popup.gameObject.name] = popup;

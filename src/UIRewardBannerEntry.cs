@@ -25,8 +25,8 @@ public class UIRewardBannerEntry : MonoBehaviour
 		// Tier 0 never shows a next-tier hint, and neither does a zero rank distance.
 		if(tierIndex != 0 && rankToNextTier != 0)
 		{
-			var mStringTable = Database.Instance.GetData<StringTableData>();
-			m_rankToNextTier.text = rankToNextTier + " " + mStringTable.Translate("ID_REWARDBANNERNEXTTIER");
+			var stringTable = Database.Instance.GetData<StringTableData>();
+			m_rankToNextTier.text = rankToNextTier + " " + stringTable.Translate("ID_REWARDBANNERNEXTTIER");
 		}
 		else
 		{

@@ -19,8 +19,8 @@ public class UITournamentTimer : MonoBehaviour
 	{
 		// The prefix is translated once at Start, so a language change afterwards is not picked
 		// up.
-		StringTableData m_stringTableData = Database.Instance.GetData<StringTableData>();
-		m_endsIn = m_stringTableData.Translate("ID_ENDSIN");
+		StringTableData stringTableData = Database.Instance.GetData<StringTableData>();
+		m_endsIn = stringTableData.Translate("ID_ENDSIN");
 	}
 
 	// Update is called once per frame

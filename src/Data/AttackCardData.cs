@@ -90,12 +90,12 @@ namespace Data
 
         private void RefreshLimitedEditionCards()
         {
-            int count = Data.Count - 1;
+            int maxIndex = Data.Count - 1;
 
             foreach(var index in LimitedEditionCards)
             {
                 // Skips IDs past the end; a negative ID still throws on the indexer.
-                if (index > count)
+                if (index > maxIndex)
                 {
                     Debug.LogError("Invalid Card ID in Limited Edition Attack Cards");
                     continue;

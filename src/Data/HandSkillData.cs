@@ -22,10 +22,10 @@ namespace Data
 
             for (int i = 0; i < reader.NumRows; ++i)
             {
-                HandSkill card = HandSkill.Create(reader) as HandSkill;
+                HandSkill skill = HandSkill.Create(reader) as HandSkill;
                 // Assumes the container is already sized to cover every HandSkillType value. An
                 // out-of-range value would throw.
-                Data[(int)card.SkillType] = card;
+                Data[(int)skill.SkillType] = skill;
             }
         }
     }

@@ -14,11 +14,11 @@ namespace Data
         /// </summary>
         public static Interaction Create(TSVFileReader reader)
         {
-            Interaction monster = new Interaction();
+            Interaction interaction = new Interaction();
 
-            monster.InteractionID = reader.GetInt();
+            interaction.InteractionID = reader.GetInt();
 
-            return monster;
+            return interaction;
         }
     }
 }

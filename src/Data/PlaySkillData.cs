@@ -20,8 +20,8 @@ namespace Data
             {
                 // A duplicate SkillType overwrites the earlier row. The container must already
                 // have a slot for every enum value.
-                PlaySkill card = PlaySkill.Create(reader) as PlaySkill;
-                Data[(int)card.SkillType] = card;
+                PlaySkill skill = PlaySkill.Create(reader) as PlaySkill;
+                Data[(int)skill.SkillType] = skill;
             }
         }
     }
@@ -47,19 +47,19 @@ namespace Data
         /// </summary>
         public static PlaySkill Create(TSVFileReader reader)
         {
-            PlaySkill monster = new PlaySkill();
+            PlaySkill playSkill = new PlaySkill();
 
-            monster.SkillType = reader.GetEnum<PlaySkillType>();
-            monster.Image = reader.GetString();
-            monster.Resource = reader.GetString();
-            monster.SkillParameter = reader.GetFloat();
-            monster.DeckLimit = reader.GetInt();
-            monster.Name = reader.GetString();
-            monster.AttackDescription = reader.GetString();
-            monster.DefenseDescription = reader.GetString();
-            monster.SkillParameterDescription = reader.GetString();
+            playSkill.SkillType = reader.GetEnum<PlaySkillType>();
+            playSkill.Image = reader.GetString();
+            playSkill.Resource = reader.GetString();
+            playSkill.SkillParameter = reader.GetFloat();
+            playSkill.DeckLimit = reader.GetInt();
+            playSkill.Name = reader.GetString();
+            playSkill.AttackDescription = reader.GetString();
+            playSkill.DefenseDescription = reader.GetString();
+            playSkill.SkillParameterDescription = reader.GetString();
 
-            return monster;
+            return playSkill;
         }
     }
 }

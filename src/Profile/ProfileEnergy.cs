@@ -265,7 +265,7 @@ namespace Profile
 
         public void LoadFromConfig()
         {
-            Data.StringTableData m_stringTableData = Data.Database.Instance.GetData<Data.StringTableData>();
+            Data.StringTableData stringTableData = Data.Database.Instance.GetData<Data.StringTableData>();
 
             RemoteConfigGame config = PersistentObjectComponent<RemoteConfigManager>.Instance.ConfigGame;
             m_maxAllowedEnergy = (int)config.Energy_MaxAllowed;
@@ -274,8 +274,8 @@ namespace Profile
             m_baseRefillTime = (int)config.Energy_BaseRefillTime;
             m_decreaseRefillTimePerMonster = (int)config.Energy_DecreaseRefillTimePerMonster;
 
-            m_notificationTitle = m_stringTableData.Translate("ID_ENERGY_NOTIFICATION_TITLE");
-            m_notificationMessage = m_stringTableData.Translate("ID_ENERGY_NOTIFICATION_MESSAGE");
+            m_notificationTitle = stringTableData.Translate("ID_ENERGY_NOTIFICATION_TITLE");
+            m_notificationMessage = stringTableData.Translate("ID_ENERGY_NOTIFICATION_MESSAGE");
         }
 
         const int EnergyNotificationID = 1;

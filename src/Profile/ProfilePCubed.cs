@@ -349,10 +349,10 @@ namespace Profile
                 }
             }
 
-            object outReadMessagesKey;
-            if (privateUserState.TryGetValue(KeyReadAppMessages, out outReadMessagesKey))
+            object readMessagesData;
+            if (privateUserState.TryGetValue(KeyReadAppMessages, out readMessagesData))
             {
-                List<object> readMessages = outReadMessagesKey as List<object>;
+                List<object> readMessages = readMessagesData as List<object>;
                 foreach (object guid in readMessages)
                 {
                     // The as casts yield null for non-list data or non-string entries, and the

@@ -242,9 +242,9 @@ namespace MelriLor.Social
 					}
 					// Walks picture.data.url; a missing node gives null, which becomes a null
 					// UserPicture.
-					object images = FacebookHelpers.GetMemberFromSubTree(dict, "picture", "data", "url");
+					object pictureUrl = FacebookHelpers.GetMemberFromSubTree(dict, "picture", "data", "url");
 					
-					m_owner.SetupUserData((string)fbid, (string)name, images as string, grantedPermissions, declinedPermissions);
+					m_owner.SetupUserData((string)fbid, (string)name, pictureUrl as string, grantedPermissions, declinedPermissions);
 				}
 				
 				Next = NextGotUserData;
