@@ -28,7 +28,7 @@ namespace Game.Tests
             return (InteractionType)((AttackCard)card.GetComponent<CardPopulator>().Card).InteractionID;
         }
 
-        private static InteractionType CardType(BattleStage stage)
+        private static InteractionType CurrentKind(BattleStage stage)
         {
             return Kind(stage.Context.AttackDeck.CurrentCard);
         }
@@ -54,9 +54,9 @@ namespace Game.Tests
             Assert.False(stage.Megazone.MegazoneButton.AllowTap);
             Assert.Empty(stage.Interactions.InteractionObjects);
             // The next interaction of that kind is one step harder: the shipped Medium asset, shorter than Easy.
-            InteractionParams next = stage.Interactions.DifficultyManager.GetInteractionParams(CardType(stage));
+            InteractionParams next = stage.Interactions.DifficultyManager.GetInteractionParams(CurrentKind(stage));
             Assert.Equal(Difficulty.Medium, next.Difficulty);
-            Assert.True(next.Data.Time < stage.Interactions.DifficultyManager.GetInteractionParams(CardType(stage), Difficulty.Easy).Data.Time);
+            Assert.True(next.Data.Time < stage.Interactions.DifficultyManager.GetInteractionParams(CurrentKind(stage), Difficulty.Easy).Data.Time);
 
             // A few more good turns fill the bar before the battle ends.
             Assert.True(stage.Play(() => stage.Megazone.MegazoneButton.AllowTap || Job09BattleTests.Over(stage), Job09BattleTests.FirstCard, 4000));
@@ -69,7 +69,7 @@ namespace Game.Tests
         {
             // The player's tapping card: its bar starts empty and drains, so untouched it scores nothing.
             BattleStage stage = ToInteraction(i => false, Difficulty.Medium, true);
-            Assert.Equal(InteractionType.Tapping, CardType(stage));
+            Assert.Equal(InteractionType.Tapping, CurrentKind(stage));
             BattleEffect effect = stage.Context.AttackDeck.CurrentCard.GetComponent<EffectContainer>().PlaySkill;
             float before = effect.RawCalculatedDamage;
 
@@ -80,7 +80,7 @@ namespace Game.Tests
             Assert.Equal(before * (float)RemoteConfigManager.Instance.ConfigGame.BoostMin, effect.RawCalculatedDamage, 3);
             Assert.Equal(0, TemporaryRewards.Instance.BattlePerfectInteractions);
             Assert.Equal(0, stage.Megazone.CurrentMegazonePoints);
-            Assert.Equal(Difficulty.Easy, stage.Interactions.DifficultyManager.GetInteractionParams(CardType(stage)).Difficulty);
+            Assert.Equal(Difficulty.Easy, stage.Interactions.DifficultyManager.GetInteractionParams(CurrentKind(stage)).Difficulty);
         }
 
         [Fact]

@@ -69,14 +69,14 @@ namespace Game.Tests
                 Triggers = new[] { "nuf.choose_monster", "nuf_delayed.finger_in" },
                 Actions = new[] { Action("Pick your monster", pick, other) },
             };
-            NUFStepDefinition go = new NUFStepDefinition
+            NUFStepDefinition goToBattle = new NUFStepDefinition
             {
                 NUFStep = Step.GoToFirstBattle,
                 Screen = screen,
                 Triggers = new[] { "nuf.choose_monster", "nuf.first_battle" },
                 Actions = new[] { Action("Fight!", null) },
             };
-            flow.Definitions = new[] { choose, go };
+            flow.Definitions = new[] { choose, goToBattle };
             return flow;
         }
 

@@ -4,7 +4,7 @@
 public delegate void InitDelegate();
 
 /// <summary>Called when the SDK hides or shows the game (true: the game is hidden).</summary>
-public delegate void HideUnityDelegate(bool isGameShown);
+public delegate void HideUnityDelegate(bool isGameHidden);
 
 /// <summary>Called with the answer to an SDK call.</summary>
 public delegate void FacebookDelegate(FBResult result);
