@@ -45,7 +45,7 @@ public class AsyncCityBuilder : CityBuildingManager
     public void Randomise()
     {
         // A new seed changes the layout. The same seed rebuilds the same city.
-        this.RandomSeed = (int)(System.Environment.TickCount);
+        this.RandomSeed = System.Environment.TickCount;
         this.CreateCity();
     }
 
@@ -72,7 +72,7 @@ public class AsyncCityBuilder : CityBuildingManager
         // create buildings
         Random.seed = this.RandomSeed;
         this.CreateBuildings(buildingRarities);
-        Random.seed = (int)(System.Environment.TickCount);
+        Random.seed = System.Environment.TickCount;
 
         // load city background
         this.CityBackgroundImage.SetImage(primaryRarity);
@@ -210,7 +210,7 @@ public class AsyncCityBuilder : CityBuildingManager
         // reseed the randomiser since Unity's async loader messes with the order of execution
         Random.seed = this.RandomSeed;
         base.CreateSignage(rarity);
-        Random.seed = (int)(System.Environment.TickCount);
+        Random.seed = System.Environment.TickCount;
 
         this.OnLoadComplete();
     }

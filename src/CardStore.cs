@@ -207,7 +207,7 @@ public class CardStore : MonoBehaviour
             if (PlayerProfile.Currency.Spend(packDesc.CostAmount))
             {
                 PersistentObjectComponent<AudioManager>.Instance.PlaySFX("GlobalAudio:SFX/UI/General/Currency Spend");
-                AnalyticsManager.OnCardPackPurchase(packDesc.PackName, (int) packDesc.NumCardsRewarded, 0, (int) packDesc.CostAmount);
+                AnalyticsManager.OnCardPackPurchase(packDesc.PackName, packDesc.NumCardsRewarded, 0, packDesc.CostAmount);
             }
             else
             {
@@ -222,7 +222,7 @@ public class CardStore : MonoBehaviour
             if (PlayerProfile.Tokens.Spend(packDesc.CostAmount))
             {
                 PersistentObjectComponent<AudioManager>.Instance.PlaySFX("GlobalAudio:SFX/UI/General/Currency Spend");
-                AnalyticsManager.OnCardPackPurchase(packDesc.PackName, (int) packDesc.NumCardsRewarded, (int) packDesc.CostAmount, 0);
+                AnalyticsManager.OnCardPackPurchase(packDesc.PackName, packDesc.NumCardsRewarded, packDesc.CostAmount, 0);
             }
             else
             {

@@ -76,8 +76,8 @@ public class GameAttackDeckAI : GameDeckAI
 		// Fires at 20% health or below, measured on this player's own monster.
 		if (hp.Percentage <= 0.2f)
 		{
-			var skill = card.GetComponent<EffectContainer>().PlaySkill.Effect as PlaySkillEffect;
-			// The "as" cast yields null for non-PlaySkillEffect skills, which count as no match.
+			var skill = card.GetComponent<EffectContainer>().PlaySkill.Effect;
+			// A card without a play skill effect counts as no match.
 			if (skill != null && skill.EffectDefinition.Type == PlaySkillType.Saviour)
 			{
 				return true;

@@ -73,7 +73,7 @@ public class GameDefenseDeckAI : GameDeckAI
 	{
 		if (context.Controller.SelectedAction == BattleController.MonsterAction.Megazone)
 		{
-			var skill = card.GetComponent<EffectContainer>().PlaySkill.Effect as PlaySkillEffect;
+			var skill = card.GetComponent<EffectContainer>().PlaySkill.Effect;
 			if (skill != null && skill.EffectDefinition.Type == PlaySkillType.Provoke)
 			{
 				return true;
@@ -87,7 +87,7 @@ public class GameDefenseDeckAI : GameDeckAI
 	{
 		if (context.Controller.SelectedAction == BattleController.MonsterAction.Megazone)
 		{
-			var skill = card.GetComponent<EffectContainer>().PlaySkill.Effect as PlaySkillEffect;
+			var skill = card.GetComponent<EffectContainer>().PlaySkill.Effect;
 			if (skill != null && skill.EffectDefinition.Type == PlaySkillType.Saviour)
 			{
 				return true;
@@ -103,7 +103,7 @@ public class GameDefenseDeckAI : GameDeckAI
 		// Measured on the city, the defender's own health, at 20% or below.
 		if (hp.Percentage <= 0.2f)
 		{
-			var skill = card.GetComponent<EffectContainer>().PlaySkill.Effect as PlaySkillEffect;
+			var skill = card.GetComponent<EffectContainer>().PlaySkill.Effect;
 			if (skill != null && skill.EffectDefinition.Type == PlaySkillType.Saviour)
 			{
 				// Only play this card if it is the same element type

@@ -88,7 +88,7 @@ public class InheritScreenDimensions : MonoBehaviour
 			Canvas root = gameObject.GetComponentInParent<Canvas>();
 			if (root != null)
 			{
-				RectTransform canvas = (RectTransform)(root.transform as RectTransform);
+				RectTransform canvas = root.transform as RectTransform;
 				return canvas.sizeDelta;
 			}
 

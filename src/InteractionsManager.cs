@@ -469,7 +469,7 @@ public class InteractionsManager : MonoBehaviour
                     CardEffectAnimations anims = curCard.GetComponent<CardEffectAnimations>();
 
                     // The damage shown is only the change this interaction caused, not the total.
-                    int delta = (int)(newDamage - oldDamage);
+                    int delta = newDamage - oldDamage;
 
                     anims.Attaboys.SetDamage(delta);
 

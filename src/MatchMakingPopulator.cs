@@ -152,7 +152,7 @@ public class MatchMakingPopulator : MonoBehaviour
             OnPopulated.Invoke(m_entries);
 
         // If we didn't have any entries show up return magic heals and let the player try again.
-        List< UIMatchMakingEntry > availableEntries = m_entries.FindAll((c)=>((UIMatchMakingEntry)c).gameObject.activeSelf == true);
+        List< UIMatchMakingEntry > availableEntries = m_entries.FindAll((c)=>c.gameObject.activeSelf == true);
 
         if (availableEntries.Count == 0)
         {

@@ -180,7 +180,7 @@ public class TournamentPrizes : MonoBehaviour
 		m_prizeTierImage.sprite = PersistentObjectComponent<PrizeTierTextures>.Instance.GetPrizeTierTexture(m_rewardInfo.Tier - 1);
 
         // "N0" adds group separators, e.g. rank 12345 shows as "#12,345" in an English culture.
-        m_textTier.text = Convert.ToString(m_rewardInfo.Tier.ToString("N0"));
+        m_textTier.text = m_rewardInfo.Tier.ToString("N0");
         m_textTrophyRank.text = string.Format("#{0}", m_rewardInfo.Rank.ToString("N0"));
         m_textDivider.text = string.Format("YOU REACHED RANK #{0}!", m_rewardInfo.Rank.ToString("N0"));
 

@@ -43,7 +43,7 @@ namespace Data
             TSVFileReader reader = new TSVFileReader(text.text, true);
             for (int i = 0; i < reader.NumRows; ++i)
             {
-                DefenseCard card = DefenseCard.Create(reader) as DefenseCard;
+                DefenseCard card = DefenseCard.Create(reader);
                 Data.Add(card);
                 // The card is added before the ID check, so a bad row still leaves a partial list
                 // behind when the exception is thrown.

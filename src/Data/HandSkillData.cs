@@ -22,7 +22,7 @@ namespace Data
 
             for (int i = 0; i < reader.NumRows; ++i)
             {
-                HandSkill skill = HandSkill.Create(reader) as HandSkill;
+                HandSkill skill = HandSkill.Create(reader);
                 // Assumes the container is already sized to cover every HandSkillType value. An
                 // out-of-range value would throw.
                 Data[(int)skill.SkillType] = skill;

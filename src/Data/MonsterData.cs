@@ -20,7 +20,7 @@ namespace Data
             TSVFileReader reader = new TSVFileReader(ttf.text, true);
             for (int i = 0; i < reader.NumRows; ++i)
             {
-                Monster monster = Monster.Create(reader) as Monster;
+                Monster monster = Monster.Create(reader);
                 Data.Add(monster);
                 if (monster.MonsterID != i)
                 {

@@ -20,7 +20,7 @@ namespace Data
             {
                 // A duplicate SkillType overwrites the earlier row. The container must already
                 // have a slot for every enum value.
-                PlaySkill skill = PlaySkill.Create(reader) as PlaySkill;
+                PlaySkill skill = PlaySkill.Create(reader);
                 Data[(int)skill.SkillType] = skill;
             }
         }

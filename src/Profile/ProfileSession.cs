@@ -61,7 +61,7 @@ namespace Profile
         {
             get
             {
-                return (short)this.m_gamesThisSession;
+                return this.m_gamesThisSession;
             }
             private set
             {

@@ -225,7 +225,7 @@ namespace Test
 					DestroyObject(m_attackAI.gameObject);
 					m_attackAI = null;
 					
-					((SoakTestRunner)SoakTestRunner.Instance).AdvanceCurrentTest();
+					SoakTestRunner.Instance.AdvanceCurrentTest();
 				}
 				break;
 			}

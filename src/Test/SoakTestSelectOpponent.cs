@@ -42,7 +42,7 @@ namespace Test
 			int index = UnityEngine.Random.Range(0, matches.Count);
 			matches[index].AttackOpponent();
 			
-			((SoakTestRunner)SoakTestRunner.Instance).AdvanceCurrentTest();
+			SoakTestRunner.Instance.AdvanceCurrentTest();
 		}
 		
 		void Update()
