@@ -41,7 +41,6 @@ public class CityBuildingManager : MonoBehaviour
             List<int> cardIds = new List<int>();
             foreach(GameObject cardObj in cards)
             {
-                int id = cardObj.GetComponent<CardPopulator>().Card.CardID;
                 cardIds.Add(cardObj.GetComponent<CardPopulator>().Card.CardID);
             }
             // Sorting makes the seed independent of card order, so the same deck always gives the

@@ -181,8 +181,7 @@ public class CombustEffect : HandSkillEffect
     {
         int minTurns = 2; // minimum range for Random
         // Turns are never fewer than 2; a parameter of 5 gives a countdown between 2 and 5.
-        int initialNumTurns = Mathf.Max(minTurns, Mathf.RoundToInt(EffectData.SkillParameter));
-        InitialNumTurns = initialNumTurns;
+        InitialNumTurns = Mathf.Max(minTurns, Mathf.RoundToInt(EffectData.SkillParameter));
         Countdown = UnityEngine.Random.Range(minTurns, InitialNumTurns + 1); // Add + 1 as the range is exclusive
     }
 

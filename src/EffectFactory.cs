@@ -78,9 +78,7 @@ public class EffectFactory : MonoBehaviour
         context.Target = target.GetComponent<TargetableComponent>();
         context.CardObject = cardObject;
         context.CardData = cardObject.GetComponent<CardPopulator>();
-        HandSkillEffect effect = GetHandSkillEffect(context, context.CardData.Card.HandSkill);
-
-        return effect;
+        return GetHandSkillEffect(context, context.CardData.Card.HandSkill);
     }
 
     /// <summary>

@@ -314,8 +314,7 @@ public class HealthAnimationComponent : MonoBehaviour
         HealthBarAnimation.SetAnchor(health.Percentage);
         DamageBarAnimation.SetAnchor(health.Percentage);
 
-        var value = health.CurrentHealth;
-        HealthText.text = value.ToString("N0");
+        HealthText.text = health.CurrentHealth.ToString("N0");
     }
 
     public void SetHealthBarState(TargetableComponent target, float lowHealthPercentage)

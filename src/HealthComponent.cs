@@ -33,8 +33,7 @@ public class HealthComponent : MonoBehaviour
     {
         get
         {
-            var result = (float)CurrentHealth / (float)MaxHealth;
-            return result;
+            return (float)CurrentHealth / (float)MaxHealth;
         }
     }
 

@@ -10,8 +10,7 @@ public class MegazoneTooltip : MonoBehaviour
 	/// </summary>
 	public GameObject ShowTooltip(Transform locator)
 	{
-		GameObject currentTooltip = TooltipManager.CreateTooltip(TooltipTemplate, locator);
-		return currentTooltip;
+		return TooltipManager.CreateTooltip(TooltipTemplate, locator);
 	}
 	
 	public void RemoveTooltip(GameObject tooltip)

@@ -24,14 +24,12 @@ public class PrizeTierTextures : PersistentObjectComponent<PrizeTierTextures>
 	{
 		Sprite badgeSprite = null;
 
-		int count = 0;
 		foreach (var tier in m_topTierBadgeData.Data)
 		{
 			if (tier.RequiredTierCount <= topTier)
 			{
 				badgeSprite = tier.UIBadgeImage;
 			}
-			count++;
 		}
 
 		return badgeSprite;

@@ -70,8 +70,7 @@ public class ProcessShouldOpenInbox : StateMachineBehaviour
     {
         if	(ElapsedTime >= 0.0f)
         {
-            var deltaTime = Time.deltaTime;
-            ElapsedTime += deltaTime;
+            ElapsedTime += Time.deltaTime;
 
             // When time elapsed go to the destination
             if (ElapsedTime >= MaxTime)

@@ -8,7 +8,6 @@ public class ResetFlipbook : MonoBehaviour
 {
 	void OnEnable()
 	{
-		FlipbookComponent lFlipbookComponent = GetComponent<FlipbookComponent>();
-		lFlipbookComponent.ResetAnimation();
+		GetComponent<FlipbookComponent>().ResetAnimation();
 	}
 }

@@ -66,9 +66,7 @@ public static class GameResourcesObject
         }
         GameObject obj = resourcesObject.LoadAs<GameObject>();
         // Throws if the load returns null.
-        GameObject gameObj = UnityEngine.GameObject.Instantiate(obj) as GameObject;
-
-        return gameObj;
+        return UnityEngine.GameObject.Instantiate(obj) as GameObject;
     }
 
     public static GameObject Instantiate(this ResourcesObject resourcesObject, Transform parent)

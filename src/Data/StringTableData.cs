@@ -129,8 +129,7 @@ namespace Data
             string format = Translate(id);
             try
             {
-                string value = string.Format(format, parameters);
-                format = value;
+                format = string.Format(format, parameters);
             }
             catch
             {

@@ -681,10 +681,9 @@ public class GameMessage : IComparable
             {
                 FlagMessageAsRead(false, null);
 
-                GameMessage message = this;
                 // The local record is removed before the rewards are handed out, so a repeat
                 // launch finds nothing to claim.
-                PersistentObjectComponent<InboxManager>.Instance.RemoveLocalUserMessage(message);
+                PersistentObjectComponent<InboxManager>.Instance.RemoveLocalUserMessage(this);
 
 
                 PersistentObjectComponent<RewardHandler>.Instance.AddRewards(rewards);

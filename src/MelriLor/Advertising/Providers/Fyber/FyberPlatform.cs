@@ -106,8 +106,7 @@ namespace MelriLor.Advertising.Providers.Fyber
         public override string ToString()
         {
             // Always reports Android, even when this is not running on Android.
-            string platform = "Android";
-            return string.Format("Platform: {0}", platform);
+            return "Platform: Android";
         }
     }
 }
