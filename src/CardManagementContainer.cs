@@ -75,9 +75,8 @@ public class CardManagementContainer : CardContainer
 	private void Reset()
 	{
 		AllCards = new List<CardInfo>();
-		// Deck size limit used by every count check. UpdateUI still prints 12 as the denominator,
-		// so changing this value means changing that text too.
-		m_cardLimit = 12;
+		// Deck size limit used by every count check.
+		m_cardLimit = Profile.PlayerProfile.MaxDeckSize;
 		m_attackCardData = Database.Instance.GetData<AttackCardData>();
 		m_defenseCardData = Database.Instance.GetData<DefenseCardData>();
 		m_canAutobuild = true;
@@ -531,8 +530,8 @@ public class CardManagementContainer : CardContainer
 			DeckCount.color = DeckCountNotFull;
 		}
 		
-		// The limit is shown as a fixed 12, not m_cardLimit.
-		DeckCount.text = string.Format("{0}/{1}", cardsInDeck, 12);
+		// The limit is shown as MaxDeckSize, not m_cardLimit.
+		DeckCount.text = string.Format("{0}/{1}", cardsInDeck, Profile.PlayerProfile.MaxDeckSize);
 
 		// refresh card color bar
 		List<int> selectedCards = new List<int>();

@@ -100,7 +100,7 @@ public class FeedingCardContainer : CardContainer
 		m_attackCardData = Data.Database.Instance.GetData<Data.AttackCardData>();
 		m_defenseCardData = Data.Database.Instance.GetData<Data.DefenseCardData>();
 
-		int carrotsForNextMilestone = 10; //assume next levelups every 10 on max level
+		int carrotsForNextMilestone = ExperienceUtility.LevelsPerMilestone; //assume next levelups every milestone on max level
 
 		if (Profile.PlayerProfile.Monster != null &&
 			Profile.PlayerProfile.Monster.Level < ExperienceUtility.LevelCap)

@@ -13,12 +13,12 @@ public class GameDefenseDeck : GameDeck
 
         // Check for 0 card error state
         List<int> defenseCards = new List<int>(GameDeckCardManager.DefenseCards);
-        // Any deck with fewer than 12 cards, not only an empty one, is topped up to 12 with random
-        // picks; the indices go to a copy, so the profile's or opponent's list stays as it is.
-        if(defenseCards.Count < 12)
+        // Any deck with fewer than MaxDeckSize cards, not only an empty one, is topped up with
+        // random picks; the indices go to a copy, so the profile's or opponent's list stays as it is.
+        if(defenseCards.Count < Profile.PlayerProfile.MaxDeckSize)
         {
             Data.DefenseCardData defenseCardData = Data.Database.Instance.GetData<Data.DefenseCardData>();
-            while(defenseCards.Count < 12)
+            while(defenseCards.Count < Profile.PlayerProfile.MaxDeckSize)
             {
                 // Random.Range with int arguments excludes the maximum, so every index is valid
                 // for the data table.

@@ -123,9 +123,9 @@ public class MatchResults : PersistentObjectComponent<MatchResults>
             // Cache leader scores
             LeaderboardsCache.Instance.CacheScores(leaderboardData);
 
-            // Ranks start at 1, so 3 or less means the player is inside the returned top-ranked
-            // rows.
-            if (matchResult.UserRankAfter <= 3)
+            // Ranks start at 1, so NumTopRanksToDisplay or less means the player is inside the
+            // returned top-ranked rows.
+            if (matchResult.UserRankAfter <= TopRankedPlayersCache.NumTopRanksToDisplay)
             {
                 // PCubed provided us with an updated leaderboard and we only want to 
                 // cache the top 3.

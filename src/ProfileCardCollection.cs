@@ -293,8 +293,8 @@ public class ProfileCardCollection : ProfileComponent
         m_collection = new ProfileCardList(this, false, -1);
         m_inventory = new ProfileCardList(this, true, -1);
         // Only the collection forbids duplicates. Inventory and deck may repeat ids, and the deck
-        // starts with a limit of 12.
-        m_deck = new ProfileCardList(this, true, 12);
+        // starts with a limit of MaxDeckSize.
+        m_deck = new ProfileCardList(this, true, Profile.PlayerProfile.MaxDeckSize);
         m_newCards = new ProfileNewCardList(this);
     }
 

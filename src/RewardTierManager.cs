@@ -114,7 +114,7 @@ public class RewardTierManager : PersistentObjectComponent<RewardTierManager>
             {
                 return stringTable.Translate("ID_UNTIL_NEXT_PRIZE_TIER_2");
             }
-            if (rank < 10)
+            if (rank < NextTierTextTopRange)
             {
                 return stringTable.TranslateWithParameter("ID_UNTIL_NEXT_PRIZE_TIER_3", (rank - 1));
             }
@@ -127,7 +127,7 @@ public class RewardTierManager : PersistentObjectComponent<RewardTierManager>
         {
             return stringTable.Translate("ID_UNTIL_NEXT_PRIZE_TIER_5");
         }
-        if (untilNextTier < 10)
+        if (untilNextTier < NextTierTextNextRange)
         {
             return stringTable.TranslateWithParameter("ID_UNTIL_NEXT_PRIZE_TIER_6", untilNextTier);
         }

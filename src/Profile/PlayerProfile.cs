@@ -618,12 +618,12 @@ namespace Profile
             {
                 // If attack/defense decks are invalid lengths, clearly profile data is corrupted
                 List<int> decodedAttackDeck = CardEncodingHelper.DecodeCardIDsFromString((string)encodedAttackDeck);
-                // A deck must decode to exactly 12 cards, which matches the deck limit set in
-                // ProfileCardCollection.
-                result &= (decodedAttackDeck.Count == 12);
+                // A deck must decode to exactly MaxDeckSize cards, which matches the deck limit set
+                // in ProfileCardCollection.
+                result &= (decodedAttackDeck.Count == MaxDeckSize);
 
                 List<int> decodedDefenseDeck = CardEncodingHelper.DecodeCardIDsFromString((string)encodedDefenseDeck);
-                result &= (decodedDefenseDeck.Count == 12);
+                result &= (decodedDefenseDeck.Count == MaxDeckSize);
             }
 
             return result;
