@@ -7,7 +7,7 @@ namespace Start
     public static class Program
     {
         /// <summary>Frames run at most (the game's own timeouts are 30 s, 900 frames).</summary>
-        private const int MaxFrames = 3000;
+        public const int MaxFrames = 3000;
 
         /// <summary>Boots the game and reports its online state.</summary>
         public static int Main(string[] args)

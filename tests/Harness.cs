@@ -74,7 +74,7 @@ namespace Game.Tests
         public static bool Boot()
         {
             Fresh();
-            return GameScenes.Boot(3000);
+            return GameScenes.Boot(Program.MaxFrames);
         }
 
         /// <summary>Fresh state, then the boot with a server that never answers (the game goes offline after its timeouts); returns whether it is online.</summary>
@@ -82,7 +82,7 @@ namespace Game.Tests
         {
             Fresh();
             GameScenes.Server.ServerAvailable = false;
-            return GameScenes.Boot(3000);
+            return GameScenes.Boot(Program.MaxFrames);
         }
 
         /// <summary>The program quits and starts again on the same device (its save folder kept); returns whether the new boot is online.</summary>
@@ -93,7 +93,7 @@ namespace Game.Tests
             Fresh();
             Application.SetPersistentDataPath(folder);
             KeyValueStorage.Reload();
-            return GameScenes.Boot(3000);
+            return GameScenes.Boot(Program.MaxFrames);
         }
 
         /// <summary>Lets game time pass (the frame step stretched for a few frames), e.g. for the 5-minute message poll.</summary>

@@ -18,7 +18,7 @@ namespace Game.Tests
             Harness.Fresh();
             int online = 0;
             OnlineState.OnPCubedGameOnline += () => online++;
-            Assert.True(GameScenes.Boot(3000));
+            Assert.True(GameScenes.Boot(Program.MaxFrames));
 
             Assert.True(PersistentObjectComponent<MCTPCubedManager>.Instance.LoggedIn);
             long id = Profile.PlayerProfile.PCubed.PCubedID;

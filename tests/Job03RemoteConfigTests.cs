@@ -27,7 +27,7 @@ namespace Game.Tests
             File.WriteAllText(Path.Combine(server, "Resources", "GameTest", "AttackCards.tsv"), table.Replace("Fire Jab", "Server Jab"));
             GameScenes.Server.ServerFilesFolder = server;
 
-            Assert.True(GameScenes.Boot(3000));
+            Assert.True(GameScenes.Boot(Program.MaxFrames));
             RemoteConfigManager config = PersistentObjectComponent<RemoteConfigManager>.Instance;
             Assert.Equal("GameTest", config.ResourceName);
             Assert.Equal(3, config.ConfigGame.Leagues.Length);

@@ -129,7 +129,7 @@ namespace Game.Tests
             settings["RewardTiers"][0]["rewards"][0]["items"] = new JsonArray(new JsonObject { ["data"] = "{\"Currency\":\"t:100\"}" }, new JsonObject { ["data"] = "{\"Currency\":\"p:5\"}" });
             File.WriteAllText(Path.Combine(server, "settings.json"), settings.ToJsonString());
             GameScenes.Server.ServerFilesFolder = server;
-            Assert.True(GameScenes.Boot(3000));
+            Assert.True(GameScenes.Boot(Program.MaxFrames));
 
             LocalServer.Current.SetScore(LocalServer.Current.CurrentLeaderboardName, PlayerProfile.PCubed.PCubedID, 2000);
             LocalServer.Current.EndTournament();

@@ -49,7 +49,7 @@ namespace Game.Tests
         {
             Harness.Fresh();
             Resources.Load<Kontagent>(GameScenes.PersistentObjectsPath).AndroidSettings = new Kontagent.KontagentSettings { DebugKey = "debug-only" };
-            Assert.True(GameScenes.Boot(3000));
+            Assert.True(GameScenes.Boot(Program.MaxFrames));
             AndroidJavaObject.Calls.Clear();
 
             new GameObject("Button").AddComponent<AnalyticsTrigger>().SendUISceneEvent("Options");

@@ -30,7 +30,7 @@ namespace Game.Tests
         {
             PlayerSettings.Instance.Config.RunSoak = list;
             Resources.Load<GameObject>(GameScenes.PersistentObjectsPath).GetComponent<SoakTestRunner>().TestObjects = new[] { tests };
-            Assert.True(GameScenes.Boot(3000));
+            Assert.True(GameScenes.Boot(Program.MaxFrames));
         }
 
         private static float Saved(string key)
