@@ -106,14 +106,13 @@ public class GameDefenseDeckAI : GameDeckAI
 			var skill = card.GetComponent<EffectContainer>().PlaySkill.Effect;
 			if (skill != null && skill.EffectDefinition.Type == PlaySkillType.Saviour)
 			{
-				// Only play this card if it is the same element type
+				// Only play this card if its element does not lose to the opposing card's
 				var otherCard = OpponentDeck.CurrentCard;
 				if (otherCard != null)
 				{
 					var cardPopulator = card.GetComponent<CardPopulator>();
 					var otherCardPopulator = otherCard.GetComponent<CardPopulator>();
-					// Losing matchups are rejected; neutral and winning matchups still pass
-					// despite the comment above.
+					// Losing matchups are rejected; neutral and winning matchups pass.
 					if (ElementLoses(cardPopulator.CardElement, otherCardPopulator.CardElement))
 					{
 						return false;

@@ -84,7 +84,7 @@ public abstract class GenericPopulator : MonoBehaviour
         {
             GameObject go = null;
             // set the appropriate color scheme
-            // [Patch 488] NOTE: From this point, scores[i].Alias may contain a psuedo-random rendezvous
+            // NOTE: From this point, scores[i].Alias may contain a psuedo-random rendezvous
             MelriLor.PCubed.Services.LeaderboardScore score = scores[i];
             bool isPlayer = score.UserID == currentUser.PCubedID;
             LeaderboardDisplaySettings.PopulationData settings = null;
@@ -115,7 +115,7 @@ public abstract class GenericPopulator : MonoBehaviour
             badgeScript.SetupBadge(publicUserState.TopTierCount);
             badgeTooltip.PublicUserState = publicUserState;
 
-            // [Patch 488] Use current users alias (NOT score.Alias) to avoid inconsistencies with pseudo-random rendezvous
+            // Use current users alias (NOT score.Alias) to avoid inconsistencies with pseudo-random rendezvous
             string alias = isPlayer ? currentUser.Alias : score.Alias;
             entry.Populate(alias, score.Rank, score.Score, reward, settings);
         }

@@ -140,7 +140,7 @@ public class MCTStoreManager : PersistentObjectComponent<MCTStoreManager>
 
 	private void OnPurchaseFailed(string message)
 	{
-		// IMPORTANT - DO NOT FINISH TRANSACTION - PWT-10284
+		// IMPORTANT - DO NOT FINISH TRANSACTION
 		
 		// Flag it as a purchase failure. This will ensure the success handler properly finishes the transaction.
 		m_purchaseFailed = true;

@@ -64,9 +64,8 @@ public class NUFUIFlowController : NUFFlowController {
       NUFStepDefinition previous = this.GetDefinition(previousStep);
       NUFStepDefinition current = this.GetDefinition(currentStep);
 
-      // PULSE - a previous and current non-null step defintion cannot be of the same step
-      // CAUSE - this behavior unintentionally clears the persistent triggers
-      // FIX   - enforce non-null step definitions to be unique
+      // The previous step's triggers are passed on only when the two steps have different
+      // definitions; passing a definition its own triggers would clear the persistent ones.
       if(previous != null && current != null && current != previous) {
          // Always set triggers that persist between screens.
          current.SetTriggers(this, previous.Triggers);
