@@ -192,13 +192,9 @@ public class RewardTierManager : PersistentObjectComponent<RewardTierManager>
                     return;
                 }
 
-                int league = 1;
-                // If "partition" is absent, the league stays at the initial 1.
-                int partition;
-                if (Helpers.TryGetTypedValue(tier, League, out partition))
-                {
-                    league = partition;
-                }
+                int league;
+                // If "partition" is absent, the league is 1.
+                Helpers.TryGetTypedValue(tier, League, 1, out league);
                 RewardInfo tierRewards = RewardHandler.Instance.ParseRewardData(JSON.Deserialise(rewardsJson) as IDictionary<string, object>);
                 if (tierRewards != null)
                 {
