@@ -709,10 +709,14 @@ public class AnimationSequenceManager : MonoBehaviour
     public AnimationSequence CreateSequence(string key)
     {
         // A key already running returns that sequence, unless it is ending in its own last step;
-        // a key still waiting to be added is not checked, so creating it twice in one frame throws.
+        // a key still waiting to be added returns the waiting sequence.
         if(Sequences.ContainsKey(key) && !(key == UpdatingKey && Sequences[key].IsOnFinishedLastStep))
         {
             return Sequences[key];
+        }
+        if(DeferredAdd.ContainsKey(key))
+        {
+            return DeferredAdd[key];
         }
 
         AnimationSequence sequence = new AnimationSequence(this);

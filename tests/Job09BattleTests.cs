@@ -94,5 +94,18 @@ namespace Game.Tests
             Assert.Equal(12, stage.Context.DefenseDeck.Deck.Count);
             Assert.Equal(3, PlayerProfile.DefenseCards.Deck.Count);
         }
+
+        /// <summary>A keyed sequence asked for twice before the next frame is one sequence: the second call gets the one waiting to start.</summary>
+        [Fact]
+        public void SequenceAskedForTwiceInOneFrameIsOne()
+        {
+            Assert.True(Harness.Boot());
+            AnimationSequenceManager manager = BattleStage.Enter().Context.AnimationSequenceManager;
+
+            AnimationSequence first = manager.CreateSequence("Reveal");
+
+            Assert.Same(first, manager.CreateSequence("Reveal"));
+            Engine.RunFrame();
+        }
     }
 }
