@@ -89,8 +89,9 @@ public class BattleResults : MonoBehaviour
 		}
 		else
 		{
-			// A positive difference means the opponent's city level is above the monster's level.
-			int cityLevelDiff = PersistentObjectComponent<CurrentMatch>.Instance.OpponentUserState.CityLevel - monster.Monster.Level;
+			// A positive difference means the city's level is above the monster's level. The city
+			// holds the opponent's state, or its own when the battle has none.
+			int cityLevelDiff = GameContext.Instance.City.Level - monster.Monster.Level;
 			expReward = ExperienceUtility.CalculateBattleExp(win, cityLevelDiff);
 		}
 

@@ -45,9 +45,10 @@ namespace Game.Tests
 
         /// <summary>
         /// Enters the Battle level from the menu's battle state (LoadBattleBehaviour, then Loading); adjust
-        /// sets serialized fields of the scene's objects before they wake, as a scene would hold them.
+        /// sets serialized fields of the scene's objects before they wake, as a scene would hold them;
+        /// onItsOwn opens the level alone instead, as when it is played without the menu.
         /// </summary>
-        public static BattleStage Enter(Action<GameObject> adjust = null)
+        public static BattleStage Enter(Action<GameObject> adjust = null, bool onItsOwn = false)
         {
             if (adjust != null)
             {
@@ -58,7 +59,14 @@ namespace Game.Tests
                     scene.SetActive(true);
                 });
             }
-            new LoadBattleBehaviour().OnStateEnter(SceneParts.Flow, new AnimatorStateInfo(), 0);
+            if (onItsOwn)
+            {
+                Application.LoadLevel("Battle");
+            }
+            else
+            {
+                new LoadBattleBehaviour().OnStateEnter(SceneParts.Flow, new AnimatorStateInfo(), 0);
+            }
             Assert.True(Engine.RunUntil(() => GameObject.Find("Battle") != null, 200));
             BattleStage s = new BattleStage();
             s.Root = GameObject.Find("Battle");

@@ -111,5 +111,20 @@ namespace Game.Tests
             Engine.RunFrames(30);
             Assert.Empty(LocalServer.Current.GetMessages(opponent));
         }
+
+        /// <summary>The Battle level played on its own with no match: the battle is against the level's own city and its results show.</summary>
+        [Fact]
+        public void BattleWithoutAMatchShowsItsResults()
+        {
+            Assert.True(Harness.Boot());
+            BattleStage stage = BattleStage.Enter(null, true);
+            stage.Tap = Job09BattleTests.Perfect;
+            BattleResults results = stage.Root.GetComponentInChildren<BattleResults>();
+
+            Assert.True(stage.Play(() => results.GetComponent<Animator>().IsTriggerSet("results.enter"), Job09BattleTests.FirstCard, 4000));
+
+            Assert.True(PlayerProfile.Monster.Exp > 0);
+            Assert.Equal("+" + PlayerProfile.Monster.Exp.ToString("N0") + " XP", results.ExperienceReward.text);
+        }
     }
 }
