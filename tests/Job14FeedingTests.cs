@@ -214,5 +214,39 @@ namespace Game.Tests
             Assert.Contains(26, PlayerProfile.AttackCards.Inventory.Cards);
             Assert.Equal(500, PlayerProfile.Monster.Exp);
         }
+
+        /// <summary>
+        /// The monster is the drop target that feeds. A card let go elsewhere is not fed, a deck card (which can't be
+        /// dragged) dragged onto the monster afterwards feeds nothing, and the first card dropped on it is fed.
+        /// </summary>
+        [Fact]
+        public void DropOfACardThatIsNotBeingDraggedFeedsNothing()
+        {
+            Assert.True(Harness.Boot());
+            GameObject grid;
+            FeedingCardContainer feeding = Screen(out grid);
+            DropTarget monster = feeding.MonsterRondel.gameObject.AddComponent<DropTarget>();
+            monster.OnDraggableDropped = new UnityEvent();
+            monster.OnDraggableDropped.AddListener(feeding.FeedCard);
+            int inventory = PlayerProfile.AttackCards.Inventory.Count;
+            PointerEventData pointer = new PointerEventData(null);
+
+            Draggable letGo = CardScreens.Card(grid, 0, false).GetComponent<Draggable>();
+            letGo.OnBeginDrag(pointer);
+            letGo.OnEndDrag(pointer);
+            Draggable inDeck = CardScreens.Card(grid, 0, true).GetComponent<Draggable>();
+            Assert.False(inDeck.CanDrag);
+            inDeck.OnBeginDrag(pointer);
+            monster.OnDrop(pointer);
+            inDeck.OnEndDrag(pointer);
+
+            Assert.Equal(inventory, PlayerProfile.AttackCards.Inventory.Count);
+            Assert.Equal(0, PlayerProfile.Monster.Exp);
+
+            letGo.OnBeginDrag(pointer);
+            monster.OnDrop(pointer);
+            letGo.OnEndDrag(pointer);
+            Assert.Equal(inventory - 1, PlayerProfile.AttackCards.Inventory.Count);
+        }
     }
 }
