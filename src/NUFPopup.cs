@@ -78,12 +78,11 @@ public class NUFPopup : MonoBehaviour {
    public void Populate() {
       // Custom direction? There for testing purposes.
       if(this.Options.Direction != PopupDirection.Custom) {
-         this.Left.Container.SetActive(this.Options.Direction == PopupDirection.Left);
+         this.Left.Container.SetActive(this.Options.Direction == PopupDirection.Left || this.Options.Direction == PopupDirection.Right);
          this.PCGift.Container.SetActive(this.Options.Direction == PopupDirection.PCGift);
          this.ElementalChart.Container.SetActive(this.Options.Direction == PopupDirection.ElementalChart);
 
-         // Only Left, PCGift and ElementalChart map to a section. Any other direction gets null
-         // here.
+         // The popup has one side section, so Right shows in the Left one.
          PopupSection section = this.GetSection(this.Options.Direction);
          section.InfoText.SetText(this.Text);
 
@@ -115,7 +114,8 @@ public class NUFPopup : MonoBehaviour {
 
    private PopupSection GetSection(PopupDirection direction) {
       switch(direction) {
-         case PopupDirection.Left: return this.Left;
+         case PopupDirection.Left:
+         case PopupDirection.Right: return this.Left;
          case PopupDirection.PCGift: return this.PCGift;
          case PopupDirection.ElementalChart: return this.ElementalChart;
       }

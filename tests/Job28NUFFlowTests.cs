@@ -1,5 +1,6 @@
 using MelriLor.Core.Storage;
 using Profile;
+using Start;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -164,6 +165,47 @@ namespace Game.Tests
             AdvanceTo(Step.Complete);
             PlayerProfile.NUF.Advance();
             Assert.Equal(Step.Complete, SavedStep());
+        }
+
+        private static NUFPopup.PopupSection Section(GameObject popup, string name)
+        {
+            GameObject container = GameScenes.Child(popup, name, false);
+            container.AddComponent<CanvasGroup>();
+            return new NUFPopup.PopupSection
+            {
+                Container = container,
+                Button = GameScenes.Child(container, "Button", false),
+                ButtonText = GameScenes.Add<Text>(container, "ButtonText"),
+                InfoText = GameScenes.Add<Text>(container, "InfoText"),
+            };
+        }
+
+        /// <summary>A step's popup set to the right, with a button: its animation fills it, and the text and button show in the side section.</summary>
+        [Fact]
+        public void RightPopupShowsItsTextAndButton()
+        {
+            Assert.True(Harness.Boot());
+            GameObject pick, other;
+            NUFUIFlowController flow = Flow(out pick, out other);
+            NUFPopup popup = flow.Popup.GetComponent<NUFPopup>();
+            popup.Left = Section(flow.Popup, "Left");
+            popup.PCGift = Section(flow.Popup, "PCGift");
+            popup.ElementalChart = Section(flow.Popup, "ElementalChart");
+            popup.Darkenator = (RectTransform)GameScenes.Child(flow.Popup, "Darkenator", false).transform;
+            popup.MainTransform = (RectTransform)GameScenes.Child(flow.Popup, "Main").transform;
+            NUFPopup.PopupOptions options = flow.Definitions[0].Actions[0].PopupOptions;
+            options.Direction = NUFPopup.PopupDirection.Right;
+            options.Button = "OK";
+
+            flow.OnEnterMainMenu();
+            ScriptableObject.CreateInstance<NUFScreenBehaviour>().OnStateEnter(flow.GetComponent<Animator>(), default(AnimatorStateInfo), 0);
+            flow.OnPopupAnimationStart();
+
+            Assert.True(popup.Left.Container.activeSelf);
+            Assert.Equal("Pick your monster", popup.Left.InfoText.text);
+            Assert.True(popup.Left.Button.activeSelf);
+            Assert.Equal("OK", popup.Left.ButtonText.text);
+            Assert.True(popup.Darkenator.gameObject.activeSelf);
         }
 
         [Theory]
