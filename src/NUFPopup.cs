@@ -78,7 +78,7 @@ public class NUFPopup : MonoBehaviour {
    public void Populate() {
       // Custom direction? There for testing purposes.
       if(this.Options.Direction != PopupDirection.Custom) {
-         this.Left.Container.SetActive(this.Options.Direction == PopupDirection.Left || this.Options.Direction == PopupDirection.Right);
+         this.Left.Container.SetActive(this.GetSection(this.Options.Direction) == this.Left);
          this.PCGift.Container.SetActive(this.Options.Direction == PopupDirection.PCGift);
          this.ElementalChart.Container.SetActive(this.Options.Direction == PopupDirection.ElementalChart);
 
