@@ -105,7 +105,6 @@ namespace Game.Tests
             AnimationSequence first = manager.CreateSequence("Reveal");
 
             Assert.Same(first, manager.CreateSequence("Reveal"));
-            Engine.RunFrame();
         }
     }
 }

@@ -117,7 +117,7 @@ namespace Game.Tests
         public void BattleWithoutAMatchShowsItsResults()
         {
             Assert.True(Harness.Boot());
-            BattleStage stage = BattleStage.Enter(null, true);
+            BattleStage stage = BattleStage.Enter(onItsOwn: true);
             stage.Tap = Job09BattleTests.Perfect;
             BattleResults results = stage.Root.GetComponentInChildren<BattleResults>();
 
